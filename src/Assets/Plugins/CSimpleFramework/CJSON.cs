@@ -1,0 +1,7 @@
+internal enum Condition {
+	InArray,
+	InObject,
+	NotAProperty,
+	Property,
+	Value
+}

@@ -1,0 +1,59 @@
+using UnityEngine;
+ 
+namespace CardSceneNodes
+{
+	public class WaitNode : ICardSceneNode
+	{
+		BackgroundSprite mBackground;
+		ENetGameNodeType meNextNodeType;
+
+		public WaitNode(SoundMgr soundMgr, BackgroundSprite bg, ENetGameNodeType eNextNodeType)
+		{
+			mBackground = bg;
+			meNextNodeType = eNextNodeType;
+
+			mBackground.Waiting();
+		}
+
+		#region ICardSceneNode Members
+
+		public void Next(bool bAuto)
+		{ 
+		}
+
+		public void Fasten(bool bfasten)
+		{ 
+		}
+
+		public bool IsPlaying()
+		{
+			if(mBackground != null && meNextNodeType == ENetGameNodeType.ENetGameNode_Item && mBackground.CanRunItemNode()) {
+				return false;
+			}
+			if (mBackground != null && mBackground.IsPlaying())
+			{
+				return true;
+			}
+			return false;
+		}
+
+		public void Update()
+		{ 
+		}
+
+		public void OnDrawGUI()
+		{
+		}
+
+		public void OnInput()
+		{
+		}
+
+		public void CleanUp(bool bDestroy)
+		{
+			mBackground = null;
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,8 @@
+namespace MGUIWindows
+{
+	public interface IProcessBtnPress
+	{
+		void OnProcessBtnPressed();
+		void OnProcessBtnReleased();
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace MGUIElements
+{
+	public interface IGUICallback
+	{
+		bool OnClicked(string winName, long param);
+	}
+}
