@@ -4,7 +4,7 @@ using NetMessages;
 
 namespace MGUIWindows
 {
-    class DlgBattleQuestStart : HorizontalMovablePanel
+    public class DlgBattleQuestStart : HorizontalMovablePanel
     {
         MWinLabel mtxtMapDungeonName;
         MWinLabel mtxtChapterName;
