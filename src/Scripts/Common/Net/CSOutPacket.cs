@@ -58,7 +58,7 @@ namespace CSNetBase
                 copysize = Math.Min(leftsize, ZSOCKX_BUFFSIZE);
                 sendbuf = new byte[copysize];
 
-                Encrypt(ref sendbuf, 0, mSendBuff, callsize, sendbuf.Length, ref uSeqKey);
+                Encrypt(ref sendbuf, 0, mSendBuff, callsize - 6, sendbuf.Length, ref uSeqKey);
                 l.AddLast(sendbuf);
                 callsize += sendbuf.Length;
 
