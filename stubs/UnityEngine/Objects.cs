@@ -90,7 +90,7 @@ namespace UnityEngine
 			GameObject go = new GameObject(name);
 			foreach (string className in mPrefabComponents)
 			{
-				go.AddComponent(className);
+				go.AddSerializedComponent(className);
 			}
 			return go;
 		}
@@ -103,7 +103,36 @@ namespace UnityEngine
 
 		public Component AddComponent(Type type)
 		{
+			return AddComponent(type, false);
+		}
+
+		// A component saved in a scene or prefab: as Unity's serializer does, its public fields of [Serializable]
+		// classes are created before Awake.
+		internal Component AddSerializedComponent(string className)
+		{
+			Type type = PlayerLoop.FindComponentType(className);
+			if (type == null)
+			{
+				throw new ArgumentException("No script class named " + className);
+			}
+			return AddComponent(type, true);
+		}
+
+		private Component AddComponent(Type type, bool serialized)
+		{
 			Component c = (Component)Activator.CreateInstance(type, true);
+			if (serialized)
+			{
+				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+				{
+					Type ft = f.FieldType;
+					if (f.GetValue(c) == null && ft.IsClass && !ft.IsAbstract && ft.IsSerializable && ft.GetConstructor(Type.EmptyTypes) != null
+						&& !typeof(Object).IsAssignableFrom(ft) && ft != typeof(string))
+					{
+						f.SetValue(c, Activator.CreateInstance(ft));
+					}
+				}
+			}
 			AttachComponent(c);
 			if (c is MonoBehaviour && mPrefabComponents == null)
 			{

@@ -83,7 +83,7 @@ namespace UnityEngine
 			GameObject root = new GameObject("Scene" + index);
 			foreach (string name in components)
 			{
-				root.AddComponent(name);
+				root.AddSerializedComponent(name);
 			}
 		}
 
