@@ -123,12 +123,12 @@ namespace CSNetBase
                 args.RemoteEndPoint = EPhost;
                 args.Completed += new EventHandler<SocketAsyncEventArgs>( OnConnect );
                 bool bIOSetPending = m_sock.ConnectAsync(args);
-                if (!bIOSetPending && mCallback != null)
+                if (!bIOSetPending && args.SocketError != SocketError.Success && mCallback != null)
                 {
                     mCallback.OnConnectError();
                 }
             	mConnectTimeOut = Environment.TickCount + 5000;
-				m_eSockState = ClientState.ClientState_Started;
+				m_eSockState = !bIOSetPending && args.SocketError == SocketError.Success ? ClientState.ClientState_Connected : ClientState.ClientState_Started;
 			}
 		}
 
@@ -444,7 +444,7 @@ namespace CSNetBase
 						{
                             mRecvPacketBuff.AppendBuffer(e.Buffer, e.BytesTransferred, nOffset, out eState, out nUsedBytes);
 							nOffset += nUsedBytes;
-							if ( mRecvPacketBuff.GetState() > CSInPacket.InPacketState.RS_NONE && eState <= CSInPacket.InPacketState.RS_HEADER &&
+							if ( mRecvPacketBuff.GetState() > CSInPacket.InPacketState.RS_HEADER && eState <= CSInPacket.InPacketState.RS_HEADER &&
 								mRecvPacketBuff.DecodeSeqBase( m_uSeqRcv ) != m_nVer )
 							{
 								throw new SocketException( 10043 );

@@ -1,0 +1,79 @@
+// An account of the game server's stand-in, kept in memory: its login (device id, account name, password hash as the
+// client sends it), the character (AccountInfo in the client's own wire type) and its inventories.
+using System;
+using System.Collections.Generic;
+using CSNetBase;
+
+namespace GameServer
+{
+	public class Account
+	{
+		// One health point comes back every HealthRecoverSeconds, up to MaxHealth.
+		public const float HealthRecoverSeconds = 300f;
+
+		public string msDeviceId = string.Empty;
+		public string msAccount = string.Empty;
+		public string msPWord = string.Empty;
+		public uint mnSequenceKey;
+		public AccountInfo mInfo = new AccountInfo();
+		public List<CardInfo> mlCards = new List<CardInfo>();
+		public List<ItemInfo> mlItems = new List<ItemInfo>();
+		public List<TimeBaseItemInfo> mlTimeItems = new List<TimeBaseItemInfo>();
+		public uint mnHonorPoint;
+		public uint mnTotalMatchCnt;
+		public uint mnTotalWinCnt;
+		public uint mnTotalLoseCnt;
+		public string msShortResume = string.Empty;
+		public DateTime mtHealth = DateTime.UtcNow;
+
+		public uint ASN
+		{
+			get { return mInfo.nASN; }
+		}
+
+		public bool HasCharacter
+		{
+			get { return !string.IsNullOrEmpty(mInfo.sCharName); }
+		}
+
+		// teamProps.xml: ExpAll(Lv) = 25*(Lv-1)*Lv, Lv 1..19.
+		public uint Level
+		{
+			get
+			{
+				uint nLv = 1;
+				while (nLv < 19 && 25 * nLv * (nLv + 1) <= mInfo.nExpAll)
+				{
+					nLv++;
+				}
+				return nLv;
+			}
+		}
+
+		public uint MaxHealth
+		{
+			get { return 20 + 2 * (Level - 1); }
+		}
+
+		public CardInfo GetCard(long nCardSrl)
+		{
+			return mlCards.Find(c => c.nCardSrl == nCardSrl);
+		}
+
+		// Gives back the health points due since mtHealth and sets fNextUpdate to the seconds until the next one.
+		public void UpdateHealth(DateTime tNow)
+		{
+			if (mInfo.nHealth >= MaxHealth)
+			{
+				mtHealth = tNow;
+			}
+			else
+			{
+				uint nGain = (uint)((tNow - mtHealth).TotalSeconds / HealthRecoverSeconds);
+				mInfo.nHealth = Math.Min(MaxHealth, mInfo.nHealth + nGain);
+				mtHealth = mInfo.nHealth >= MaxHealth ? tNow : mtHealth.AddSeconds(nGain * HealthRecoverSeconds);
+			}
+			mInfo.fNextUpdate = HealthRecoverSeconds - (float)(tNow - mtHealth).TotalSeconds;
+		}
+	}
+}
