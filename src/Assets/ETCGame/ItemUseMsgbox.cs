@@ -156,7 +156,7 @@ public class ItemUseMsgbox : MWinFadableGame
 			return mbtnItemUseCancel;
 		}
 		else
-			return base.CreateButton(winName);
+			return base.CreateImage(winName);
 	}
 	
 	public override MWindow CreateLabel(string winName)

@@ -293,7 +293,7 @@ public class BattleArrayAttackView : BaseSceneComponent
 			
 			mMigrator.PurgeImgRes();
 			
-			if (MSceneData.Instance.mCardOpExchangeContext.mPasueEditMode != ECardEditMode.ECardEdit_None &&
+			if (MSceneData.Instance.mCardOpExchangeContext.mPasueEditMode != ECardExchangeMode.ECardExchange_None &&
 				MSceneData.Instance.mCardOpCompositeContext.EditMode == ECardCompositeMode.ECardComposite_PickBase) {
 				// card composite
 				mCompositeOperation = gameObject.AddComponent("CompositeOperation") as CompositeOperation;
@@ -311,7 +311,7 @@ public class BattleArrayAttackView : BaseSceneComponent
 			
 			mMigrator.PurgeImgRes();
 			
-			if (MSceneData.Instance.mCardOpExchangeContext.mPasueEditMode != ECardEditMode.ECardEdit_None) {
+			if (MSceneData.Instance.mCardOpExchangeContext.mPasueEditMode != ECardExchangeMode.ECardExchange_None) {
 				mTeamOperation = gameObject.AddComponent("TeamOperation") as TeamOperation;
 				mTeamOperation.mVerticalMargin = mBaseInfoMgr.BarHeight;		
 			}

@@ -6,6 +6,7 @@ using MGUIElements;
 using MGUILayouts;
 using MGUIHelpers;
 using CSNetBase;
+using MGameDefines;
 
 public class StrengthenOperation : BaseSceneComponent, ICardStrengthenStub
 {

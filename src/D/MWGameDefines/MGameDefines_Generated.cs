@@ -80,6 +80,14 @@ namespace MGameDefines
 		public float HPCutRate;
 		public float StartHPRate;
 		public string BuffEffect;
+
+		public enum EBuffType
+		{
+			EBUFFTYPE_UNION = (int)ENetBuffType.ENetBuffUnion,
+			EBUFFTYPE_ADDHP = (int)ENetBuffType.ENetBuffAddPoint,
+			EBUFFTYPE_ADDHP_PERCENTAGE = (int)ENetBuffType.ENetBuffAddFactor,
+			EBUFFTYPE_SWAP = (int)ENetBuffType.ENetRelease,
+		}
 	}
 
 	public struct CardFormationOverall
@@ -140,6 +148,11 @@ namespace MGameDefines
 		public string dodgeEffect;
 		public string dodgeEffectR;
 		public string spellEffect;
+
+		public enum ECardSkillType
+		{
+			ECardSkillType_Spell = (int)MESkillType.ESkillType_Buff,
+		}
 	}
 
 	public enum MECardElement

@@ -283,7 +283,7 @@ public class SeasonBattleContrller : MainFunctionScene, IBattleSeasonStub
 			}
 
 			if (!MSceneData.Instance.IsTutorialDone(ENetTutorialStep.ENetTutorial_FirstEnterPK) &&
-				MSceneData.Instance.GetInvenItemCount((uint)MGameDefines.TableConstants.ChampTicketId) == 0)
+				MSceneData.Instance.GetInvenItemCount((uint)MGameDefines.MEItemConst.MatchSeasonEnterItemId) == 0)
 			{
 				mTutorial = gameObject.AddComponent("Tutorial1") as Tutorial1;
 				mTutorial.Init(TutorialTalkChampTicketNeeded, TutorialTalkChampTicketNeeded,
@@ -299,7 +299,7 @@ public class SeasonBattleContrller : MainFunctionScene, IBattleSeasonStub
 
 				if (!MSceneData.Instance.IsTutorialDone(ENetTutorialStep.ENetTutorial_FirstPKFormationStart))
 				{
-					NetworkManager.Instance.CheckTutorial((uint)ENetTutorial.ENetTutorial_FirstPKFormationStart);
+					NetworkManager.Instance.CheckTutorial((uint)ENetTutorialStep.ENetTutorial_FirstPKFormationStart);
 					MSceneData.Instance.SetTutorialDone(ENetTutorialStep.ENetTutorial_FirstPKFormationStart);
 				}
 				return true;
@@ -340,7 +340,7 @@ public class SeasonBattleContrller : MainFunctionScene, IBattleSeasonStub
         if (mUIBattleSeasonMain != null)
         {
             // 대전참여권
-            uint nPKCount = MSceneData.Instance.GetInvenItemCount((uint)MGameDefines.TableConstants.ChampTicketId);
+            uint nPKCount = MSceneData.Instance.GetInvenItemCount((uint)MGameDefines.MEItemConst.MatchSeasonEnterItemId);
             if (nPKCount > 0)
                 mUIBattleSeasonMain.SetPKAlarm(nPKCount);
             else
@@ -394,7 +394,7 @@ public class SeasonBattleContrller : MainFunctionScene, IBattleSeasonStub
 				mTutorial.Init(TutorialTalkFirstEnterPK, TutorialTalkFirstEnterPK,
 				               null);
 			}
-			else if(MSceneData.Instance.GetInvenItemCount((uint)MGameDefines.TableConstants.ChampTicketId) > 0)
+			else if(MSceneData.Instance.GetInvenItemCount((uint)MGameDefines.MEItemConst.MatchSeasonEnterItemId) > 0)
 			{
 				mTutorial.Init(0, 0, mUIBattleSeasonMain.mBtn1v1);
 			}
@@ -407,7 +407,7 @@ public class SeasonBattleContrller : MainFunctionScene, IBattleSeasonStub
 			mTutorial.Init(0, 0, mUIBattleSeasonMain.mBtnGvG);
 		}
 		// 미션인벤가 꽉차면 인벤 슬롯 보유량 증가 알림창을 띄운다.
-		else if (MSceneData.Instance.IsInvenItemFull((uint)MGameDefines.TableConstants.ChampTicketId))
+		else if (MSceneData.Instance.IsInvenItemFull((uint)MGameDefines.MEItemConst.MatchSeasonEnterItemId))
 		{
 			mTutorial = gameObject.AddComponent("Tutorial1") as Tutorial1;
 			mTutorial.Init(TutorialTalkChampTicketMax,

@@ -68,7 +68,7 @@ namespace MGUIWindows
         public override void  OnDraw()
         {
              mAliveTime -= Time.deltaTime;
-             if (mAnimState == HorizontalMovablePanel.EAnimState.Dormancy)
+             if (mAnimState == HorizontalMovablePanel.EAnimState.EAnim_None)
              {
                  if (mLevelUpTxt == null)
                  {

@@ -35,7 +35,7 @@ namespace MGUIWindows
             mSeasonRankRange.SetText(rankchange.ToString());
             String rname=string.Empty;
             String rpic=string.Empty;
-            MGUIManager.Instance.GetSeasonRating((int)reward.nRating,ref rname,ref rpic);
+            MGUIManager.Instance.GetSeasonRating((uint)reward.nRating,ref rname,ref rpic);
             if (rname!=string.Empty && rpic!=string.Empty)
             {
                 mImgRate.InitImage(rname, rpic);

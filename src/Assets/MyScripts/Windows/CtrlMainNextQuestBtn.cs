@@ -78,7 +78,7 @@ namespace MGUIWindows
 		{
 			if( mCallback != null )
 			{
-				mCallback.OnClicked( mWinName );
+				mCallback.OnClicked( mWinName, 0 );
 			}
 		}
 		

@@ -12,7 +12,7 @@ public class CompositeCardSelection : CardSelection
 
         List<long> defineList = new List<long>();
 
-        if (MSceneData.Instance.mCardOpCompositeContext.EditMode == ECardCompositeMode.ECardComposite_Idle)
+        if (MSceneData.Instance.mCardOpCompositeContext.EditMode == ECardCompositeMode.ECardComposite_None)
         {
             return;
         }
@@ -65,7 +65,7 @@ public class CompositeCardSelection : CardSelection
 			}
 			
             ECardOpResult eResult = MSceneData.Instance.mCardOpCompositeContext.SetPickBase(selCardSrl);
-            if (eResult == ECardOpResult.ECardOp_Succeeded)
+            if (eResult == ECardOpResult.ECardOp_Success)
             {
                 mbCompleted = true;
             }
@@ -108,7 +108,7 @@ public class CompositeCardSelection : CardSelection
 				}
 				
                 ECardOpResult eResult = MSceneData.Instance.mCardOpCompositeContext.AddMaterialCard(selCardSrl);
-                if (eResult == ECardOpResult.ECardOp_Succeeded)
+                if (eResult == ECardOpResult.ECardOp_Success)
                 {
                     mInvenCards.SelectCard(selCardSrl, true);
                 }

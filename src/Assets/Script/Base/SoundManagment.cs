@@ -40,7 +40,7 @@ public class SoundMgr : MonoBehaviour
 		return true;
 	}
 
-	public void PlaySound(string sName, bool bLoop)
+	public void PlaySound(string sName, bool bLoop = false)
 	{
 		if( mObjListener == null)
 			return;

@@ -402,7 +402,7 @@ public class RandomBossSceneCtrl : BaseScene, MGUIWindows.IProcessBtnPress, IMig
 			mTeamOperation = null;
 
 			mMigrator.PurgeImgRes();
-			if (MSceneData.Instance.mCardOpExchangeContext.mPasueEditMode != ECardOpEditState.ECardOpEdit_None
+			if (MSceneData.Instance.mCardOpExchangeContext.mPasueEditMode != ECardExchangeMode.ECardExchange_None
 			    && MSceneData.Instance.mCardOpCompositeContext.EditMode == ECardCompositeMode.ECardComposite_PickBase)
 			{
 				mCompositeOperation = gameObject.AddComponent("CompositeOperation") as CompositeOperation;
@@ -441,7 +441,7 @@ public class RandomBossSceneCtrl : BaseScene, MGUIWindows.IProcessBtnPress, IMig
 			mCompositeOperation = null;
 
 			mMigrator.PurgeImgRes();
-			if (MSceneData.Instance.mCardOpExchangeContext.mPasueEditMode != ECardOpEditState.ECardOpEdit_None)
+			if (MSceneData.Instance.mCardOpExchangeContext.mPasueEditMode != ECardExchangeMode.ECardExchange_None)
 			{
 				mTeamOperation = gameObject.AddComponent("TeamOperation") as TeamOperation;
 				mTeamOperation.mVerticalMargin = mBaseInfoMgr.BarHeight;

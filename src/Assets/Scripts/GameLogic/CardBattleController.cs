@@ -1590,7 +1590,7 @@ public class CardBattleController : BaseScene, MGUIWindows.IProcessBtnPress, ICa
 				mTeamOperation = null;
 				mMigrator.PurgeImgRes();
 				
-				if( MSceneData.Instance.mCardOpExchangeContext.mPasueEditMode != ECardCompositeMode.ECardComposite_Done &&
+				if( MSceneData.Instance.mCardOpExchangeContext.mPasueEditMode != ECardExchangeMode.ECardExchange_None &&
 					MSceneData.Instance.mCardOpCompositeContext.EditMode == ECardCompositeMode.ECardComposite_PickBase )
 				{
 					mCompositeOperation = gameObject.AddComponent("CompositeOperation") as CompositeOperation;
@@ -1643,7 +1643,7 @@ public class CardBattleController : BaseScene, MGUIWindows.IProcessBtnPress, ICa
 			Destroy(mCompositeOperation);
 			mCompositeOperation = null;
 			mMigrator.PurgeImgRes();
-			if( MSceneData.Instance.mCardOpExchangeContext.mPasueEditMode != ECardCompositeMode.ECardComposite_Done )
+			if( MSceneData.Instance.mCardOpExchangeContext.mPasueEditMode != ECardExchangeMode.ECardExchange_None )
 			{
 				mTeamOperation = gameObject.AddComponent("TeamOperation") as TeamOperation;
 				mTeamOperation.mVerticalMargin = mBaseInfoMgr.BarHeight;

@@ -103,7 +103,7 @@ public class CardOperationController : MainFunctionScene
         //DlgCardSaleContent
         else if (winName.Equals("costConfirmBtn"))
         {
-            if (MSceneData.Instance.mCardOpSale.EditMode != ECardSaleMode.ECardSaleMode_None
+            if (MSceneData.Instance.mCardOpSale.EditMode != ECardSellMode.ECardSell_None
                 && MSceneData.Instance.mCardOpSale.HasCellSelected())
             {
                 //可以发送消息了
@@ -115,7 +115,7 @@ public class CardOperationController : MainFunctionScene
 
         else if (winName.Equals("EnhanceCard"))
         {
-            if (MSceneData.Instance.mCardOpSale.EditMode != ECardSaleMode.ECardSaleMode_None
+            if (MSceneData.Instance.mCardOpSale.EditMode != ECardSellMode.ECardSell_None
                 && MSceneData.Instance.mCardOpSale.HasCellSelected())
             {
                 MSceneData.Instance.mCardOpSale.RemoveSellCard(param);
@@ -204,7 +204,7 @@ public class CardOperationController : MainFunctionScene
         if(mbUpdateView)
         {
             mbUpdateView = false;
-            if (MSceneData.Instance.mCardOpSale.EditMode != ECardSaleMode.ECardSaleMode_None && MSceneData.Instance.mCardOpSale.HasCellSelected()
+            if (MSceneData.Instance.mCardOpSale.EditMode != ECardSellMode.ECardSell_None && MSceneData.Instance.mCardOpSale.HasCellSelected()
                 && mUIOpCardSale != null)
             {
                 mUIOpCardSale.mCost.SetCost(MSceneData.Instance.mCardOpSale.GetSellPrice(), false );
@@ -219,7 +219,7 @@ public class CardOperationController : MainFunctionScene
             mTeamOperation = null;
             mMigrator.PurgeImgRes();
 
-            if(MSceneData.Instance.mCardOpExchangeContext.mPasueEditMode != ECardExchangeMode.ECardExchangeMode_None
+            if(MSceneData.Instance.mCardOpExchangeContext.mPasueEditMode != ECardExchangeMode.ECardExchange_None
                 && MSceneData.Instance.mCardOpCompositeContext.EditMode == ECardCompositeMode.ECardComposite_PickBase)
             {
                 mCompositeOperation = gameObject.AddComponent(typeof(CompositeOperation)) as CompositeOperation;
@@ -260,7 +260,7 @@ public class CardOperationController : MainFunctionScene
             mCompositeOperation = null;
             mMigrator.PurgeImgRes();
 
-            if(MSceneData.Instance.mCardOpExchangeContext.mPasueEditMode != ECardExchangeMode.ECardExchangeMode_None)
+            if(MSceneData.Instance.mCardOpExchangeContext.mPasueEditMode != ECardExchangeMode.ECardExchange_None)
             {
                 mTeamOperation = gameObject.AddComponent(typeof(TeamOperation)) as TeamOperation;
                 mTeamOperation.mVerticalMargin = mBaseInfoMgr.BarHeight;
@@ -297,7 +297,7 @@ public class CardOperationController : MainFunctionScene
             mCardSaleSelection = null;
             mMigrator.PurgeImgRes();
 
-            if (MSceneData.Instance.mCardOpSale.EditMode != ECardSaleMode.ECardSaleMode_None
+            if (MSceneData.Instance.mCardOpSale.EditMode != ECardSellMode.ECardSell_None
                 && MSceneData.Instance.mCardOpSale.HasCellSelected())
             {
                 mUICardSelFunctions = new DlgCardOptionBackBtn(mBaseInfoMgr.BarHeight);

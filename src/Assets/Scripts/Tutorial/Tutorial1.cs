@@ -60,7 +60,7 @@ public class Tutorial1 : MonoBehaviour
 		mCurState = ETutorial1State.ETutorial1_InTalk;
 	}
 
-	public void NextStep(MWindow inputRecv, MWindow inputRecv2, bool bClickLeft)
+	public void NextStep(MWindow inputRecv = null, MWindow inputRecv2 = null, bool bClickLeft = false)
 	{
 		mCurNodeId++;
 		
@@ -108,7 +108,7 @@ public class Tutorial1 : MonoBehaviour
 		mUIClickEffect = null;
 	}
 	
-	public void Init(uint nStartTalkId, uint nEndTalkId, MWindow inputRecv, MWindow inputRecv2, bool bClickLeft)
+	public void Init(uint nStartTalkId, uint nEndTalkId, MWindow inputRecv = null, MWindow inputRecv2 = null, bool bClickLeft = false)
 	{
 		CleanUp();
 		

@@ -19,7 +19,7 @@ namespace MGUIWindows
 
         public void SetData(MGameDefines.InviteReward reward)
         {
-            MGameDefines.CardBase cardBase = MLDB.Instance.GetCardBase((int)reward.InviterRewardCard);
+            MGameDefines.CardBase cardBase = MLDB.Instance.GetCardBase((uint)reward.InviterRewardCard);
             if (cardBase != null)
             {
                 this.mCard.ResetBaseData(cardBase);
@@ -53,7 +53,7 @@ namespace MGUIWindows
 
             float itemtopbase = 0.0f;
 
-            foreach (MGameDefines.InviteReward reward in MGameDefines.MLDB.Instance.mDictInviteReward.Values)
+            foreach (MGameDefines.InviteReward reward in MLDB.Instance.mDictInviteReward.Values)
             {
                 CtrlSocialFriendInviteRewardCard itemWindow = new CtrlSocialFriendInviteRewardCard();
                 itemWindow.SetData(reward);

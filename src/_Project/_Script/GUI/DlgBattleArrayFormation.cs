@@ -102,7 +102,7 @@ public class BattleArrayFormation : BaseSceneComponent
 		{
 			mCardEditOps = null;
 			ECardOpResult eRet = MSceneData.Instance.mCardOpExchangeContext.RemoveCard((int)param);
-			if(eRet == ECardOpResult.ECardOpResult_Success
+			if(eRet == ECardOpResult.ECardOp_Success
 				&& MSceneData.Instance.mCardOpExchangeContext.IsDataDirty())
 			{
 				// 有数据编辑

@@ -487,8 +487,8 @@ public class MSceneData
         }
 
         MGameDefines.MEAccountBriefStatus beginStatus = 
-            (MGameDefines.MEAccountBriefStatus)(int)UnityEngine.Random.Range((float)MGameDefines.MEAccountBriefStatus.MEAccountBrief_Map, (float)MGameDefines.MEAccountBriefStatus.MEAccountBrief_MAX);
-        for (int i = 0; i < (int)MGameDefines.MEAccountBriefStatus.MEAccountBrief_MAX; ++i )
+            (MGameDefines.MEAccountBriefStatus)(int)UnityEngine.Random.Range((float)MGameDefines.MEAccountBriefStatus.MEAccountBrief_Map, (float)MGameDefines.MEAccountBriefStatus.MEAccountBrief_Max);
+        for (int i = 0; i < (int)MGameDefines.MEAccountBriefStatus.MEAccountBrief_Max; ++i )
         {
             MGameDefines.MEAccountBriefStatus availableStatus = GetAvailableBriefStatus(beginStatus);
             if (availableStatus != MGameDefines.MEAccountBriefStatus.MEAccountBrief_None)
@@ -498,7 +498,7 @@ public class MSceneData
             }
 
             // move to next
-            if ((int)beginStatus + 1 >= (int)MGameDefines.MEAccountBriefStatus.MEAccountBrief_MAX)
+            if ((int)beginStatus + 1 >= (int)MGameDefines.MEAccountBriefStatus.MEAccountBrief_Max)
             {
                 beginStatus = MGameDefines.MEAccountBriefStatus.MEAccountBrief_Map;
             }

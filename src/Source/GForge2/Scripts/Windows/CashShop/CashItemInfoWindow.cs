@@ -43,7 +43,7 @@ namespace MGUIWindows
             if (MLDB.Instance.GetItemData(item.ItemData.nItemID, ref mItemdata))
             {
                 mItemIcon.InitImage(mItemdata.IconGroup , mItemdata.IconElement);
-                if (mItemdata.ItemType == (uint)EItemType.iMoney)
+                if (mItemdata.ItemType == (uint)EItemTypes.iMoney)
                     mItemCount.SetText(item.AddGMoney.ToString());
                 else
                     mItemCount.SetText(item.ItemData.nItemCount.ToString());

@@ -1,0 +1,5 @@
+public enum CardSkillType
+{
+    ACTIVE_SKILL_4 = 3,
+    ACTIVE_SKILL_5 = 4,
+}

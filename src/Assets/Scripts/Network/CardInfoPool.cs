@@ -1,0 +1,7 @@
+using CSNetBase;
+
+public interface ICardInfoPool
+{
+	CardInfo GetCardInfo(long cardsrl);
+	uint GetCardLv(long cardsrl);
+}

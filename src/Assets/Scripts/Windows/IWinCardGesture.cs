@@ -1,0 +1,10 @@
+public interface IWinCardGesture
+{
+	void Init();
+	void CleanUp();
+	void Update();
+	void OnMouseMove();
+	void OnMousePressed();
+	void OnMouseRelease();
+	bool IsCompleted();
+}
