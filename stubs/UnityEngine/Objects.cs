@@ -487,8 +487,15 @@ namespace UnityEngine
 	{
 		public string className;
 		public AndroidJavaObject(string className) { this.className = className; }
-		public T GetStatic<T>(string fieldName) { return default(T); }
-		public void Call(string methodName, params object[] args) { }
+		public readonly List<string> mlCalls = new List<string>();
+
+		// A Java object field is another plain object; other fields and calls answer nothing.
+		public T GetStatic<T>(string fieldName)
+		{
+			return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className + "." + fieldName) : default(T);
+		}
+
+		public void Call(string methodName, params object[] args) { mlCalls.Add(methodName); }
 		public void Dispose() { }
 	}
 

@@ -19,8 +19,8 @@ namespace UnityEngine
 			public KeyCode keyDown = KeyCode.None;
 		}
 
-		// Scene index -> class names of the components on the scene's root object (the scene also gets a camera).
-		public static Dictionary<int, string[]> Scenes = new Dictionary<int, string[]>();
+		// Scene index -> the scene's objects, each given by the class names of its components (the scene also gets a camera).
+		public static Dictionary<int, string[][]> Scenes = new Dictionary<int, string[][]>();
 		public static string ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 		public static string DataPath = Path.Combine(AppContext.BaseDirectory, "PlayerData");
 		public static string DeviceId = "device-0001";
@@ -71,8 +71,8 @@ namespace UnityEngine
 				DestroyNow(go);
 			}
 			sObjects.Clear();
-			string[] components;
-			if (!Scenes.TryGetValue(index, out components))
+			string[][] objects;
+			if (!Scenes.TryGetValue(index, out objects))
 			{
 				throw new ArgumentException("No scene with index " + index + " in the scene table");
 			}
@@ -80,10 +80,13 @@ namespace UnityEngine
 			GameObject camera = new GameObject("Main Camera");
 			camera.AddComponent<Camera>();
 			camera.transform.position = new Vector3(0, 0, -10);
-			GameObject root = new GameObject("Scene" + index);
-			foreach (string name in components)
+			foreach (string[] components in objects)
 			{
-				root.AddSerializedComponent(name);
+				GameObject go = new GameObject(components[0]);
+				foreach (string name in components)
+				{
+					go.AddSerializedComponent(name);
+				}
 			}
 		}
 

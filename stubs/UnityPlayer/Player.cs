@@ -8,6 +8,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 
 namespace UnityPlayer
@@ -41,35 +42,36 @@ namespace UnityPlayer
 
 	public static class Player
 	{
-		// Build index = (int)MGameDefines.MSceneIDs; each scene has a camera and one root object with these components.
-		public static readonly Dictionary<int, string[]> SceneTable = new Dictionary<int, string[]>
+		// Build index = (int)MGameDefines.MSceneIDs; each scene has a camera and these objects, each given by the class
+		// names of its components. The login scene's loading bar is a screen-sized quad of its own.
+		public static readonly Dictionary<int, string[][]> SceneTable = new Dictionary<int, string[][]>
 		{
-			{ 0, new[] { "LoginController", "LoadingBackground" } },
-			{ 1, new[] { "CardMainSceneController" } },
-			{ 2, new[] { "CardQuestMapController" } },
-			{ 3, new[] { "ActionQuestMapController" } },
-			{ 4, new[] { "CardBattleController" } },
-			{ 5, new[] { "CardOperationController" } },
-			{ 6, new[] { "SocialController" } },
-			{ 7, new[] { "SeasonBattleContrller" } },
-			{ 8, new[] { "Tutorial0" } },
-			{ 9, new[] { "RandomBossSceneCtrl" } },
-			{ 10, new[] { "WinCardSceneCtrl" } },
-			{ 11, new[] { "BattleArrayCtrller" } },
-			{ 12, new[] { "StoryOn" } },
+			{ 0, new[] { new[] { "LoginController" }, new[] { "LoadingBackground", "MeshFilter", "MeshRenderer" } } },
+			{ 1, new[] { new[] { "CardMainSceneController" } } },
+			{ 2, new[] { new[] { "CardQuestMapController" } } },
+			{ 3, new[] { new[] { "ActionQuestMapController" } } },
+			{ 4, new[] { new[] { "CardBattleController" } } },
+			{ 5, new[] { new[] { "CardOperationController" } } },
+			{ 6, new[] { new[] { "SocialController" } } },
+			{ 7, new[] { new[] { "SeasonBattleContrller" } } },
+			{ 8, new[] { new[] { "Tutorial0" } } },
+			{ 9, new[] { new[] { "RandomBossSceneCtrl" } } },
+			{ 10, new[] { new[] { "WinCardSceneCtrl" } } },
+			{ 11, new[] { new[] { "BattleArrayCtrller" } } },
+			{ 12, new[] { new[] { "StoryOn" } } },
 		};
 
 		// The tool scenes of the project (layout editor, sprite group preview), loaded only by name with --scene.
-		public static readonly Dictionary<string, string[]> ToolScenes = new Dictionary<string, string[]>
+		public static readonly Dictionary<string, string[][]> ToolScenes = new Dictionary<string, string[][]>
 		{
-			{ "UIEditMain", new[] { "UIEditMain" } },
-			{ "SpriteGroupPreview", new[] { "SpriteGroupPreview" } },
+			{ "UIEditMain", new[] { new[] { "UIEditMain" } } },
+			{ "SpriteGroupPreview", new[] { new[] { "SpriteGroupPreview" } } },
 		};
 
 		public static void Start(Settings settings)
 		{
 			PlayerLoop.Reset();
-			PlayerLoop.Scenes = new Dictionary<int, string[]>(SceneTable);
+			PlayerLoop.Scenes = new Dictionary<int, string[][]>(SceneTable);
 			PlayerLoop.DataPath = settings.DataPath;
 			PlayerLoop.DeviceId = settings.DeviceId;
 			PlayerLoop.IsEditor = ToolScenes.ContainsKey(settings.Scene);
@@ -93,6 +95,7 @@ namespace UnityPlayer
 			for (int i = 0; i < n && !PlayerLoop.IsQuit; i++)
 			{
 				PlayerLoop.RunFrame();
+				Thread.Sleep(1);
 			}
 		}
 
@@ -105,6 +108,7 @@ namespace UnityPlayer
 			while (PlayerLoop.HasPendingInput && !PlayerLoop.IsQuit)
 			{
 				PlayerLoop.RunFrame();
+				Thread.Sleep(1);
 			}
 			Frames(1);
 		}
@@ -223,7 +227,7 @@ namespace UnityPlayer
 				switch (call.kind)
 				{
 				case "texture":
-					items.Add(new ScreenItem { Kind = "image", Name = name ?? (call.texture.name + "?"), Rect = call.rect });
+					items.Add(new ScreenItem { Kind = "image", Name = name ?? call.texture.name, Rect = call.rect });
 					break;
 				case "textfield":
 					items.Add(new ScreenItem { Kind = "field", Name = call.text, Rect = call.rect });

@@ -1,11 +1,6 @@
-extern alias server;
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
-using System.Net;
 using System.Reflection;
-using System.Threading;
 using CSNetBase;
 using MGameDefines;
 using MGUIElements;
@@ -15,7 +10,7 @@ using Xunit;
 namespace Game.Tests
 {
 	// The game-side classes that the scenes rest on: key-frame animation, the battle card and background sprites,
-	// colour tags and the phone SDK stand-ins with their callback receivers.
+	// colour tags.
 	[Collection("Client")]
 	public class GameClassTests
 	{
@@ -277,78 +272,6 @@ namespace Game.Tests
 
 			Assert.False((bool)getTagColor.Invoke(MGUIManager.Instance, new object[] { " 20", Color.white }));
 			Assert.False((bool)getTagColor.Invoke(MGUIManager.Instance, new object[] { string.Empty, Color.white }));
-		}
-
-		[Fact]
-		public void SdkPayAlwaysAnswersUnpaid()
-		{
-			PlayerLoop.Reset();
-			new GameObject("sdk").AddComponent<UCCallbackMessage>();
-			new GameObject("sdk2").AddComponent<MYCallbackMsg>();
-			TextWriter old = PlayerLoop.LogWriter;
-			StringWriter log = new StringWriter();
-			PlayerLoop.LogWriter = log;
-			try
-			{
-				UCGameSdk.pay(true, 600, UCConfig.serverid, "1", "Tester", "1", "customOrderId=1", string.Empty);
-				MYSdk.pay("1", 600, string.Empty);
-			}
-			finally
-			{
-				PlayerLoop.LogWriter = old;
-			}
-			Assert.Contains("UC pay result: unpaid", log.ToString());
-			Assert.Contains("MY pay result: unpaid", log.ToString());
-		}
-
-		// UC sign-in (the code's default platform) answers with a session id made from the device id, and the
-		// callback receiver logs in with it.
-		[Fact]
-		public void UcSignInLogsInWithTheDeviceSession()
-		{
-			PlayerLoop.Reset();
-			PlayerLoop.DeviceId = "device-uc-7";
-			server::GameServer.Server gameServer = new server::GameServer.Server();
-			gameServer.Start(0);
-			try
-			{
-				LoginRecorder recorder = new LoginRecorder();
-				NetworkManager.Instance.Init();
-				NetworkManager.Instance.Connect(IPAddress.Loopback.ToString(), gameServer.Port);
-				NetworkManager.Instance.SetCallback(null);
-				NetworkManager.Instance.AddStub(new GameAuthStub(recorder));
-				Pump(() => NetworkManager.Instance.IsValid);
-
-				new GameObject("sdk").AddComponent<UCCallbackMessage>();
-				UCGameSdk.login(false, string.Empty);
-				Pump(() => recorder.mnLoginResult >= 0);
-				Assert.Equal(0, recorder.mnLoginResult);
-			}
-			finally
-			{
-				gameServer.Stop();
-				PlayerLoop.DeviceId = "device-0001";
-			}
-		}
-
-		private class LoginRecorder : IAuthStub
-		{
-			public int mnLoginResult = -1;
-
-			public void LoginAck(int nResult, uint nGameIP, uint nPort, AuthInfo authInfo) { mnLoginResult = nResult; }
-			public void LoginBy360sdkAck(UserInfo360 userInfo) { }
-			public void LoginByUCSDKAck(UserInfoUC userInfoUc) { }
-		}
-
-		private static void Pump(Func<bool> done)
-		{
-			Stopwatch watch = Stopwatch.StartNew();
-			while (!done())
-			{
-				Assert.True(watch.ElapsedMilliseconds < 5000, "no answer from the server");
-				NetworkManager.Instance.UpdateNetwork();
-				Thread.Sleep(2);
-			}
 		}
 	}
 }

@@ -55,7 +55,7 @@ namespace Game.Tests
 				PlayerLoop.ResourcesPath = Path.Combine(dir, "src", "Assets", "Resources");
 				dir = Path.GetDirectoryName(dir);
 			}
-			PlayerLoop.Scenes[0] = new[] { "LoginController", "LoadingBackground" };
+			PlayerLoop.Scenes = UnityPlayer.Player.SceneTable;
 			MSceneData.Instance.mIP = "127.0.0.1";
 			MSceneData.Instance.mPort = ((IPEndPoint)listener.LocalEndpoint).Port;
 			PlayerLoop.LoadScene(0);

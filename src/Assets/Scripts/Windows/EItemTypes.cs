@@ -1,7 +1,7 @@
 public enum EItemTypes
 {
-    ENHANCE = 2,
-    CRYSTAL = 3,
+    CRYSTAL = 2,
+    ENHANCE = 3,
     iMoney = 4,
     SHIELD = 8,
 }
