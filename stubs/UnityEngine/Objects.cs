@@ -126,7 +126,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
 				{
 					Type ft = f.FieldType;
-					if (f.GetValue(c) == null && ft.IsClass && !ft.IsAbstract && ft.IsSerializable && ft.GetConstructor(Type.EmptyTypes) != null
+					if (f.GetValue(c) == null && ft.IsClass && !ft.IsAbstract && Attribute.IsDefined(ft, typeof(SerializableAttribute)) && ft.GetConstructor(Type.EmptyTypes) != null
 						&& !typeof(Object).IsAssignableFrom(ft) && ft != typeof(string))
 					{
 						f.SetValue(c, Activator.CreateInstance(ft));

@@ -44,7 +44,7 @@ namespace UnityEngine
 		public static IList<GameObject> Objects { get { return sObjects; } }
 		public static bool HasPendingInput { get { return sInput.Count > 0; } }
 
-		// Clears every scene object, the input and the time, so that a new run starts from nothing.
+		// Clears every scene object, the input and the time, so that a new run starts from nothing (loaded assets stay).
 		public static void Reset()
 		{
 			sObjects.Clear();
@@ -60,7 +60,6 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			GUI.Reset();
-			Resources.ClearCache();
 			PlayerPrefs.Reload();
 		}
 

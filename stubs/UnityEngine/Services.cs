@@ -224,7 +224,7 @@ namespace UnityEngine
 					byte[] head = new byte[24];
 					using (FileStream fs = File.OpenRead(file))
 					{
-						fs.Read(head, 0, head.Length);
+						fs.ReadExactly(head, 0, head.Length);
 					}
 					return new Texture2D { name = name, width = BigEndian(head, 16), height = BigEndian(head, 20) };
 				}
@@ -285,11 +285,6 @@ namespace UnityEngine
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			return PlayerLoop.NextFrameOperation();
-		}
-
-		internal static void ClearCache()
-		{
-			sCache.Clear();
 		}
 	}
 

@@ -75,6 +75,17 @@ namespace UnityPlayer
 			PlayerLoop.DataPath = settings.DataPath;
 			PlayerLoop.DeviceId = settings.DeviceId;
 			PlayerLoop.IsEditor = ToolScenes.ContainsKey(settings.Scene);
+			if (PlayerLoop.IsEditor)
+			{
+				// The editor works on the project's own files: its relative paths (WindowLayouts/X.xml) start in the
+				// project's resources folder.
+				string dir = AppContext.BaseDirectory;
+				while (dir != null && !System.IO.Directory.Exists(System.IO.Path.Combine(dir, "src", "Assets", "Resources")))
+				{
+					dir = System.IO.Path.GetDirectoryName(dir);
+				}
+				System.IO.Directory.SetCurrentDirectory(dir != null ? System.IO.Path.Combine(dir, "src", "Assets", "Resources") : PlayerLoop.ResourcesPath);
+			}
 			MSceneData.Instance.mIP = settings.Host;
 			MSceneData.Instance.mPort = settings.Port;
 			if (settings.Platform != null)
