@@ -54,15 +54,7 @@ namespace GameServer
 		// An NPC card of the data at a level, as the client's enemy list carries it.
 		public static NpcCardInfo Npc(uint nCardId, uint nLv)
 		{
-			CardInfo card = NpcCard(nCardId, nLv);
-			NpcCardInfo npc = new NpcCardInfo();
-			npc.CardId = nCardId;
-			npc.CardLv = nLv;
-			npc.Atk = card.nAtk;
-			npc.Def = card.nDef;
-			npc.Agi = card.nAgi;
-			npc.Wis = card.nWis;
-			return npc;
+			return Npc(NpcCard(nCardId, nLv), nLv);
 		}
 
 		// A player's card as the other side of a fight.
