@@ -25,6 +25,8 @@ namespace GameServer
 		public uint mnTotalLoseCnt;
 		public string msShortResume = string.Empty;
 		public DateTime mtHealth = DateTime.UtcNow;
+		public ActionRun mActionRun;
+		public Dictionary<uint, List<uint>> mdActionCollects = new Dictionary<uint, List<uint>>();
 
 		public uint ASN
 		{

@@ -51,5 +51,16 @@ namespace GameServer
 			ack.EncodeAccountBrief(Brief(account ?? new Account()));
 			session.Send(ack);
 		}
+
+		// The action maps with the share of each map's cards that the account has collected.
+		[Req(Protocol_MigrationProxy.Protocol_ActionmapDataReq)]
+		private void ActionmapDataReq(Session session, CSInPacket packet)
+		{
+			Account account = session.mAccount;
+			CSOutPacket ack = Ack(Protocol_MigrationStub.Protocol_ActionmapDataAck,
+				account != null ? ENetAckResult.ENetAck_Successed : ENetAckResult.ENetAck_AccountNotFound);
+			ack.EncodeActionMapList(account != null ? ActionMapInfos(account) : new ActionMapList());
+			session.Send(ack);
+		}
 	}
 }
