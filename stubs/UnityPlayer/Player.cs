@@ -134,16 +134,20 @@ namespace UnityPlayer
 			Feed(Mouse(EventType.MouseDown, x, y), Mouse(EventType.MouseUp, x, y));
 		}
 
-		// Press, move in steps of at most 8 pixels, release.
-		public static void Drag(float x1, float y1, float x2, float y2)
+		// Press at the first point, move through the others in steps of at most 8 pixels, release at the last.
+		public static void Drag(params float[] xy)
 		{
-			List<PlayerLoop.InputStep> steps = new List<PlayerLoop.InputStep> { Mouse(EventType.MouseDown, x1, y1) };
-			int n = Math.Max(1, (int)Math.Ceiling(Math.Max(Math.Abs(x2 - x1), Math.Abs(y2 - y1)) / 8));
-			for (int i = 1; i <= n; i++)
+			List<PlayerLoop.InputStep> steps = new List<PlayerLoop.InputStep> { Mouse(EventType.MouseDown, xy[0], xy[1]) };
+			for (int p = 2; p + 1 < xy.Length; p += 2)
 			{
-				steps.Add(Mouse(EventType.MouseDrag, x1 + (x2 - x1) * i / n, y1 + (y2 - y1) * i / n));
+				float x1 = xy[p - 2], y1 = xy[p - 1], x2 = xy[p], y2 = xy[p + 1];
+				int n = Math.Max(1, (int)Math.Ceiling(Math.Max(Math.Abs(x2 - x1), Math.Abs(y2 - y1)) / 8));
+				for (int i = 1; i <= n; i++)
+				{
+					steps.Add(Mouse(EventType.MouseDrag, x1 + (x2 - x1) * i / n, y1 + (y2 - y1) * i / n));
+				}
 			}
-			steps.Add(Mouse(EventType.MouseUp, x2, y2));
+			steps.Add(Mouse(EventType.MouseUp, xy[xy.Length - 2], xy[xy.Length - 1]));
 			Feed(steps.ToArray());
 		}
 
@@ -172,7 +176,7 @@ namespace UnityPlayer
 				Tap(F(a[1]), F(a[2]));
 				break;
 			case "drag":
-				Drag(F(a[1]), F(a[2]), F(a[3]), F(a[4]));
+				Drag(a.Skip(1).Select(F).ToArray());
 				break;
 			case "type":
 				Type(line.Trim().Length > 5 ? line.Trim().Substring(5) : string.Empty);
@@ -189,7 +193,7 @@ namespace UnityPlayer
 				Application.Quit();
 				break;
 			default:
-				return "unknown command: " + a[0] + " (tap X Y, drag X1 Y1 X2 Y2, type TEXT, key escape, wait N, screen, quit)\n";
+				return "unknown command: " + a[0] + " (tap X Y, drag X1 Y1 X2 Y2 [X3 Y3 ...], type TEXT, key escape, wait N, screen, quit)\n";
 			}
 			return string.Empty;
 		}

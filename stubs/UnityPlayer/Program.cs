@@ -1,6 +1,6 @@
 // The start's console: `dotnet run --project stubs/UnityPlayer -- [--server HOST:PORT] [--platform None|UCSDK|MYSDK|360SDK]
 // [--device ID] [--data DIR] [--scene N|UIEditMain|SpriteGroupPreview]`, then commands on stdin, one a line:
-// tap X Y, drag X1 Y1 X2 Y2, type TEXT, key escape, wait N, screen, quit.
+// tap X Y, drag X1 Y1 X2 Y2 [X3 Y3 ...], type TEXT, key escape, wait N, screen, quit.
 using System;
 
 namespace UnityPlayer
