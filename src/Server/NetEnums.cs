@@ -29,6 +29,9 @@ public enum ENetAckResult
 	ENetAck_AccountNotFound = 1002,
 	ENetAck_WrongPassword = 1003,
 	ENetAck_NoCharacter = 1004,
+	ENetAck_RechargeRefused = 3001,
+	ENetAck_VipRankTooLow = 3002,
+	ENetAck_NoSuchCashItem = 3003,
 }
 
 public enum ENetTutorialStep

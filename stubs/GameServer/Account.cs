@@ -25,6 +25,8 @@ namespace GameServer
 		public uint mnTotalLoseCnt;
 		public string msShortResume = string.Empty;
 		public DateTime mtHealth = DateTime.UtcNow;
+		// The money the account has recharged (its VIP rank follows it); this server never raises it.
+		public uint mnRechargeTotal;
 
 		public uint ASN
 		{

@@ -49,6 +49,7 @@ namespace GameServer
 		{
 			AccountRecords records = new AccountRecords();
 			records.nLv = account.Level;
+			records.nVipRank = VipRank(account);
 			foreach (long nSrl in account.mInfo.FormationCardSrls)
 			{
 				CardInfo card = account.GetCard(nSrl);

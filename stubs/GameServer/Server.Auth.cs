@@ -63,5 +63,43 @@ namespace GameServer
 			ack.EncodeAuthInfo(authInfo);
 			session.Send(ack);
 		}
+
+		// The UC service that tells the user of a UC session id is stood in for here: the UC SDK stand-in's session
+		// id is "uc-" and the UC user's id.
+		[Req(Protocol_AuthProxy.Protocol_LoginByUCSDKReq)]
+		private void LoginByUCSDKReq(Session session, CSInPacket packet)
+		{
+			string sSID = packet.DecodeSTRING();
+			if (!sSID.StartsWith("uc-") || sSID.Length == 3)
+			{
+				LoginAck(session, ENetAckResult.ENetAck_AccountNotFound, null);
+				return;
+			}
+			UserInfoUC userInfo = new UserInfoUC();
+			userInfo.ucid = sSID.Substring(3);
+			userInfo.nickName = userInfo.ucid;
+			CSOutPacket ack = new CSOutPacket((uint)Protocol_AuthStub.Protocol_LoginByUCSDKAck);
+			ack.EncodeUserInfoUC(userInfo);
+			session.Send(ack);
+			LoginAck(session, ENetAckResult.ENetAck_Successed, SdkAccount("uc:" + userInfo.ucid));
+		}
+
+		[Req(Protocol_AuthProxy.Protocol_LoginByMYSDKReq)]
+		private void LoginByMYSDKReq(Session session, CSInPacket packet)
+		{
+			string sUserId = packet.DecodeSTRING();
+			if (sUserId.Length == 0)
+			{
+				LoginAck(session, ENetAckResult.ENetAck_AccountNotFound, null);
+				return;
+			}
+			LoginAck(session, ENetAckResult.ENetAck_Successed, SdkAccount("my:" + sUserId));
+		}
+
+		// An SDK user's account is named after the SDK and its user; the first login makes it, without a character.
+		public Account SdkAccount(string sAccount)
+		{
+			return FindByName(sAccount) ?? AddAccount(string.Empty, sAccount, string.Empty, string.Empty);
+		}
 	}
 }

@@ -1,5 +1,7 @@
 // Stand-in for the UC (9game) game SDK's Unity plug-in (UCGameSdk, UCConfig): the members the game calls.
-// Sign-in answers at once with a session id made from the device id; pay always answers unpaid; the rest does nothing.
+// Sign-in answers at once with a session id made from the device id; logging out (the game's call, or the user's in
+// the SDK's own float-button menu, which is not drawn here) answers at once; pay always answers unpaid; the rest does
+// nothing.
 using UnityEngine;
 
 public static class UCConfig
@@ -17,6 +19,7 @@ public static class UCGameSdk
 
 	public static void logout()
 	{
+		UnitySendMessage.Send("UCCallbackMessage", "onLogout", string.Empty);
 	}
 
 	public static void exitSDK()

@@ -92,7 +92,7 @@ public class LoginController : MonoBehaviour, IGUICallback, IAuthStub, IMigratio
 		{
 			mLoginWay = ELoginWay.LoginAuto;
 			mUILoginPopup = null;
-			mStage = InitStage.InitLoginStart;
+			mStage = InitStage.InitConnected;
 		}
 		else if (winName == "EnterByAccount")
 		{

@@ -8,6 +8,13 @@ public class UCCallbackMessage : MonoBehaviour
         NetworkManager.Instance.LoginByUCSDKReq(sid);
     }
 
+    // The UC user logged out (the game's call or the SDK's own menu): back to the login, where the SDK signs in anew.
+    public void onLogout(string msg)
+    {
+        MSceneData.Instance.LogoutAccount();
+        GetComponent<SceneMigrator>().MigrateTo(MGameDefines.MSceneIDs.LoginScene);
+    }
+
     public void onPayResult(string result)
     {
         Debug.Log("UC pay result: " + result);
