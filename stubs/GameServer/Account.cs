@@ -27,6 +27,8 @@ namespace GameServer
 		public DateTime mtHealth = DateTime.UtcNow;
 		public ActionRun mActionRun;
 		public Dictionary<uint, List<uint>> mdActionCollects = new Dictionary<uint, List<uint>>();
+		// The money the account has recharged (its VIP rank follows it); this server never raises it.
+		public uint mnRechargeTotal;
 
 		public uint ASN
 		{
