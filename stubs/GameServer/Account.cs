@@ -26,6 +26,15 @@ namespace GameServer
 		public string msShortResume = string.Empty;
 		public DateTime mtHealth = DateTime.UtcNow;
 
+		// Social module (Server.Social.cs): friends, the requests received, mails, the day's friend fights, the invite
+		// relation (mnInvitedBy: the ASN whose invite code the character was created with) and the invite rewards given.
+		public List<FriendLink> mlFriends = new List<FriendLink>();
+		public List<uint> mlFriendRequests = new List<uint>();
+		public List<Mail> mlMails = new List<Mail>();
+		public DateTime mtFriendFightDay;
+		public uint mnInvitedBy;
+		public uint mnInviteRewardFlags;
+
 		public uint ASN
 		{
 			get { return mInfo.nASN; }

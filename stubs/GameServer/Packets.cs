@@ -41,7 +41,10 @@ namespace GameServer
 		// The modules that keep mails, friends, maps and events fill in their counts here.
 		public AccountBrief Brief(Account account)
 		{
-			return new AccountBrief();
+			AccountBrief brief = new AccountBrief();
+			brief.nNeMailCount = (uint)account.mlMails.FindAll(m => !m.mbRead).Count;
+			brief.nNewFriendCount = (uint)(account.mlFriendRequests.Count + account.mlFriends.FindAll(f => f.mbNew).Count);
+			return brief;
 		}
 
 		// nRank is the place among the characters by honour points, then by age.
@@ -68,6 +71,7 @@ namespace GameServer
 			records.nTotalMatchCnt = account.mnTotalMatchCnt;
 			records.nTotalWinCnt = account.mnTotalWinCnt;
 			records.nTotalLoseCnt = account.mnTotalLoseCnt;
+			records.nCurFriendCnt = (uint)account.mlFriends.Count;
 			records.nCurCardCnt = (uint)account.mlCards.Count;
 			records.sShortResume = account.msShortResume;
 			records.sCharName = account.mInfo.sCharName;

@@ -51,5 +51,100 @@ namespace GameServer
 			ack.EncodeAccountBrief(Brief(account ?? new Account()));
 			session.Send(ack);
 		}
+
+		// The first rank page, with the player's own records.
+		[Req(Protocol_MigrationProxy.Protocol_SocialRankReq)]
+		private void SocialRankReq(Session session, CSInPacket packet)
+		{
+			Account account = session.mAccount;
+			CSOutPacket ack = Ack(Protocol_MigrationStub.Protocol_SocialRankAck,
+				account != null ? ENetAckResult.ENetAck_Successed : ENetAckResult.ENetAck_AccountNotFound);
+			account = account ?? new Account();
+			mRankPages[account.ASN] = 0;
+			ack.EncodeAccountRecords(Records(account));
+			ack.EncodeAccountRecordAckData(account.HasCharacter ? RankPage(0) : new AccountRecordAckData());
+			session.Send(ack);
+		}
+
+		// The friends (fought today, still new) and the friend requests received.
+		[Req(Protocol_MigrationProxy.Protocol_SocialFriendReq)]
+		private void SocialFriendReq(Session session, CSInPacket packet)
+		{
+			Account account = session.mAccount;
+			CSOutPacket ack = Ack(Protocol_MigrationStub.Protocol_SocialFriendAck,
+				account != null ? ENetAckResult.ENetAck_Successed : ENetAckResult.ENetAck_AccountNotFound);
+			account = account ?? new Account();
+			FriendDataPack friends = new FriendDataPack();
+			foreach (FriendLink link in account.mlFriends)
+			{
+				Account friend = FindByASN(link.mnASN);
+				if (friend == null)
+				{
+					continue;
+				}
+				FriendData data = new FriendData();
+				data.nASN = link.mnASN;
+				data.bFighted = (byte)(link.mtFought.Date == DateTime.Now.Date ? 1 : 0);
+				data.bNew = (byte)(link.mbNew ? 1 : 0);
+				data.records = Records(friend);
+				friends.dataList.Add(data);
+			}
+			AccountRecordAckData requests = new AccountRecordAckData();
+			foreach (uint nASN in account.mlFriendRequests)
+			{
+				Account requester = FindByASN(nASN);
+				if (requester != null)
+				{
+					requests.dataList.Add(AccountRecordData(requester));
+				}
+			}
+			ack.EncodeAccountRecords(Records(account));
+			ack.EncodeFriendDataPack(friends);
+			ack.EncodeAccountRecordAckData(requests);
+			session.Send(ack);
+		}
+
+		// The new and the read mails with their attachments; invite rewards due come in as mail first.
+		[Req(Protocol_MigrationProxy.Protocol_SocialMailReq)]
+		private void SocialMailReq(Session session, CSInPacket packet)
+		{
+			Account account = session.mAccount;
+			CSOutPacket ack = Ack(Protocol_MigrationStub.Protocol_SocialMailAck,
+				account != null ? ENetAckResult.ENetAck_Successed : ENetAckResult.ENetAck_AccountNotFound);
+			MailPack pack = new MailPack();
+			if (account != null)
+			{
+				CheckInviteRewards(account);
+				foreach (Mail mail in account.mlMails)
+				{
+					(mail.mbRead ? pack.lReadMailData : pack.lNewMailData).Add(mail.mData);
+					pack.CardList.AddRange(mail.mlCards);
+					pack.ItemList.AddRange(mail.mlItems);
+				}
+			}
+			ack.EncodeMailPack(pack);
+			session.Send(ack);
+		}
+
+		// The friend-point shop's list (Server.Social.cs).
+		[Req(Protocol_MigrationProxy.Protocol_FriendShopReq)]
+		private void FriendShopReq(Session session, CSInPacket packet)
+		{
+			Account account = session.mAccount;
+			CSOutPacket ack = Ack(Protocol_MigrationStub.Protocol_FriendShopAck,
+				account != null ? ENetAckResult.ENetAck_Successed : ENetAckResult.ENetAck_AccountNotFound);
+			FriendPtItemList list = new FriendPtItemList();
+			for (int i = 0; i < msFriendShop.GetLength(0); i++)
+			{
+				FriendPtItem item = new FriendPtItem();
+				item.ItemData = new ItemBase();
+				item.ItemData.nItemID = msFriendShop[i, 0];
+				item.ItemData.nItemCount = msFriendShop[i, 1];
+				item.nFriendPoint = msFriendShop[i, 2];
+				list.Item.Add(item);
+			}
+			ack.EncodeFriendPtItemList(list);
+			session.Send(ack);
+		}
 	}
 }

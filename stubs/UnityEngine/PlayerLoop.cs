@@ -60,7 +60,6 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			GUI.Reset();
-			Resources.ClearCache();
 			PlayerPrefs.Reload();
 		}
 
@@ -257,7 +256,7 @@ namespace UnityEngine
 			}
 			obj.mbDestroyed = true;
 			MonoBehaviour mb = obj as MonoBehaviour;
-			if (mb != null)
+			if (!ReferenceEquals(mb, null))
 			{
 				Invoke(mb, "OnDestroy");
 			}
