@@ -256,7 +256,7 @@ namespace UnityEngine
 			}
 			obj.mbDestroyed = true;
 			MonoBehaviour mb = obj as MonoBehaviour;
-			if (mb != null)
+			if (!ReferenceEquals(mb, null))
 			{
 				Invoke(mb, "OnDestroy");
 			}
