@@ -27,6 +27,7 @@ namespace GameServer
 		public DateTime mtHealth = DateTime.UtcNow;
 		public ActionRun mActionRun;
 		public Dictionary<uint, List<uint>> mdActionCollects = new Dictionary<uint, List<uint>>();
+		public BattleArrayState mBattleArray;
 
 		public uint ASN
 		{
