@@ -39,6 +39,9 @@ namespace GameServer
 		public uint mnInvitedBy;
 		public uint mnInviteRewardFlags;
 
+		// Battle array (Server.BattleArray.cs).
+		public BattleArrayState mBattleArray;
+
 		public uint ASN
 		{
 			get { return mInfo.nASN; }

@@ -163,11 +163,15 @@ namespace UnityEngine
 			GUIPass(EventType.Repaint, step);
 			GUI.EndFrame();
 
-			foreach (Object obj in sToDestroy.ToArray())
+			while (sToDestroy.Count > 0)
 			{
-				DestroyNow(obj);
+				Object[] batch = sToDestroy.ToArray();
+				sToDestroy.Clear();
+				foreach (Object obj in batch)
+				{
+					DestroyNow(obj);
+				}
 			}
-			sToDestroy.Clear();
 		}
 
 		private static void GUIPass(EventType type, InputStep step)
