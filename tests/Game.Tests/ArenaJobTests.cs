@@ -248,7 +248,7 @@ namespace Game.Tests
 			}
 		}
 
-		// Without a shield item the game asks for the cash shop (the cash shop's own module answers it); nothing is given.
+		// Without a shield item the game opens the cash shop; nothing is given.
 		[Fact]
 		public void ShieldWithoutAnItemGoesToTheCashShop()
 		{
@@ -257,7 +257,7 @@ namespace Game.Tests
 				Account account = run.Server.FindByDevice("ba-noshield");
 				run.Tap("ba_base_1");
 				run.Tap("Shield");
-				run.WaitFor(() => run.Shows("Recharge") || run.Shows("wait_icon"), "the cash shop or the wait for it");
+				run.WaitForText("Recharge");
 				Assert.False(run.Shows("Protects a base from attacks for 8 hours."));
 				Assert.Equal(0u, Server.ShieldTimeLeft(State(run, account).mlBases[0], DateTime.UtcNow));
 				Assert.Equal(0, account.mInfo.nCash);
