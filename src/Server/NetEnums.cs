@@ -29,6 +29,11 @@ public enum ENetAckResult
 	ENetAck_AccountNotFound = 1002,
 	ENetAck_WrongPassword = 1003,
 	ENetAck_NoCharacter = 1004,
+	ENetAck_CharNameUsed = 1005,
+	ENetAck_InvalidCharName = 1006,
+	ENetAck_InvalidInviteCode = 1007,
+	ENetAck_CharacterExists = 1008,
+	ENetAck_InvalidTutorialNode = 1009,
 }
 
 public enum ENetTutorialStep

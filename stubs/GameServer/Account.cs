@@ -25,6 +25,9 @@ namespace GameServer
 		public uint mnTotalLoseCnt;
 		public string msShortResume = string.Empty;
 		public DateTime mtHealth = DateTime.UtcNow;
+		// Tutorial: who invited this character (0: nobody), and the invite rewards this account has had (RewardFlag bits).
+		public uint mnInviterASN;
+		public uint mnInviteRewardFlags;
 
 		public uint ASN
 		{

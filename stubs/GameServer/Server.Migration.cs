@@ -42,6 +42,17 @@ namespace GameServer
 			session.Send(ack);
 		}
 
+		[Req(Protocol_MigrationProxy.Protocol_UsermapDataReq)]
+		private void UsermapDataReq(Session session, CSInPacket packet)
+		{
+			Account account = session.mAccount;
+			bool bOk = account != null && account.HasCharacter;
+			CSOutPacket ack = Ack(Protocol_MigrationStub.Protocol_UsermapDataAck,
+				bOk ? ENetAckResult.ENetAck_Successed : ENetAckResult.ENetAck_AccountNotFound);
+			ack.EncodeUserMapInfo(bOk ? UserMap(account) : new UserMapInfo());
+			session.Send(ack);
+		}
+
 		[Req(Protocol_MigrationProxy.Protocol_BackMainReq)]
 		private void BackMainReq(Session session, CSInPacket packet)
 		{

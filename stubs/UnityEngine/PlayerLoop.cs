@@ -40,6 +40,7 @@ namespace UnityEngine
 		private static readonly List<AsyncOperation> sPendingOps = new List<AsyncOperation>();
 		private static int mnPendingScene = -1;
 		private static AsyncOperation mPendingSceneOp;
+		private static bool mbQuitRequested;
 
 		public static IList<GameObject> Objects { get { return sObjects; } }
 		public static bool HasPendingInput { get { return sInput.Count > 0; } }
@@ -55,6 +56,7 @@ namespace UnityEngine
 			mnPendingScene = -1;
 			mPendingSceneOp = null;
 			LoadedScene = -1;
+			mbQuitRequested = false;
 			IsQuit = false;
 			FrameCount = 0;
 			Time.Reset();
@@ -169,6 +171,14 @@ namespace UnityEngine
 				DestroyNow(obj);
 			}
 			sToDestroy.Clear();
+			if (mbQuitRequested)
+			{
+				foreach (MonoBehaviour mb in LiveBehaviours())
+				{
+					Invoke(mb, "OnApplicationQuit");
+				}
+				IsQuit = true;
+			}
 		}
 
 		private static void GUIPass(EventType type, InputStep step)
@@ -263,13 +273,10 @@ namespace UnityEngine
 			}
 		}
 
+		// As in Unity, the player quits once the frame is over: OnApplicationQuit goes out after the frame's last call.
 		internal static void Quit()
 		{
-			foreach (MonoBehaviour mb in LiveBehaviours())
-			{
-				Invoke(mb, "OnApplicationQuit");
-			}
-			IsQuit = true;
+			mbQuitRequested = true;
 		}
 
 		internal static AsyncOperation RequestScene(int index)

@@ -176,6 +176,7 @@ namespace UnityPlayer
 				return string.Join("\n", Screen().Select(i => i.ToString())) + "\n";
 			case "quit":
 				Application.Quit();
+				Frames(1);
 				break;
 			default:
 				return "unknown command: " + a[0] + " (tap X Y, drag X1 Y1 X2 Y2, type TEXT, key escape, wait N, screen, quit)\n";

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityPlayer;
 using Xunit;
@@ -33,7 +34,18 @@ namespace Game.Tests
 				DataPath = Path.Combine(Path.GetTempPath(), "GameRun-" + Guid.NewGuid().ToString("N")),
 			};
 			PlayerLoop.LogWriter = TextWriter.Null;
+			NewProcess();
 			Player.Start(Settings);
+		}
+
+		// Each run is a new start of the app: the game's singletons begin empty, as in a new process (the engine's
+		// resource cache is new too, so textures loaded by an earlier run would not match).
+		public static void NewProcess()
+		{
+			foreach (Type type in new[] { typeof(MLDB), typeof(MGUIManager), typeof(MSceneData), typeof(NetworkManager) })
+			{
+				type.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Activator.CreateInstance(type, true));
+			}
 		}
 
 		public List<ScreenItem> Screen

@@ -58,6 +58,7 @@ namespace Game.Tests
 			PlayerLoop.Scenes = UnityPlayer.Player.SceneTable;
 			MSceneData.Instance.mIP = "127.0.0.1";
 			MSceneData.Instance.mPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+			MLDB.Instance.mPlatform = MLDB.EPlatformAPI.EPlatformAPI_None;
 			PlayerLoop.LoadScene(0);
 			Stopwatch clock = Stopwatch.StartNew();
 			while (!(MGUIManager.Instance.IsLoaded && MLDB.Instance.IsLoaded) && clock.Elapsed.TotalSeconds < 30)

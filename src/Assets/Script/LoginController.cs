@@ -503,7 +503,7 @@ public class LoginController : MonoBehaviour, IGUICallback, IAuthStub, IMigratio
 						mUILoginPopup = null;
 					}
 				}
-				else
+				else if (mLoginWay == ELoginWay.LoginNone)
 				{
 					mStage = InitStage.InitResLoading;
 				}
