@@ -25,6 +25,9 @@ namespace GameServer
 		public uint mnTotalLoseCnt;
 		public string msShortResume = string.Empty;
 		public DateTime mtHealth = DateTime.UtcNow;
+		public QuestState mQuest = new QuestState();
+		public List<uint> mlFriends = new List<uint>();
+		public List<uint> mlFriendRequests = new List<uint>();
 
 		public uint ASN
 		{

@@ -51,5 +51,111 @@ namespace GameServer
 			ack.EncodeAccountBrief(Brief(account ?? new Account()));
 			session.Send(ack);
 		}
+
+		[Req(Protocol_MigrationProxy.Protocol_UsermapDataReq)]
+		private void UsermapDataReq(Session session, CSInPacket packet)
+		{
+			Account account = session.mAccount;
+			CSOutPacket ack = Ack(Protocol_MigrationStub.Protocol_UsermapDataAck,
+				account != null ? ENetAckResult.ENetAck_Successed : ENetAckResult.ENetAck_AccountNotFound);
+			ack.EncodeUserMapInfo(account != null ? UserMap(account) : new UserMapInfo());
+			session.Send(ack);
+		}
+
+		// No ack: the step is kept in the account's tutorial state.
+		[Req(Protocol_MigrationProxy.Protocol_CheckTutorial)]
+		private void CheckTutorial(Session session, CSInPacket packet)
+		{
+			uint nFlag = packet.DecodeULONG();
+			if (session.mAccount != null)
+			{
+				session.mAccount.mInfo.nTutorialState |= nFlag;
+			}
+		}
+
+		// No ack: the whole option word is kept.
+		[Req(Protocol_MigrationProxy.Protocol_CheckAutoOption)]
+		private void CheckAutoOption(Session session, CSInPacket packet)
+		{
+			uint nOption = packet.DecodeULONG();
+			if (session.mAccount != null)
+			{
+				session.mAccount.mInfo.nAutoOption = nOption;
+			}
+		}
+
+		// A live random boss the account owns or was called to, with the chapter it was met in.
+		[Req(Protocol_MigrationProxy.Protocol_TakeRandomBossNodeReq)]
+		private void TakeRandomBossNodeReq(Session session, CSInPacket packet)
+		{
+			RandomBoss boss = FindBoss(packet.DecodeINT64());
+			Account account = session.mAccount;
+			DateTime tNow = DateTime.UtcNow;
+			ENetAckResult eResult = ENetAckResult.ENetAckOk;
+			if (account == null || boss == null || (boss.mnOwnerASN != account.ASN && !boss.mlInvited.Contains(account.ASN)))
+			{
+				eResult = QuestRefused;
+			}
+			else if (boss.mbBeaten)
+			{
+				eResult = ENetAckResult.ENetAckRandomBossWin;
+			}
+			else if (!boss.IsAlive(tNow))
+			{
+				eResult = QuestRefused;
+			}
+			CSOutPacket ack = Ack(Protocol_MigrationStub.Protocol_TakeRandomBossNodeAck, eResult);
+			GameNodeInfo node = new GameNodeInfo();
+			if (eResult == ENetAckResult.ENetAckOk)
+			{
+				node.nNodeType = (uint)ENetGameNodeType.ENetGameNode_RndBoss;
+				node.lBattleData.Add(BossNodeInfo(boss, tNow));
+				node.lBattleData[0].bInvite = 0;
+			}
+			CardChapterInfo chapter = new CardChapterInfo();
+			chapter.reward = new GameNodeReward();
+			ack.EncodeCardChapterInfo(eResult == ENetAckResult.ENetAckOk ? ChapterInfo(account, boss.mChapter) : chapter);
+			ack.EncodeGameNodeInfo(node);
+			session.Send(ack);
+		}
+
+		// A fight against a random boss from the main scene; after a lost one the next costs the revive gold.
+		[Req(Protocol_MigrationProxy.Protocol_TakeRandomBossBattleReq)]
+		private void TakeRandomBossBattleReq(Session session, CSInPacket packet)
+		{
+			RandomBoss boss = FindBoss(packet.DecodeINT64());
+			Account account = session.mAccount;
+			GameNodeDetail detail = new GameNodeDetail();
+			ENetAckResult eResult = ENetAckResult.ENetAckOk;
+			if (account == null || boss == null || (boss.mnOwnerASN != account.ASN && !boss.mlInvited.Contains(account.ASN)) ||
+				!boss.IsAlive(DateTime.UtcNow))
+			{
+				eResult = boss != null && boss.mbBeaten ? ENetAckResult.ENetAckRandomBossWin : QuestRefused;
+			}
+			else
+			{
+				eResult = PayFight(session, account, RandomBossEnergy, ref account.mQuest.mnBossReviveMoney);
+			}
+			if (eResult == ENetAckResult.ENetAckOk)
+			{
+				detail.nChapterId = boss.mChapter.mnId;
+				detail.nRandomBossNodeSrl = boss.mnSrl;
+				detail.BattleLog = BossFight(session, account, boss);
+				detail.nodeReward = BossReward(boss);
+				if (detail.BattleLog.bWon > 0)
+				{
+					GrantReward(session, account, detail.nodeReward);
+				}
+				else
+				{
+					account.mQuest.mnBossReviveMoney = 50 * boss.mNode.mnEnemyLv;
+					detail.BattleLog.ReviveMoney = account.mQuest.mnBossReviveMoney;
+					detail.BattleLog.UseEnergy = RandomBossEnergy;
+				}
+			}
+			CSOutPacket ack = Ack(Protocol_MigrationStub.Protocol_TakeRandomBossBattleAck, eResult);
+			ack.EncodeGameNodeDetail(detail);
+			session.Send(ack);
+		}
 	}
 }
