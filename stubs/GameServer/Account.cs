@@ -42,6 +42,9 @@ namespace GameServer
 		// Battle array (Server.BattleArray.cs).
 		public BattleArrayState mBattleArray;
 
+		// Quest map and random bosses (Server.QuestMap.cs).
+		public QuestState mQuest = new QuestState();
+
 		public uint ASN
 		{
 			get { return mInfo.nASN; }

@@ -44,6 +44,7 @@ namespace GameServer
 			AccountBrief brief = new AccountBrief();
 			brief.nNeMailCount = (uint)account.mlMails.FindAll(m => !m.mbRead).Count;
 			brief.nNewFriendCount = (uint)(account.mlFriendRequests.Count + account.mlFriends.FindAll(f => f.mbNew).Count);
+			QuestBrief(account, brief);
 			return brief;
 		}
 
