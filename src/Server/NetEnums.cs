@@ -25,6 +25,7 @@ public enum ENetAckResult
 	ENetAck_SeasonNoEnterItem = 16,
 	ENetAck_BattleArray_NoMoneyFind = 17,
 	ENetAck_BattleArray_OnShield = 18,
+	ENetAck_SeasonCantEnterGroup = 8001,
 	ENetAck_DuplicatedLogin = 1001,
 	ENetAck_AccountNotFound = 1002,
 	ENetAck_WrongPassword = 1003,

@@ -44,7 +44,7 @@ namespace UnityEngine
 		public static IList<GameObject> Objects { get { return sObjects; } }
 		public static bool HasPendingInput { get { return sInput.Count > 0; } }
 
-		// Clears every scene object, the input and the time, so that a new run starts from nothing.
+		// Clears every scene object, the input and the time, so that a new run starts from nothing (loaded assets stay).
 		public static void Reset()
 		{
 			sObjects.Clear();
@@ -60,7 +60,6 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			GUI.Reset();
-			Resources.ClearCache();
 			PlayerPrefs.Reload();
 		}
 
@@ -164,11 +163,15 @@ namespace UnityEngine
 			GUIPass(EventType.Repaint, step);
 			GUI.EndFrame();
 
-			foreach (Object obj in sToDestroy.ToArray())
+			while (sToDestroy.Count > 0)
 			{
-				DestroyNow(obj);
+				Object[] objs = sToDestroy.ToArray();
+				sToDestroy.Clear();
+				foreach (Object obj in objs)
+				{
+					DestroyNow(obj);
+				}
 			}
-			sToDestroy.Clear();
 		}
 
 		private static void GUIPass(EventType type, InputStep step)
@@ -257,7 +260,7 @@ namespace UnityEngine
 			}
 			obj.mbDestroyed = true;
 			MonoBehaviour mb = obj as MonoBehaviour;
-			if (mb != null)
+			if (!ReferenceEquals(mb, null))
 			{
 				Invoke(mb, "OnDestroy");
 			}

@@ -286,11 +286,6 @@ namespace UnityEngine
 		{
 			return PlayerLoop.NextFrameOperation();
 		}
-
-		internal static void ClearCache()
-		{
-			sCache.Clear();
-		}
 	}
 
 	// Kept in <persistent data path>/PlayerPrefs.txt, one "key<TAB>value" a line.

@@ -1,13 +1,5 @@
 // Scene 0 through the engine stand-in until every GUI resource and data table is loaded, then each atlas element that
-// the code names literally (written before the test project existed; not run yet).
-using System;
-using System.Diagnostics;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
-using System.Threading.Tasks;
-using UnityEngine;
+// the code names literally.
 using Xunit;
 
 namespace Game.Tests
@@ -37,56 +29,22 @@ namespace Game.Tests
 		[Fact]
 		public void LoginSceneLoadsEveryGuiResource()
 		{
-			// The login scene loads its resources once the socket is verified: a loopback listener sends the
-			// 18-byte verify packet that CSClientSocket.OnVerify reads (length 14, three sequence numbers, version).
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			Task<Socket> accept = listener.AcceptSocketAsync();
-			byte[] verify = new byte[18];
-			BitConverter.GetBytes(14).CopyTo(verify, 0);
-			BitConverter.GetBytes(CSNetBase.CSClientSocket.m_nVer).CopyTo(verify, 16);
-			bool bSent = false;
-
-			PlayerLoop.Reset();
-			PlayerLoop.DataPath = Path.Combine(Path.GetTempPath(), "ResourceTests" + Guid.NewGuid().ToString("N"));
-			string dir = AppContext.BaseDirectory;
-			while (!Directory.Exists(PlayerLoop.ResourcesPath) && dir != null)
+			using (GameRun run = new GameRun())
 			{
-				PlayerLoop.ResourcesPath = Path.Combine(dir, "src", "Assets", "Resources");
-				dir = Path.GetDirectoryName(dir);
-			}
-			PlayerLoop.Scenes = UnityPlayer.Player.SceneTable;
-			MSceneData.Instance.mIP = "127.0.0.1";
-			MSceneData.Instance.mPort = ((IPEndPoint)listener.LocalEndpoint).Port;
-			PlayerLoop.LoadScene(0);
-			Stopwatch clock = Stopwatch.StartNew();
-			while (!(MGUIManager.Instance.IsLoaded && MLDB.Instance.IsLoaded) && clock.Elapsed.TotalSeconds < 30)
-			{
-				if (!bSent && accept.IsCompletedSuccessfully)
+				run.WaitForText("Start");
+				Assert.True(MGUIManager.Instance.IsLoaded);
+				Assert.True(MLDB.Instance.IsLoaded);
+				Assert.NotNull(MGUIManager.Instance.GetSkin("MyGUISkin"));
+				Assert.True(MGUIManager.Instance.HasFont("Login 0123456789 !?"));
+				foreach (string line in Literals)
 				{
-					accept.Result.Send(verify);
-					bSent = true;
+					string[] names = line.Split(' ');
+					for (int i = 1; i < names.Length; i++)
+					{
+						Assert.True(MGUIManager.Instance.GetWindowRes(names[0], names[i]) != null, names[0] + "/" + names[i]);
+					}
 				}
-				PlayerLoop.RunFrame();
-				Thread.Sleep(1);
-			}
-			if (bSent)
-			{
-				accept.Result.Close();
-			}
-			listener.Stop();
-
-			Assert.True(MGUIManager.Instance.IsLoaded);
-			Assert.True(MLDB.Instance.IsLoaded);
-			Assert.NotNull(MGUIManager.Instance.GetSkin("MyGUISkin"));
-			Assert.True(MGUIManager.Instance.HasFont("Login 0123456789 !?"));
-			foreach (string line in Literals)
-			{
-				string[] names = line.Split(' ');
-				for (int i = 1; i < names.Length; i++)
-				{
-					Assert.True(MGUIManager.Instance.GetWindowRes(names[0], names[i]) != null, names[0] + "/" + names[i]);
-				}
+				run.NoErrors();
 			}
 		}
 	}

@@ -302,7 +302,7 @@ public class SeasonBattleSeason : BaseSceneComponent
 			InitDefaultGUI();
 			
 			// 刷新界面信息
-			if ( mSeasonBattleFight.mResultType == SeasonBattleResultType.SeasonBattleResult_EnterSeasonGroup)
+			if ( mSeasonBattleFight.mResultType == SeasonBattleResultType.SeasonBattleResult_InProcess)
 				OnEnterSeasonGroup(false);
 			else
 				mSoundMgr.ResumeMainTrack();

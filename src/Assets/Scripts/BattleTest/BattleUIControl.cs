@@ -783,7 +783,7 @@ public class SeasonBattleFight : BaseSceneComponent, MGUIWindows.IProcessBtnPres
             }
             if (mUISeasonFightResult1 != null && !mUISeasonFightResult1.IsMoving())
             {
-                if (mResultType == SeasonBattleResultType.SeasonBattleResult_None)
+                if (mResultType == SeasonBattleResultType.SeasonBattleResult_InProcess)
                 {
                     mbCompleted = true;
                 }
