@@ -29,6 +29,12 @@ public enum ENetAckResult
 	ENetAck_AccountNotFound = 1002,
 	ENetAck_WrongPassword = 1003,
 	ENetAck_NoCharacter = 1004,
+	ENetAck_CardOp_InvalidCard = 5001,
+	ENetAck_CardOp_EmptyFormation = 5002,
+	ENetAck_CardOp_NoEnoughLeadership = 5003,
+	ENetAck_CardOp_LvFull = 5004,
+	ENetAck_CardOp_CannotUpgrade = 5005,
+	ENetAck_CardOp_NoItem = 5006,
 }
 
 public enum ENetTutorialStep

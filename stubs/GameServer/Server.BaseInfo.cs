@@ -25,5 +25,34 @@ namespace GameServer
 			ack.EncodeFLOAT(account.mInfo.fNextUpdate);
 			session.Send(ack);
 		}
+
+		// Cards outside the teams go for their price (CardTable.SellPrice); the ack carries the new gold.
+		[Req(Protocol_BaseInfoProxy.Protocol_SellCardReq)]
+		private void SellCardReq(Session session, CSInPacket packet)
+		{
+			SRLList cards = packet.DecodeSRLList();
+			Account account = session.mAccount;
+			ENetAckResult eResult = account == null || cards.Srl.Count == 0 ? ENetAckResult.ENetAck_CardOp_InvalidCard : ENetAckResult.ENetAck_Successed;
+			for (int i = 0; i < cards.Srl.Count && eResult == ENetAckResult.ENetAck_Successed; i++)
+			{
+				if (account.GetCard(cards.Srl[i]) == null || IsInFormation(account, cards.Srl[i]) || cards.Srl.IndexOf(cards.Srl[i]) != i)
+				{
+					eResult = ENetAckResult.ENetAck_CardOp_InvalidCard;
+				}
+			}
+			if (eResult == ENetAckResult.ENetAck_Successed)
+			{
+				foreach (long nSrl in cards.Srl)
+				{
+					CardInfo card = account.GetCard(nSrl);
+					account.mInfo.nGMoney += CardTable.SellPrice(card);
+					account.mlCards.Remove(card);
+				}
+			}
+			CSOutPacket ack = Ack(Protocol_BaseInfoStub.Protocol_SellCardAck, eResult);
+			ack.EncodeINT64(account != null ? account.mInfo.nGMoney : 0);
+			ack.EncodeSRLList(cards);
+			session.Send(ack);
+		}
 	}
 }

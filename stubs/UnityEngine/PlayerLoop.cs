@@ -164,11 +164,15 @@ namespace UnityEngine
 			GUIPass(EventType.Repaint, step);
 			GUI.EndFrame();
 
-			foreach (Object obj in sToDestroy.ToArray())
+			while (sToDestroy.Count > 0)
 			{
-				DestroyNow(obj);
+				Object[] batch = sToDestroy.ToArray();
+				sToDestroy.Clear();
+				foreach (Object obj in batch)
+				{
+					DestroyNow(obj);
+				}
 			}
-			sToDestroy.Clear();
 		}
 
 		private static void GUIPass(EventType type, InputStep step)
@@ -257,7 +261,7 @@ namespace UnityEngine
 			}
 			obj.mbDestroyed = true;
 			MonoBehaviour mb = obj as MonoBehaviour;
-			if (mb != null)
+			if (!ReferenceEquals(mb, null))
 			{
 				Invoke(mb, "OnDestroy");
 			}

@@ -191,7 +191,7 @@ namespace UnityPlayer
 		// What the last frame showed, back to front: sprites of the scene first, then the GUI (texts merged from their glyphs).
 		public static List<ScreenItem> Screen()
 		{
-			Dictionary<Texture, List<KeyValuePair<Rect, string>>> names = GuiNames();
+			Dictionary<string, List<KeyValuePair<Rect, string>>> names = GuiNames();
 			List<ScreenItem> items = new List<ScreenItem>();
 			foreach (KeyValuePair<Material, Rect[]> sprite in PlayerLoop.VisibleSprites())
 			{
@@ -243,10 +243,10 @@ namespace UnityPlayer
 			return items;
 		}
 
-		private static string Lookup(Dictionary<Texture, List<KeyValuePair<Rect, string>>> names, Texture tex, Rect uv)
+		private static string Lookup(Dictionary<string, List<KeyValuePair<Rect, string>>> names, Texture tex, Rect uv)
 		{
 			List<KeyValuePair<Rect, string>> list;
-			if (tex == null || !names.TryGetValue(tex, out list))
+			if (tex == null || !names.TryGetValue(tex.name, out list))
 			{
 				return null;
 			}
@@ -262,9 +262,9 @@ namespace UnityPlayer
 		}
 
 		// The texture coordinates of every atlas element and font glyph, as MGUIManager parsed them from the resources.
-		private static Dictionary<Texture, List<KeyValuePair<Rect, string>>> GuiNames()
+		private static Dictionary<string, List<KeyValuePair<Rect, string>>> GuiNames()
 		{
-			Dictionary<Texture, List<KeyValuePair<Rect, string>>> names = new Dictionary<Texture, List<KeyValuePair<Rect, string>>>();
+			Dictionary<string, List<KeyValuePair<Rect, string>>> names = new Dictionary<string, List<KeyValuePair<Rect, string>>>();
 			MGUIManager gui = MGUIManager.Instance;
 			foreach (DictionaryEntry group in Field<IDictionary>(gui, "mDictWindowRes"))
 			{
@@ -297,7 +297,7 @@ namespace UnityPlayer
 			return names;
 		}
 
-		private static void Add(Dictionary<Texture, List<KeyValuePair<Rect, string>>> names, string texPath, Rect uv, string name)
+		private static void Add(Dictionary<string, List<KeyValuePair<Rect, string>>> names, string texPath, Rect uv, string name)
 		{
 			Texture tex = Resources.Load(texPath) as Texture;
 			if (tex == null)
@@ -305,9 +305,9 @@ namespace UnityPlayer
 				return;
 			}
 			List<KeyValuePair<Rect, string>> list;
-			if (!names.TryGetValue(tex, out list))
+			if (!names.TryGetValue(tex.name, out list))
 			{
-				names[tex] = list = new List<KeyValuePair<Rect, string>>();
+				names[tex.name] = list = new List<KeyValuePair<Rect, string>>();
 			}
 			list.Add(new KeyValuePair<Rect, string>(uv, name));
 		}

@@ -57,6 +57,7 @@ namespace Game.Tests
 			}
 			PlayerLoop.Scenes = UnityPlayer.Player.SceneTable;
 			MSceneData.Instance.mIP = "127.0.0.1";
+			MLDB.Instance.mPlatform = MLDB.EPlatformAPI.EPlatformAPI_None;
 			MSceneData.Instance.mPort = ((IPEndPoint)listener.LocalEndpoint).Port;
 			PlayerLoop.LoadScene(0);
 			Stopwatch clock = Stopwatch.StartNew();

@@ -1,0 +1,367 @@
+extern alias server;
+using System.Linq;
+using UnityEngine;
+using UnityPlayer;
+using Xunit;
+using Account = server::GameServer.Account;
+using CardTable = server::GameServer.CardTable;
+
+namespace Game.Tests
+{
+	// The card operation scene's jobs (team, enhance, upgrade, strengthen, skill update, sell) from the main menu's
+	// team button, against the server stand-in's account.
+	public class CardOpJobTests
+	{
+		// A character past every tutorial step, with the given cards besides the initial two (10001, 10002 in the team).
+		static Account Seed(GameRun run, params uint[] cardIds)
+		{
+			Account account = run.Server.AddAccount(run.Settings.DeviceId, "", "", "Hero");
+			account.mInfo.nTutorialState = 0xFFFFFFFF;
+			account.mInfo.nGMoney = 5000;
+			foreach (uint id in cardIds)
+			{
+				account.mlCards.Add(run.Server.NewCard(id));
+			}
+			return account;
+		}
+
+		static void EnterCardOp(GameRun run)
+		{
+			run.Tap("Start");
+			run.WaitForScene((int)MGameDefines.MSceneIDs.CardMainScene);
+			run.Tap("btn_formation");
+			run.WaitForScene((int)MGameDefines.MSceneIDs.CardOperation);
+		}
+
+		static ScreenItem OnScreen(GameRun run, string sKind, string sPart)
+		{
+			return run.Screen.FirstOrDefault(i => i.Kind == sKind && i.Name.Contains(sPart) && i.CenterX > 0 && i.CenterX < 960);
+		}
+
+		// Taps a card sprite of the scene by its image name: in a card list, a small one rather than the focused one.
+		static void TapSprite(GameRun run, string sPart)
+		{
+			run.WaitFor(() => OnScreen(run, "sprite", sPart) != null, "sprite " + sPart);
+			run.Frames(30);
+			ScreenItem item = run.Screen.Where(i => i.Kind == "sprite" && i.Name.Contains(sPart) && i.CenterX > 0 && i.CenterX < 960)
+				.OrderBy(i => i.Rect.width).First();
+			run.Tap(item.CenterX, item.CenterY);
+			run.Frames(5);
+		}
+
+		static void TapText(GameRun run, string sText)
+		{
+			run.WaitFor(() => run.Screen.Any(i => i.Kind == "text" && i.Name == sText && i.CenterX > 0 && i.CenterX < 960), "text " + sText);
+			run.Frames(5);
+			ScreenItem item = run.Screen.Last(i => i.Kind == "text" && i.Name == sText && i.CenterX > 0 && i.CenterX < 960);
+			run.Tap(item.CenterX, item.CenterY);
+			run.Frames(5);
+		}
+
+		// An effect ends on a tap once it has played.
+		static bool TapUntil(GameRun run, System.Func<bool> done)
+		{
+			if (done())
+			{
+				return true;
+			}
+			run.Tap(480, 300);
+			return false;
+		}
+
+		static bool ShowsText(GameRun run, string sText)
+		{
+			return run.Screen.Any(i => i.Kind == "text" && i.Name == sText && i.CenterX > 0 && i.CenterX < 960);
+		}
+
+		// Opens the edit buttons of the team's nth place, once the team screen has settled.
+		static void TapEdit(GameRun run, int nPlace)
+		{
+			run.WaitForText("Edit");
+			run.Frames(30);
+			ScreenItem edit = run.Screen.Where(i => i.Name == "Edit").OrderBy(i => i.Rect.x).ElementAt(nPlace);
+			run.Tap(edit.CenterX, edit.CenterY);
+		}
+
+		static long Srl(Account account, uint nCardId)
+		{
+			return account.mlCards.First(c => c.nCardID == nCardId).nCardSrl;
+		}
+
+		[Fact]
+		public void EditTeamAddsACardThenTheArenaTeamIsMadeAutomaticallyAndLeavingSavesBoth()
+		{
+			using (GameRun run = new GameRun("cardop-team"))
+			{
+				Account account = Seed(run, 10005, 10006, 10007);
+				EnterCardOp(run);
+				run.Tap("card_op_team");
+				TapEdit(run, 2);
+				TapText(run, "Add");
+				run.WaitForText("Leadership");
+				TapText(run, "All stars");
+				TapText(run, "1-2 stars");
+				run.WaitForText("1-2 stars");
+				Assert.Null(OnScreen(run, "sprite", "h10007"));
+				TapText(run, "Level");
+				TapText(run, "Leadership");
+				run.WaitFor(() => !ShowsText(run, "Level"), "the list by leadership");
+				TapSprite(run, "h10005");
+				run.WaitFor(() => OnScreen(run, "image", "h10005") != null, "the new card in the team");
+				Assert.Null(OnScreen(run, "sprite", "h10005"));
+
+				TapText(run, "Arena");
+				run.WaitFor(() => account.mInfo.FormationCardSrls.Contains(Srl(account, 10005)), "the quest team saved");
+				TapText(run, "Auto");
+				run.WaitFor(() => OnScreen(run, "image", "h10007") != null, "the automatic arena team");
+				TapText(run, "Quest");
+				run.WaitFor(() => account.mInfo.PKFormationCardSrls.Contains(Srl(account, 10007)), "the arena team saved");
+				run.WaitFor(() => OnScreen(run, "image", "h10002") != null, "the quest team");
+				TapEdit(run, 1);
+				TapText(run, "Remove");
+				run.WaitFor(() => OnScreen(run, "image", "h10002") == null, "the card out of the team");
+				ScreenItem leader = OnScreen(run, "image", "h10001");
+				run.Tap(leader.CenterX, leader.CenterY);
+				run.WaitForText("A young swordsman");
+				run.Tap(480, 600);
+				run.WaitFor(() => !run.Shows("A young swordsman"), "the card detail closed");
+				TapText(run, "Back");
+				run.WaitForText("card_op_composite");
+
+				Assert.Equal(new[] { Srl(account, 10001), 0L, Srl(account, 10005), 0L, 0L }, account.mInfo.FormationCardSrls);
+				Assert.Equal(new[] { Srl(account, 10007), Srl(account, 10006), Srl(account, 10001), 0L, 0L }, account.mInfo.PKFormationCardSrls);
+				run.NoErrors();
+			}
+		}
+
+		// Picks the base card in the composite screen and opens one of its sub-operations.
+		static void PickBase(GameRun run, string sCard, string sOperation)
+		{
+			run.Tap("card_op_composite");
+			TapSprite(run, "lcard_br_black");
+			TapSprite(run, sCard);
+			run.WaitForText("Tap to change");
+			TapText(run, sOperation);
+		}
+
+		[Fact]
+		public void EnhanceFeedsTwoMaterialCardsToTheBaseForGold()
+		{
+			using (GameRun run = new GameRun("cardop-enhance"))
+			{
+				Account account = Seed(run, 10003, 10003, 10006);
+				var baseCard = account.mlCards.Last();
+				EnterCardOp(run);
+				PickBase(run, "h10006", "Level up");
+				TapSprite(run, "h10003");
+				run.Frames(10);
+				run.WaitFor(() => run.Screen.Count(i => i.Kind == "sprite" && i.Name.Contains("h10003")) == 2, "both material cards");
+				ScreenItem second = run.Screen.Where(i => i.Kind == "sprite" && i.Name.Contains("h10003")).OrderBy(i => i.Rect.x).Last();
+				run.Tap(second.CenterX, second.CenterY);
+				run.Frames(10);
+				TapText(run, "Done");
+				run.WaitForText("card_enhance_txt");
+				Assert.True(ShowsText(run, "40"));
+				TapText(run, "OK");
+				run.WaitForText("enhance_result_bg");
+
+				MGameDefines.CardPersonality personality = new MGameDefines.CardPersonality();
+				Assert.True(MLDB.Instance.GetCardPersonality(baseCard.nPersonality, ref personality));
+				Assert.Equal(40u, baseCard.nExpAll);
+				Assert.Equal(3u, MLDB.Instance.GetCardLv(1, baseCard.nExpAll));
+				Assert.Equal((uint)System.Math.Round(260 * 1.1f * personality.HP), baseCard.nHP);
+				run.WaitFor(() => ShowsText(run, baseCard.nHP.ToString()), "the new HP");
+				Assert.Equal(4960, account.mInfo.nGMoney);
+				Assert.DoesNotContain(account.mlCards, c => c.nCardID == 10003);
+				run.WaitForText("4960");
+				run.WaitFor(() => TapUntil(run, () => ShowsText(run, "Level up")), "the end of the enhance effect");
+				run.NoErrors();
+			}
+		}
+
+		[Fact]
+		public void UpgradeTellsWhenACardCannotAndTurnsAFootmanWithItsMaxLevelTwinIntoAShieldKnight()
+		{
+			using (GameRun run = new GameRun("cardop-upgrade"))
+			{
+				Account account = Seed(run, 10003, 10003);
+				var baseCard = account.mlCards[2];
+				var twin = account.mlCards[3];
+				CardTable.AddExp(twin, 450);
+				account.mlItems.Add(new server::CSNetBase.ItemInfo { nItemID = 50001, nItemCount = 1 });
+				EnterCardOp(run);
+				PickBase(run, "h10001", "Upgrade");
+				run.WaitForText("This card");
+				TapText(run, "Back");
+				run.WaitForText("Level up");
+				TapSprite(run, "lcard_br_black");
+				TapSprite(run, "h10003");
+				run.WaitForText("Tap to change");
+				TapText(run, "Upgrade");
+				run.WaitForText("item_stone");
+				Assert.True(ShowsText(run, "500"));
+				TapText(run, "OK");
+				run.WaitForText("card_upgrade");
+
+				var upgraded = account.mlCards.Single(c => c.nCardID == 10004);
+				Assert.Equal(baseCard.nPersonality, upgraded.nPersonality);
+				Assert.DoesNotContain(account.mlCards, c => c.nCardID == 10003);
+				Assert.DoesNotContain(account.mlItems, i => i.nItemID == 50001);
+				Assert.Equal(4500, account.mInfo.nGMoney);
+				run.WaitFor(() => TapUntil(run, () => ShowsText(run, "Level up")), "the end of the upgrade effect");
+				Assert.NotNull(OnScreen(run, "sprite", "h10004"));
+				run.NoErrors();
+			}
+		}
+
+		[Fact]
+		public void StrengthenUsesAnAttackCrystalOnTheCard()
+		{
+			using (GameRun run = new GameRun("cardop-strengthen"))
+			{
+				Account account = Seed(run);
+				account.mlItems.Add(new server::CSNetBase.ItemInfo { nItemID = 40001, nItemCount = 2 });
+				var hero = account.mlCards[0];
+				uint nAtk = hero.nAtk;
+				EnterCardOp(run);
+				PickBase(run, "h10001", "Strengthen");
+				TapText(run, "Attack Crystal");
+				TapText(run, "Use");
+				run.WaitForText("Strengthened");
+
+				Assert.Equal(nAtk + 10, hero.nAtk);
+				Assert.Equal(1u, account.mlItems.Single(i => i.nItemID == 40001).nItemCount);
+				Assert.True(ShowsText(run, (nAtk + 10).ToString()));
+				run.NoErrors();
+			}
+		}
+
+		[Fact]
+		public void EnhanceToTheLevelOfAFourthSkillLetsThePlayerReplaceOne()
+		{
+			using (GameRun run = new GameRun("cardop-skill"))
+			{
+				Account account = Seed(run, 10007, 10003);
+				var paladin = account.mlCards[2];
+				CardTable.AddExp(paladin, 1670);
+				EnterCardOp(run);
+				PickBase(run, "h10007", "Level up");
+				TapSprite(run, "h10003");
+				TapText(run, "Done");
+				TapText(run, "OK");
+				run.WaitForText("enhance_result_bg");
+				Assert.Equal(1, paladin.nSkillNeedUpdate);
+				run.WaitFor(() => TapUntil(run, () => run.Shows("Gold Paladin can learn Holy Strike")), "the skill choice");
+				TapText(run, "Slash");
+				run.WaitForText("Skill learned.");
+
+				Assert.Equal(new uint[] { 3, 4, 2 }, paladin.LearnSkillList);
+				Assert.Equal(0, paladin.nSkillNeedUpdate);
+				Assert.Equal(15u, MLDB.Instance.GetCardLv(2, paladin.nExpAll));
+				run.NoErrors();
+			}
+		}
+
+		[Fact]
+		public void SellKeepsTeamCardsAndSellsThePickedOnesForTheirPrice()
+		{
+			using (GameRun run = new GameRun("cardop-sell"))
+			{
+				Account account = Seed(run, 10003, 10005);
+				EnterCardOp(run);
+				run.Tap("card_op_sale");
+				TapSprite(run, "h10002");
+				run.WaitForText("Cards in a team cannot be sold.");
+				TapSprite(run, "h10003");
+				TapSprite(run, "h10005");
+				run.WaitFor(() => ShowsText(run, "210"), "the price of both cards");
+				TapText(run, "Done");
+				run.WaitForText("card_sell_txt");
+				TapText(run, "OK");
+				run.WaitForText("Sold. Gold +210");
+
+				Assert.Equal(5210, account.mInfo.nGMoney);
+				Assert.Equal(new uint[] { 10001, 10002 }, account.mlCards.Select(c => c.nCardID));
+				run.WaitForText("5210");
+				run.NoErrors();
+			}
+		}
+
+		[Fact]
+		public void TheTeamRefusesACardBeyondItsLeadership()
+		{
+			using (GameRun run = new GameRun("cardop-leadership"))
+			{
+				Account account = Seed(run, 10007, 10008);
+				EnterCardOp(run);
+				run.Tap("card_op_team");
+				TapEdit(run, 2);
+				TapText(run, "Add");
+				TapSprite(run, "h10008");
+				run.WaitFor(() => OnScreen(run, "image", "h10008") != null, "the card in the team");
+				TapEdit(run, 3);
+				TapText(run, "Add");
+				TapSprite(run, "h10007");
+				run.WaitForText("Not enough leadership.");
+				TapText(run, "Back");
+				run.WaitForText("Edit");
+				Assert.Null(OnScreen(run, "image", "h10007"));
+				TapText(run, "Back");
+				run.WaitForText("card_op_composite");
+
+				Assert.Equal(new[] { Srl(account, 10001), Srl(account, 10002), Srl(account, 10008), 0L, 0L }, account.mInfo.FormationCardSrls);
+				run.NoErrors();
+			}
+		}
+
+		// The server stand-in keeps its own copy of the card rules; it must agree with the game data the client shows.
+		[Fact]
+		public void TheServersCardRulesAgreeWithTheGameData()
+		{
+			PlayerLoop.ResourcesPath = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources");
+			MLDB db = MLDB.Instance;
+			db.RegisterRes();
+			while (!db.IsLoaded)
+			{
+				db.LoadOnce();
+			}
+			foreach (uint id in new uint[] { 10001, 10002, 10003, 10004, 10005, 10006, 10007, 10008, 10101, 10102, 10140, 10150 })
+			{
+				MGameDefines.CardBase data = db.GetCardBase(id);
+				var mine = CardTable.Get(id);
+				Assert.Equal(new[] { data.Rank, (uint)data.GrownType, data.Leadership, data.HP, data.Atk, data.Def, data.Agi, data.MP, data.Wis, data.SalePrice },
+					new[] { mine.mnRank, mine.mnGrow, mine.mnLead, mine.mnHP, mine.mnAtk, mine.mnDef, mine.mnAgi, mine.mnMP, mine.mnWis, mine.mnSale });
+				Assert.Equal(data.Skills, mine.mnSkills.Concat(Enumerable.Repeat(0u, 5 - mine.mnSkills.Length)));
+				uint nTarget, nItem, nCount;
+				CardTable.GetUpgrade(id, out nTarget, out nItem, out nCount);
+				Assert.Equal(new[] { data.UpgradeTargetID, data.UpgradeMats[0].nItemID, data.UpgradeMats[0].nItemCount }, new[] { nTarget, nItem, nCount });
+				Assert.Equal(db.GetCardMaxLv(data.Rank), CardTable.MaxLv(data.Rank));
+				Assert.Equal(db.mDictUpgradeCost[data.Rank], CardTable.UpgradeCost(data.Rank));
+			}
+			for (uint nGrow = 1; nGrow <= 3; nGrow++)
+			{
+				for (uint nExp = 0; nExp < 9000; nExp += 7)
+				{
+					Assert.Equal(db.GetCardLv(nGrow, nExp), CardTable.Level(nGrow, nExp));
+				}
+			}
+			for (uint nType = 1; nType <= 4; nType++)
+			{
+				MGameDefines.CardPersonality p = new MGameDefines.CardPersonality();
+				Assert.True(db.GetCardPersonality(nType, ref p));
+				var card = new server::CSNetBase.CardInfo { nPersonality = nType };
+				CardTable.SetStats(card, CardTable.Get(10008), 1);
+				Assert.Equal(new[] { 800 * p.HP, 100 * p.MP, 200 * p.Attack, 150 * p.Defense, 90 * p.Agility, 80 * p.Wisdom }.Select(f => (uint)System.Math.Round(f)),
+					new[] { card.nHP, card.nMP, card.nAtk, card.nDef, card.nAgi, card.nWis });
+			}
+			for (uint nLv = 1; nLv <= 25; nLv++)
+			{
+				uint nExp = db.GetCardExp(3, nLv);
+				MSceneData.Instance.mDictCardInventory[990100L] = new CSNetBase.CardInfo { nCardSrl = 990100L, nCardID = 10008, nExpAll = nExp };
+				Assert.Equal(MSceneData.Instance.GetCardEnhanceCost(990100L), (long)CardTable.EnhanceCost(nLv));
+				Assert.Equal(MSceneData.Instance.GetCardSellPrice(990100L), CardTable.SellPrice(new server::CSNetBase.CardInfo { nCardID = 10008, nExpAll = nExp }));
+			}
+			MSceneData.Instance.mDictCardInventory.Remove(990100L);
+		}
+	}
+}
