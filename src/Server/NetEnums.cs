@@ -38,6 +38,12 @@ public enum ENetAckResult
 	ENetAck_RechargeRefused = 3001,
 	ENetAck_VipRankTooLow = 3002,
 	ENetAck_NoSuchCashItem = 3003,
+	ENetAck_CardOp_InvalidCard = 5001,
+	ENetAck_CardOp_EmptyFormation = 5002,
+	ENetAck_CardOp_NoEnoughLeadership = 5003,
+	ENetAck_CardOp_LvFull = 5004,
+	ENetAck_CardOp_CannotUpgrade = 5005,
+	ENetAck_CardOp_NoItem = 5006,
 }
 
 public enum ENetTutorialStep

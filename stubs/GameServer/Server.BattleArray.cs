@@ -106,30 +106,7 @@ namespace GameServer
 			new BABaseProp(3, "GUI_MainMenu_New", "ba_base_3", 430, 400, 15, 150),
 		};
 
-		// cardGrowths.xml ExpAll(Lv) = k*(Lv-1)*Lv, k by the card's GrownType (cardbases.xml), up to the last row.
-		private static readonly Dictionary<uint, uint> msGrowType = new Dictionary<uint, uint>
-		{
-			{ 10007, 2 }, { 10008, 3 }, { 10140, 2 }, { 10150, 3 },
-		};
-		private static readonly uint[] msGrowthK = { 5, 8, 12 };
-		private static readonly uint[] msGrowthLastLv = { 15, 20, 25 };
-
 		private List<BALog> mlBALogs = new List<BALog>();
-
-		public static uint CardLevel(CardInfo card)
-		{
-			uint nGrow;
-			if (!msGrowType.TryGetValue(card.nCardID, out nGrow))
-			{
-				nGrow = 1;
-			}
-			uint nLv = 1;
-			while (nLv < msGrowthLastLv[nGrow - 1] && msGrowthK[nGrow - 1] * nLv * (nLv + 1) <= card.nExpAll)
-			{
-				nLv++;
-			}
-			return nLv;
-		}
 
 		// The account's battle array, with the bases its level has opened and their gold brought up to now.
 		public BattleArrayState BattleArray(Account account)
@@ -495,7 +472,7 @@ namespace GameServer
 				if (card != null)
 				{
 					lTheirs.Add(card);
-					lNpcs.Add(Battle.Npc(card, CardLevel(card)));
+					lNpcs.Add(Battle.Npc(card, CardTable.Level(card)));
 				}
 			}
 			log.mnAtkLeadCardId = lMine.Count > 0 ? lMine[0].nCardID : 0;
