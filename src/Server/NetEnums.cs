@@ -29,6 +29,12 @@ public enum ENetAckResult
 	ENetAck_AccountNotFound = 1002,
 	ENetAck_WrongPassword = 1003,
 	ENetAck_NoCharacter = 1004,
+	ENetAck_AccountExists = 1005,
+	ENetAck_AccountBound = 1006,
+	ENetAck_ItemNotEnough = 3001,
+	ENetAck_HealthFull = 3002,
+	ENetAck_NotCompleted = 3003,
+	ENetAck_InvalidRequest = 3004,
 }
 
 public enum ENetTutorialStep

@@ -8,8 +8,8 @@ namespace GameServer
 {
 	public class Account
 	{
-		// One health point comes back every HealthRecoverSeconds, up to MaxHealth.
-		public const float HealthRecoverSeconds = 300f;
+		// One health point comes back every HealthRecoverSeconds (3 minutes, as ItemUseMsgbox counts), up to MaxHealth.
+		public const float HealthRecoverSeconds = 180f;
 
 		public string msDeviceId = string.Empty;
 		public string msAccount = string.Empty;
@@ -25,6 +25,25 @@ namespace GameServer
 		public uint mnTotalLoseCnt;
 		public string msShortResume = string.Empty;
 		public DateTime mtHealth = DateTime.UtcNow;
+
+		// Main scene: the day of the last daily login reward and its place in the 7-day row (the day an account is
+		// made counts as rewarded), the daily quest counts of mtDaily's day and the ones taken, the tiers taken of each
+		// accomplishment, recharges made and their bonuses taken, gift codes used, the invite code given at creation,
+		// and what the next start-of-game notices tell (the season and battle-array modules set them).
+		public DateTime mtDailyReward = DateTime.Today;
+		public uint mnDailyRewardDay;
+		public DateTime mtDaily = DateTime.Today;
+		public Dictionary<uint, uint> mdDailyCounts = new Dictionary<uint, uint>();
+		public List<uint> mlDailyTaken = new List<uint>();
+		public Dictionary<uint, uint> mdAccomplishTaken = new Dictionary<uint, uint>();
+		public uint mnRechargeCnt;
+		public uint mnRechargeBonusTaken;
+		public List<string> mlGiftCodes = new List<string>();
+		public string msRecvInviteCode = string.Empty;
+		public string msSeasonName = string.Empty;
+		public uint mnSeasonRank;
+		public uint mnSeasonRankTold;
+		public string msBAAttacker = string.Empty;
 
 		public uint ASN
 		{

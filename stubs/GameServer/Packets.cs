@@ -41,7 +41,9 @@ namespace GameServer
 		// The modules that keep mails, friends, maps and events fill in their counts here.
 		public AccountBrief Brief(Account account)
 		{
-			return new AccountBrief();
+			AccountBrief brief = new AccountBrief();
+			EventCounts(account, brief);
+			return brief;
 		}
 
 		// nRank is the place among the characters by honour points, then by age.

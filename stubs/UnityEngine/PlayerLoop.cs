@@ -60,7 +60,6 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			GUI.Reset();
-			Resources.ClearCache();
 			PlayerPrefs.Reload();
 		}
 

@@ -26,6 +26,7 @@ namespace MGUIWindows
         float mFoucsX;
         float const_min_height;
         List<CtrlMainSceneCard> mCardList = new List<CtrlMainSceneCard>();
+        static readonly int[] msSlots = { 2, 1, 3, 0, 4 };
 
         public CtrlMainCardFromation()
         {
@@ -126,8 +127,8 @@ namespace MGUIWindows
             }
             for (int j=i; j < 5; ++j )
             {
-                mCardList[j].Show(false);
-                mCardList[j].mCardSrl = 0;
+                mCardList[msSlots[j]].Show(false);
+                mCardList[msSlots[j]].mCardSrl = 0;
             }
             ApplySize();
         }

@@ -180,6 +180,7 @@ public class DlgBagPanel : HorizontalMovablePanel {
         mGeneralItemContainer.ResetItems(filteredlist);
 
         SetScreenPos(mScreenPos);
+        SetCallback(mCallback);
     }
     public void ResetEnhace() {
         mGeneralItemContainer.Show(false);
