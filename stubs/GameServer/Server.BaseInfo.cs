@@ -14,13 +14,15 @@ namespace GameServer
 		public uint mnExp;
 		public uint mnItemId;
 		public uint mnItemCount;
+		public uint mnCardId;
 
-		public Reward(uint nGMoney, uint nExp, uint nItemId, uint nItemCount)
+		public Reward(uint nGMoney, uint nExp, uint nItemId, uint nItemCount, uint nCardId = 0)
 		{
 			mnGMoney = nGMoney;
 			mnExp = nExp;
 			mnItemId = nItemId;
 			mnItemCount = nItemCount;
+			mnCardId = nCardId;
 		}
 	}
 
@@ -320,6 +322,23 @@ namespace GameServer
 			{
 				GiveItem(account, reward.mnItemId, reward.mnItemCount);
 			}
+			if (reward.mnCardId > 0)
+			{
+				GiveCard(account, reward.mnCardId);
+			}
+		}
+
+		public CardInfo GiveCard(Account account, uint nCardId)
+		{
+			CardInfo card = NewCard(nCardId);
+			account.mlCards.Add(card);
+			CardInventory added = new CardInventory();
+			added.nASN = account.ASN;
+			added.CardList.Add(card);
+			CSOutPacket push = new CSOutPacket((uint)Protocol_BaseInfoStub.Protocol_AddCardAck);
+			push.EncodeCardInventory(added);
+			Push(account, push);
+			return card;
 		}
 
 		public void GiveGMoney(Account account, long nGMoney)

@@ -61,8 +61,8 @@ namespace GameServer
 				new[] { new Reward(300, 0, 0, 0), new Reward(500, 0, 0, 0), new Reward(1000, 0, 0, 0), new Reward(2000, 0, 0, 0) }),
 			new Accomplishment(2, a => a.Level, new uint[] { 2, 5, 10, 15 },
 				new[] { "Reach level 2: 1 Bronze Card Pack", "Reach level 5: 1 Bronze Card Pack", "Reach level 10: 1 Silver Card Pack",
-					"Reach level 15: 1 Silver Card Pack" },
-				new[] { new Reward(0, 0, 20001, 1), new Reward(0, 0, 20001, 1), new Reward(0, 0, 20002, 1), new Reward(0, 0, 20002, 1) }),
+					"Reach level 15: a Gold Paladin" },
+				new[] { new Reward(0, 0, 20001, 1), new Reward(0, 0, 20001, 1), new Reward(0, 0, 20002, 1), new Reward(0, 0, 0, 0, 10007) }),
 			new Accomplishment(3, a => a.mnTotalWinCnt, new uint[] { 1, 10, 50 },
 				new[] { "Win a season battle: 100 exp", "Win 10 season battles: 500 exp", "Win 50 season battles: 2000 exp" },
 				new[] { new Reward(0, 100, 0, 0), new Reward(0, 500, 0, 0), new Reward(0, 2000, 0, 0) }),
@@ -131,7 +131,8 @@ namespace GameServer
 			return info;
 		}
 
-		// Binds the connection to the account that the login's AuthInfo names; 1004 while it has no character.
+		// Binds the connection to the account that the login's AuthInfo names (a connection the account had before is
+		// kicked); 1004 while it has no character.
 		[Req(Protocol_MigrationProxy.Protocol_GameInitReq)]
 		private void GameInitReq(Session session, CSInPacket packet)
 		{
@@ -144,6 +145,12 @@ namespace GameServer
 			}
 			else
 			{
+				Session other = SessionOf(account);
+				if (other != null && other != session)
+				{
+					other.mAccount = null;
+					other.Send(Ack(Protocol_BaseInfoStub.Protocol_KickAck, ENetAckResult.ENetAck_DuplicatedLogin));
+				}
 				session.mAccount = account;
 				if (!account.HasCharacter)
 				{

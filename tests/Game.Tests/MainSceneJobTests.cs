@@ -29,7 +29,7 @@ namespace Game.Tests
 			}
 			run.Tap("Start");
 			run.WaitForScene(MainScene);
-			run.WaitForText("btn_daily_event");
+			run.WaitFor(() => run.Screen.Any(i => i.Name == "GUI_MainMenu/func_panel_bg" && i.Rect.x == 840) && !Waiting(), "the main screen");
 			return run;
 		}
 
@@ -46,6 +46,12 @@ namespace Game.Tests
 		static bool ShowsText(GameRun run, string sText)
 		{
 			return run.Screen.Any(i => i.Kind == "text" && i.Name == sText);
+		}
+
+		// The scene waits for an answer from the server (a button pressed meanwhile does nothing).
+		static bool Waiting()
+		{
+			return PlayerLoop.Objects.Select(o => o.GetComponent<SceneMigrator>()).Any(m => m != null && m.IsSystemWait);
 		}
 
 		static void TapItem(GameRun run, ScreenItem item)
@@ -274,6 +280,325 @@ namespace Game.Tests
 				Assert.Equal(1u, run.Server.ItemCount(Me(run), GameServer.HealthPotionId));
 				run.WaitForText("20/20");
 				Assert.False(run.Shows("check_box_"));
+				run.NoErrors();
+			}
+		}
+
+		static void OpenMyInfo(GameRun run)
+		{
+			run.Tap("title_name_bg");
+			run.WaitForText("invite_code_bg");
+		}
+
+		[Fact]
+		public void ShortResumeIsEditedAndATooLongOneRefused()
+		{
+			using (GameRun run = LogIn("resume"))
+			{
+				OpenMyInfo(run);
+				Assert.True(ShowsText(run, Me(run).mInfo.sMyInviteCode));
+				run.Tap("GUI_MainMenu/btn_edit");
+				run.WaitFor(() => run.Screen.Any(i => i.Kind == "field"), "the resume field");
+				TapItem(run, Item(run, i => i.Kind == "field"));
+				run.Type("abcdefghijklmnopqrstuvwxyz");
+				run.Tap("edit_btn_done");
+				run.WaitForText("The text is too long.");
+				Assert.Equal(string.Empty, Me(run).msShortResume);
+
+				TapItem(run, Item(run, i => i.Kind == "field"));
+				run.Type(new string('\b', 26) + "Hello there");
+				run.Tap("edit_btn_done");
+				run.WaitFor(() => ShowsText(run, "Hello there") && !run.Screen.Any(i => i.Kind == "field"), "the resume shown");
+				Assert.Equal("Hello there", Me(run).msShortResume);
+				run.NoErrors();
+			}
+		}
+
+		[Fact]
+		public void GiftCodeOfWrongLengthIsRefusedAndTheServersAnswerShown()
+		{
+			using (GameRun run = LogIn("gift-code"))
+			{
+				OpenMyInfo(run);
+				foreach (string sCode in new[] { "ABC", "VETERAN5", "WELCOME1" })
+				{
+					run.Tap("GUI_MainMenu_New/giftcode");
+					run.WaitFor(() => run.Screen.Any(i => i.Kind == "field"), "the gift code field");
+					TapItem(run, Item(run, i => i.Kind == "field"));
+					run.Type(sCode);
+					run.Tap("GUI_MainMenu/btn_ok");
+					run.WaitFor(() => !run.Screen.Any(i => i.Kind == "field") && !Waiting(), "the gift code answered");
+				}
+				run.WaitForText("This gift code is not valid.");
+				run.WaitForText("You need level 5 for this gift pack.", 300);
+				run.WaitForText("Gift pack taken.", 300);
+				Assert.Equal(new[] { "WELCOME1" }, Me(run).mlGiftCodes.ToArray());
+				Assert.Equal(1500, Me(run).mInfo.nGMoney);
+				Assert.Equal(1u, run.Server.ItemCount(Me(run), GameServer.HealthPotionId));
+				run.NoErrors();
+			}
+		}
+
+		[Fact]
+		public void InviteStatusCountsTheInvitedCharacters()
+		{
+			using (GameRun run = LogIn("invite", (s, a) =>
+			{
+				Account friend = s.AddAccount("invitee-1", string.Empty, string.Empty, "Kim");
+				friend.msRecvInviteCode = a.mInfo.sMyInviteCode;
+				Account strong = s.AddAccount("invitee-2", string.Empty, string.Empty, "Lee");
+				strong.msRecvInviteCode = a.mInfo.sMyInviteCode;
+				strong.mInfo.nExpAll = 2250;
+				s.AddAccount("other", string.Empty, string.Empty, "Park");
+			}))
+			{
+				OpenMyInfo(run);
+				run.Tap("GUI_MainMenu/btn_invite");
+				run.WaitForText("Invited: 2, at level 10: 1");
+				run.NoErrors();
+			}
+		}
+
+		static void OpenSettings(GameRun run)
+		{
+			Player.Drag(900, 500, 900, 380);
+			run.WaitFor(() => run.Screen.Any(i => i.Name == "GUI_MainMenu/btn_setting" && i.Rect.y + i.Rect.height <= 640), "the settings button");
+			run.Tap("GUI_MainMenu/btn_setting");
+			run.WaitForText("btn_create_account");
+		}
+
+		static ScreenItem CheckBox(GameRun run, string sLabel)
+		{
+			ScreenItem label = Item(run, i => i.Name.StartsWith(sLabel));
+			return Item(run, i => i.Name.StartsWith("GUI_MainMenu/check_box_") && Math.Abs(i.CenterY - label.CenterY) < 20);
+		}
+
+		[Fact]
+		public void SettingsTogglesAreKeptByTheServer()
+		{
+			using (GameRun run = LogIn("settings"))
+			{
+				OpenSettings(run);
+				foreach (string sLabel in new[] { "Sound", "Vibrate", "Boss alerts", "Music", "Music" })
+				{
+					TapItem(run, CheckBox(run, sLabel));
+				}
+				run.WaitFor(() => Me(run).mInfo.nAutoOption == (uint)(ENetAutoOption.ENetAuto_SoundSetting |
+					ENetAutoOption.ENetAuto_VibrateSetting | ENetAutoOption.ENetAuto_Push_Boss), "the options on the server");
+				Assert.EndsWith("unchecked", CheckBox(run, "Sound").Name);
+				Assert.EndsWith("_checked", CheckBox(run, "Music").Name);
+				Assert.EndsWith("unchecked", CheckBox(run, "Boss alerts").Name);
+				run.Tap(100, 600);
+				run.WaitFor(() => !run.Shows("btn_create_account"), "the settings closed");
+				run.NoErrors();
+			}
+		}
+
+		[Fact]
+		public void BindingTheDeviceToAnAccountFollowsTheRules()
+		{
+			using (GameRun run = LogIn("bind", (s, a) => s.AddAccount("someone", "taken", "0123456789abcdef0123456789abcdef", string.Empty)))
+			{
+				OpenSettings(run);
+				run.Tap("btn_create_account");
+				run.WaitFor(() => run.Screen.Count(i => i.Kind == "field") == 3, "the account fields");
+				ScreenItem[] fields = run.Screen.Where(i => i.Kind == "field").OrderBy(i => i.Rect.y).ToArray();
+				Action<string, string, string> fill = (sName, sPw, sConfirm) =>
+				{
+					string sErase = new string('\b', 12);
+					TapItem(run, fields[0]);
+					run.Type(sErase + sName);
+					TapItem(run, fields[1]);
+					run.Type(sErase + sPw);
+					TapItem(run, fields[2]);
+					run.Type(sErase + sConfirm);
+					run.Tap("OK");
+				};
+				fill("ab", "secret1", "secret1");
+				run.WaitForText("The account name needs 3 to 6 characters.");
+				fill("hero_1", "secret1", "secret1");
+				run.WaitForText("Use only letters and digits in the account name.");
+				fill("hero1", "abc", "abc");
+				run.WaitForText("The password needs 6 to 12 characters.");
+				fill("hero1", "secret1", "secret2");
+				run.WaitForText("The passwords do not match.");
+				fill("taken", "secret1", "secret1");
+				run.WaitForText("This account name is taken.", 300);
+				Assert.Equal(string.Empty, Me(run).msAccount);
+
+				OpenSettings(run);
+				run.Tap("btn_create_account");
+				run.WaitFor(() => run.Screen.Count(i => i.Kind == "field") == 3, "the account fields");
+				fill("hero1", "secret1", "secret1");
+				run.WaitForText("Account created.", 300);
+				Assert.Equal("hero1", Me(run).msAccount);
+				Assert.Equal(MSceneData.Instance.MD5Pw("secret1"), Me(run).msPWord);
+				Assert.Equal("hero1", PlayerPrefs.GetString("Game_Account_Name"));
+				run.NoErrors();
+			}
+		}
+
+		[Fact]
+		public void LogOutGoesBackToTheLoginScene()
+		{
+			using (GameRun run = new GameRun("logout"))
+			{
+				Account account = run.Server.AddAccount("elsewhere", "hero1", MSceneData.Instance.MD5Pw("secret1"), "Hero");
+				account.mInfo.nTutorialState = 0xFFFFFFFF;
+				run.Tap("Account");
+				run.WaitFor(() => run.Screen.Count(i => i.Kind == "field") == 2, "the account login");
+				ScreenItem[] fields = run.Screen.Where(i => i.Kind == "field").OrderBy(i => i.Rect.y).ToArray();
+				TapItem(run, fields[0]);
+				run.Type("hero1");
+				TapItem(run, fields[1]);
+				run.Type("secret1");
+				run.Tap("OK");
+				run.WaitForScene(MainScene);
+				run.WaitFor(() => run.Screen.Any(i => i.Name == "GUI_MainMenu/func_panel_bg" && i.Rect.x == 840) && !Waiting(), "the main screen");
+				OpenSettings(run);
+				run.Tap("btn_logout");
+				run.WaitForScene((int)MGameDefines.MSceneIDs.LoginScene);
+				run.WaitForText("Start");
+				Assert.Equal(string.Empty, MSceneData.Instance.msAccountId);
+				Assert.Equal(string.Empty, PlayerPrefs.GetString("Game_Account_Name"));
+				run.NoErrors();
+			}
+		}
+
+		[Fact]
+		public void BackToMainBringsTheNewCounts()
+		{
+			using (GameRun run = LogIn("back-main"))
+			{
+				Assert.Equal(0u, MSceneData.Instance.mAccountBrief.AccomplishmentCnt);
+				run.Tap("GUI_MainMenu/btn_pk");
+				run.WaitForScene((int)MGameDefines.MSceneIDs.BattleSeason);
+				lock (run.Server.mLock)
+				{
+					Me(run).mlCards.Add(run.Server.NewCard(10003));
+				}
+				run.Tap("GUI_MainMenu/btn_back");
+				WaitForMain(run);
+				Assert.Equal(1u, MSceneData.Instance.mAccountBrief.AccomplishmentCnt);
+				run.NoErrors();
+			}
+		}
+
+		[Fact]
+		public void DailyRewardRowStartsOverAfterAMissedDay()
+		{
+			using (GameRun run = LogIn("daily-missed", (s, a) =>
+			{
+				a.mtDailyReward = DateTime.Today.AddDays(-2);
+				a.mnDailyRewardDay = 5;
+			}))
+			{
+				run.WaitForText("daily_reward_item_bg");
+				Assert.Equal(1u, Me(run).mnDailyRewardDay);
+				Assert.Equal(1200, Me(run).mInfo.nGMoney);
+				Assert.False(run.Shows("daliy_reward_icon_geted"));
+				run.NoErrors();
+			}
+		}
+
+		static void WaitForMain(GameRun run)
+		{
+			run.WaitForScene(MainScene);
+			run.WaitFor(() => run.Screen.Any(i => i.Name == "GUI_MainMenu/func_panel_bg" && i.Rect.x == 840) && !Waiting(), "the main screen");
+		}
+
+		static void BackToMain(GameRun run, int nScene)
+		{
+			run.WaitForScene(nScene);
+			run.Tap("GUI_MainMenu/btn_back");
+			WaitForMain(run);
+		}
+
+		// The banner shows one status drawn at random among those the account allows; going out and back to the main
+		// scene draws again.
+		static void ShowBanner(GameRun run, string sBanner)
+		{
+			for (int n = 0; !run.Shows("GUI_MainMenu02/" + sBanner); n++)
+			{
+				Assert.True(n < 60, "no " + sBanner + " drawn");
+				run.Tap("GUI_MainMenu/btn_formation");
+				BackToMain(run, (int)MGameDefines.MSceneIDs.CardOperation);
+			}
+		}
+
+		[Fact]
+		public void NextQuestBannerLeadsWhereItsStatusSays()
+		{
+			using (GameRun run = LogIn("next-quest", (s, a) =>
+			{
+				a.mInfo.nHealth = 1;
+				s.GiveItem(a, 1, 1);
+				s.GiveItem(a, 10001, 1);
+				var card = s.NewCard(10002);
+				card.nExpAll = 450;
+				a.mlCards.Add(card);
+			}))
+			{
+				ShowBanner(run, "banner_heal");
+				run.Tap("banner_heal");
+				run.WaitForText("btn_item_buy");
+				run.Tap("Cancel");
+				run.WaitFor(() => !run.Shows("btn_item_buy"), "the box closed");
+
+				ShowBanner(run, "banner_getcard");
+				run.Tap("banner_getcard");
+				BackToMain(run, (int)MGameDefines.MSceneIDs.ActionQuestMap);
+
+				ShowBanner(run, "banner_enhance");
+				run.Tap("banner_enhance");
+				run.WaitForScene((int)MGameDefines.MSceneIDs.CardOperation);
+				run.WaitForText("GUI_MainMenu/btn_lvup");
+				run.Tap("GUI_MainMenu/btn_back");
+				run.WaitFor(() => run.Screen.Any(i => i.Name == "GUI_MainMenu/func_panel_bg" && i.Rect.x == 840), "the card operations");
+				BackToMain(run, (int)MGameDefines.MSceneIDs.CardOperation);
+
+				ShowBanner(run, "banner_seasonbattle");
+				run.Tap("banner_seasonbattle");
+				BackToMain(run, (int)MGameDefines.MSceneIDs.BattleSeason);
+
+				// The friend list is the social module's answer; the request has to reach the server.
+				ShowBanner(run, "banner_makefriend");
+				TextWriter console = Console.Out;
+				StringWriter log = new StringWriter();
+				Console.SetOut(TextWriter.Synchronized(log));
+				try
+				{
+					run.Tap("banner_makefriend");
+					run.WaitFor(() => run.Scene == (int)MGameDefines.MSceneIDs.SocialOperation ||
+						log.ToString().Contains("request " + (uint)CSNetLogic.Protocol_MigrationProxy.Protocol_SocialFriendReq), "the friend list asked for");
+				}
+				finally
+				{
+					Console.SetOut(console);
+				}
+				run.NoErrors();
+			}
+		}
+
+		// What the other modules change on the account comes to the main scene as pushes.
+		[Fact]
+		public void ServerPushesReachTheMainScreen()
+		{
+			using (GameRun run = LogIn("pushes", (s, a) => a.mInfo.nHealth = 3))
+			{
+				long nSrl;
+				lock (run.Server.mLock)
+				{
+					run.Server.GiveGMoney(Me(run), 250);
+					run.Server.GiveItem(Me(run), 1, 2);
+					nSrl = run.Server.GiveCard(Me(run), 10005).nCardSrl;
+					run.Server.GiveExp(Me(run), 150);
+				}
+				run.WaitForText("level_up_bg");
+				run.WaitFor(() => ShowsText(run, "1250") && ShowsText(run, "24/24"), "the gold and the health of level 3");
+				Assert.NotNull(Item(run, i => i.Name == "3" && i.Rect.y < 60 && i.Rect.x < 40));
+				Assert.Equal(2u, MSceneData.Instance.GetInvenItemCount(1));
+				Assert.True(MSceneData.Instance.mDictCardInventory.ContainsKey(nSrl));
 				run.NoErrors();
 			}
 		}

@@ -56,6 +56,7 @@ namespace Game.Tests
 				dir = Path.GetDirectoryName(dir);
 			}
 			PlayerLoop.Scenes = UnityPlayer.Player.SceneTable;
+			MLDB.Instance.mPlatform = MLDB.EPlatformAPI.EPlatformAPI_None;
 			MSceneData.Instance.mIP = "127.0.0.1";
 			MSceneData.Instance.mPort = ((IPEndPoint)listener.LocalEndpoint).Port;
 			PlayerLoop.LoadScene(0);
