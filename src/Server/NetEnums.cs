@@ -10,6 +10,12 @@ public enum ENetAckResult
 	ENetAck_CashNotEnough = 1,
 	ENetAck_GiftPack_InvalidCode = 2,
 	ENetAck_GiftPack_InvalidLevel = 3,
+	ENetAck_ItemNotEnough = 3101,
+	ENetAck_HealthFull = 3102,
+	ENetAck_NotCompleted = 3103,
+	ENetAck_InvalidRequest = 3104,
+	ENetAck_AccountExists = 9001,
+	ENetAck_AccountBound = 9002,
 	ENetAck_AccountAddingFriendPt = 4,
 	ENetAck_InSufficientFriendPt = 5,
 	ENetAckNextDungeon = 6,
@@ -29,12 +35,6 @@ public enum ENetAckResult
 	ENetAck_AccountNotFound = 1002,
 	ENetAck_WrongPassword = 1003,
 	ENetAck_NoCharacter = 1004,
-	ENetAck_AccountExists = 1005,
-	ENetAck_AccountBound = 1006,
-	ENetAck_ItemNotEnough = 3001,
-	ENetAck_HealthFull = 3002,
-	ENetAck_NotCompleted = 3003,
-	ENetAck_InvalidRequest = 3004,
 }
 
 public enum ENetTutorialStep

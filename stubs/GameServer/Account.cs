@@ -26,25 +26,6 @@ namespace GameServer
 		public string msShortResume = string.Empty;
 		public DateTime mtHealth = DateTime.UtcNow;
 
-		// Main scene: the day of the last daily login reward and its place in the 7-day row (the day an account is
-		// made counts as rewarded), the daily quest counts of mtDaily's day and the ones taken, the tiers taken of each
-		// accomplishment, recharges made and their bonuses taken, gift codes used, the invite code given at creation,
-		// and what the next start-of-game notices tell (the season and battle-array modules set them).
-		public DateTime mtDailyReward = DateTime.Today;
-		public uint mnDailyRewardDay;
-		public DateTime mtDaily = DateTime.Today;
-		public Dictionary<uint, uint> mdDailyCounts = new Dictionary<uint, uint>();
-		public List<uint> mlDailyTaken = new List<uint>();
-		public Dictionary<uint, uint> mdAccomplishTaken = new Dictionary<uint, uint>();
-		public uint mnRechargeCnt;
-		public uint mnRechargeBonusTaken;
-		public List<string> mlGiftCodes = new List<string>();
-		public string msRecvInviteCode = string.Empty;
-		public string msSeasonName = string.Empty;
-		public uint mnSeasonRank;
-		public uint mnSeasonRankTold;
-		public string msBAAttacker = string.Empty;
-
 		public uint ASN
 		{
 			get { return mInfo.nASN; }
@@ -73,6 +54,24 @@ namespace GameServer
 		{
 			get { return 20 + 2 * (Level - 1); }
 		}
+
+		// Main scene: the day of the last daily login reward and its place in the 7-day row (the day an account is
+		// made counts as rewarded), the daily quest counts of mtDaily's day and the ones taken, the tiers taken of each
+		// accomplishment, recharges made and their bonuses taken, gift codes used, and what the next start-of-game
+		// notices tell (the season and battle-array modules set them).
+		public DateTime mtDailyReward = DateTime.Today;
+		public uint mnDailyRewardDay;
+		public DateTime mtDaily = DateTime.Today;
+		public Dictionary<uint, uint> mdDailyCounts = new Dictionary<uint, uint>();
+		public List<uint> mlDailyTaken = new List<uint>();
+		public Dictionary<uint, uint> mdAccomplishTaken = new Dictionary<uint, uint>();
+		public uint mnRechargeCnt;
+		public uint mnRechargeBonusTaken;
+		public List<string> mlGiftCodes = new List<string>();
+		public string msSeasonName = string.Empty;
+		public uint mnSeasonRank;
+		public uint mnSeasonRankTold;
+		public string msBAAttacker = string.Empty;
 
 		public CardInfo GetCard(long nCardSrl)
 		{

@@ -41,9 +41,7 @@ namespace GameServer
 		// The modules that keep mails, friends, maps and events fill in their counts here.
 		public AccountBrief Brief(Account account)
 		{
-			AccountBrief brief = new AccountBrief();
-			EventCounts(account, brief);
-			return brief;
+			return new AccountBrief();
 		}
 
 		// nRank is the place among the characters by honour points, then by age.

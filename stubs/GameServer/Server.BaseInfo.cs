@@ -77,7 +77,7 @@ namespace GameServer
 			else
 			{
 				account.UpdateHealth(DateTime.UtcNow);
-				if (ItemCount(account, HealthPotionId) == 0)
+				if (InvenCount(account, HealthPotionId) == 0)
 				{
 					eResult = ENetAckResult.ENetAck_ItemNotEnough;
 				}
@@ -93,20 +93,6 @@ namespace GameServer
 				}
 			}
 			session.Send(Ack(Protocol_BaseInfoStub.Protocol_UseHealthRecoverAck, eResult));
-		}
-
-		// The characters that gave this account's invite code at their creation, and those of them at level 10.
-		[Req(Protocol_BaseInfoProxy.Protocol_InviteStatusReq)]
-		private void InviteStatusReq(Session session, CSInPacket packet)
-		{
-			Account account = session.mAccount;
-			List<Account> invitees = account == null ? new List<Account>() :
-				mlAccounts.FindAll(a => a.HasCharacter && a.msRecvInviteCode == account.mInfo.sMyInviteCode);
-			CSOutPacket ack = Ack(Protocol_BaseInfoStub.Protocol_InviteStatusAck,
-				account != null ? ENetAckResult.ENetAck_Successed : ENetAckResult.ENetAck_AccountNotFound);
-			ack.EncodeULONG((uint)invitees.Count);
-			ack.EncodeULONG((uint)invitees.FindAll(a => a.Level >= 10).Count);
-			session.Send(ack);
 		}
 
 		[Req(Protocol_BaseInfoProxy.Protocol_PersonalShortResumeReq)]
@@ -182,7 +168,7 @@ namespace GameServer
 			{
 				eResult = ENetAckResult.ENetAck_InvalidRequest;
 			}
-			else if (ItemCount(account, nItemId) == 0)
+			else if (InvenCount(account, nItemId) == 0)
 			{
 				eResult = ENetAckResult.ENetAck_ItemNotEnough;
 			}
@@ -376,7 +362,7 @@ namespace GameServer
 			Push(account, push);
 		}
 
-		public uint ItemCount(Account account, uint nItemId)
+		public uint InvenCount(Account account, uint nItemId)
 		{
 			ItemInfo item = account.mlItems.Find(i => i.nItemID == nItemId);
 			return item != null ? item.nItemCount : 0;

@@ -33,8 +33,6 @@ namespace Game.Tests
 				DataPath = Path.Combine(Path.GetTempPath(), "GameRun-" + Guid.NewGuid().ToString("N")),
 			};
 			PlayerLoop.LogWriter = TextWriter.Null;
-			MSceneData.Instance.msAccountId = string.Empty;
-			MSceneData.Instance.msAccountPw = string.Empty;
 			Player.Start(Settings);
 		}
 

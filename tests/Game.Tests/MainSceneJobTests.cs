@@ -18,8 +18,16 @@ namespace Game.Tests
 	{
 		const int MainScene = (int)MGameDefines.MSceneIDs.CardMainScene;
 
+		// A new install: no account saved by an earlier run in this process.
+		static void NoSavedAccount()
+		{
+			MSceneData.Instance.msAccountId = string.Empty;
+			MSceneData.Instance.msAccountPw = string.Empty;
+		}
+
 		static GameRun LogIn(string sDevice, Action<GameServer, Account> seed = null)
 		{
+			NoSavedAccount();
 			GameRun run = new GameRun(sDevice);
 			Account account = run.Server.AddAccount(sDevice, string.Empty, string.Empty, "Hero");
 			account.mInfo.nTutorialState = 0xFFFFFFFF;
@@ -65,7 +73,7 @@ namespace Game.Tests
 		{
 			using (GameRun run = LogIn("main-screen", (s, a) =>
 			{
-				a.mInfo.nExpAll = 160;
+				a.mInfo.nExpAll = 150;
 				a.mInfo.nHealth = 5;
 				a.mInfo.nGMoney = 1234;
 			}))
@@ -74,6 +82,7 @@ namespace Game.Tests
 				Assert.True(ShowsText(run, "5/24"));
 				Assert.True(ShowsText(run, "1234"));
 				Assert.True(run.Screen.Any(i => Regex.IsMatch(i.Name, @"^\d+:\d\d$")), "health countdown");
+				Assert.Equal(0, Item(run, i => i.Name == "GUI_MainMenu/bar_center" && i.Rect.y == 62).Rect.width);
 				Assert.True(run.Shows("Card_Hero01/h10001") && run.Shows("Card_Hero01/h10002"));
 				Assert.True(run.Shows("GUI_MainMenu02/banner_"));
 
@@ -224,7 +233,7 @@ namespace Game.Tests
 				run.Tap("GUI_MainMenu/btn_open");
 				run.WaitFor(() => run.Screen.Any(i => i.Kind == "sprite" && i.Name.StartsWith("Card_Hero01/h")), "the gained card");
 				Assert.Equal(3, Me(run).mlCards.Count);
-				Assert.Equal(0u, run.Server.ItemCount(Me(run), 20001));
+				Assert.Equal(0u, run.Server.InvenCount(Me(run), 20001));
 				Assert.True(run.Shows("Card_Hero01/h" + Me(run).mlCards[2].nCardID));
 
 				run.Tap(480, 320);
@@ -248,7 +257,7 @@ namespace Game.Tests
 				run.Tap("btn_item_use");
 				run.WaitForText("20/20");
 				Assert.Equal(20u, Me(run).mInfo.nHealth);
-				Assert.Equal(0u, run.Server.ItemCount(Me(run), GameServer.HealthPotionId));
+				Assert.Equal(0u, run.Server.InvenCount(Me(run), GameServer.HealthPotionId));
 				run.Tap("title_energy_bg");
 				run.WaitForText("btn_item_buy");
 				run.Tap("Cancel");
@@ -277,7 +286,7 @@ namespace Game.Tests
 				run.Tap("check_box_unchecked");
 				run.WaitFor(() => Me(run).mInfo.nHealth == 20, "the potion used by itself");
 				Assert.Equal((uint)ENetAutoOption.ENetAuto_Recover, Me(run).mInfo.nAutoOption & (uint)ENetAutoOption.ENetAuto_Recover);
-				Assert.Equal(1u, run.Server.ItemCount(Me(run), GameServer.HealthPotionId));
+				Assert.Equal(1u, run.Server.InvenCount(Me(run), GameServer.HealthPotionId));
 				run.WaitForText("20/20");
 				Assert.False(run.Shows("check_box_"));
 				run.NoErrors();
@@ -320,41 +329,25 @@ namespace Game.Tests
 			using (GameRun run = LogIn("gift-code"))
 			{
 				OpenMyInfo(run);
-				foreach (string sCode in new[] { "ABC", "VETERAN5", "WELCOME1" })
+				string[,] codes =
+				{
+					{ "ABC", "This gift code is not valid." },
+					{ "VETERAN5", "You need level 5 for this gift pack." },
+					{ "WELCOME1", "Gift pack taken." },
+				};
+				for (int n = 0; n < codes.GetLength(0); n++)
 				{
 					run.Tap("GUI_MainMenu_New/giftcode");
 					run.WaitFor(() => run.Screen.Any(i => i.Kind == "field"), "the gift code field");
 					TapItem(run, Item(run, i => i.Kind == "field"));
-					run.Type(sCode);
+					run.Type(codes[n, 0]);
 					run.Tap("GUI_MainMenu/btn_ok");
-					run.WaitFor(() => !run.Screen.Any(i => i.Kind == "field") && !Waiting(), "the gift code answered");
+					run.WaitForText(codes[n, 1]);
+					run.WaitFor(() => !Waiting(), "the answer");
 				}
-				run.WaitForText("This gift code is not valid.");
-				run.WaitForText("You need level 5 for this gift pack.", 300);
-				run.WaitForText("Gift pack taken.", 300);
 				Assert.Equal(new[] { "WELCOME1" }, Me(run).mlGiftCodes.ToArray());
 				Assert.Equal(1500, Me(run).mInfo.nGMoney);
-				Assert.Equal(1u, run.Server.ItemCount(Me(run), GameServer.HealthPotionId));
-				run.NoErrors();
-			}
-		}
-
-		[Fact]
-		public void InviteStatusCountsTheInvitedCharacters()
-		{
-			using (GameRun run = LogIn("invite", (s, a) =>
-			{
-				Account friend = s.AddAccount("invitee-1", string.Empty, string.Empty, "Kim");
-				friend.msRecvInviteCode = a.mInfo.sMyInviteCode;
-				Account strong = s.AddAccount("invitee-2", string.Empty, string.Empty, "Lee");
-				strong.msRecvInviteCode = a.mInfo.sMyInviteCode;
-				strong.mInfo.nExpAll = 2250;
-				s.AddAccount("other", string.Empty, string.Empty, "Park");
-			}))
-			{
-				OpenMyInfo(run);
-				run.Tap("GUI_MainMenu/btn_invite");
-				run.WaitForText("Invited: 2, at level 10: 1");
+				Assert.Equal(1u, run.Server.InvenCount(Me(run), GameServer.HealthPotionId));
 				run.NoErrors();
 			}
 		}
@@ -397,50 +390,58 @@ namespace Game.Tests
 		[Fact]
 		public void BindingTheDeviceToAnAccountFollowsTheRules()
 		{
-			using (GameRun run = LogIn("bind", (s, a) => s.AddAccount("someone", "taken", "0123456789abcdef0123456789abcdef", string.Empty)))
+			try
 			{
-				OpenSettings(run);
-				run.Tap("btn_create_account");
-				run.WaitFor(() => run.Screen.Count(i => i.Kind == "field") == 3, "the account fields");
-				ScreenItem[] fields = run.Screen.Where(i => i.Kind == "field").OrderBy(i => i.Rect.y).ToArray();
-				Action<string, string, string> fill = (sName, sPw, sConfirm) =>
+				using (GameRun run = LogIn("bind", (s, a) => s.AddAccount("someone", "taken", "0123456789abcdef0123456789abcdef", string.Empty)))
 				{
-					string sErase = new string('\b', 12);
-					TapItem(run, fields[0]);
-					run.Type(sErase + sName);
-					TapItem(run, fields[1]);
-					run.Type(sErase + sPw);
-					TapItem(run, fields[2]);
-					run.Type(sErase + sConfirm);
-					run.Tap("OK");
-				};
-				fill("ab", "secret1", "secret1");
-				run.WaitForText("The account name needs 3 to 6 characters.");
-				fill("hero_1", "secret1", "secret1");
-				run.WaitForText("Use only letters and digits in the account name.");
-				fill("hero1", "abc", "abc");
-				run.WaitForText("The password needs 6 to 12 characters.");
-				fill("hero1", "secret1", "secret2");
-				run.WaitForText("The passwords do not match.");
-				fill("taken", "secret1", "secret1");
-				run.WaitForText("This account name is taken.", 300);
-				Assert.Equal(string.Empty, Me(run).msAccount);
+					OpenSettings(run);
+					run.Tap("btn_create_account");
+					run.WaitFor(() => run.Screen.Count(i => i.Kind == "field") == 3, "the account fields");
+					ScreenItem[] fields = run.Screen.Where(i => i.Kind == "field").OrderBy(i => i.Rect.y).ToArray();
+					Action<string, string, string> fill = (sName, sPw, sConfirm) =>
+					{
+						string sErase = new string('\b', 12);
+						TapItem(run, fields[0]);
+						run.Type(sErase + sName);
+						TapItem(run, fields[1]);
+						run.Type(sErase + sPw);
+						TapItem(run, fields[2]);
+						run.Type(sErase + sConfirm);
+						run.Tap("OK");
+					};
+					fill("ab", "secret1", "secret1");
+					run.WaitForText("The account name needs 3 to 6 characters.");
+					fill("hero_1", "secret1", "secret1");
+					run.WaitForText("Use only letters and digits in the account name.");
+					fill("hero1", "abc", "abc");
+					run.WaitForText("The password needs 6 to 12 characters.");
+					fill("hero1", "secret1", "secret2");
+					run.WaitForText("The passwords do not match.");
+					fill("taken", "secret1", "secret1");
+					run.WaitForText("This account name is taken.", 300);
+					Assert.Equal(string.Empty, Me(run).msAccount);
 
-				OpenSettings(run);
-				run.Tap("btn_create_account");
-				run.WaitFor(() => run.Screen.Count(i => i.Kind == "field") == 3, "the account fields");
-				fill("hero1", "secret1", "secret1");
-				run.WaitForText("Account created.", 300);
-				Assert.Equal("hero1", Me(run).msAccount);
-				Assert.Equal(MSceneData.Instance.MD5Pw("secret1"), Me(run).msPWord);
-				Assert.Equal("hero1", PlayerPrefs.GetString("Game_Account_Name"));
-				run.NoErrors();
+					OpenSettings(run);
+					run.Tap("btn_create_account");
+					run.WaitFor(() => run.Screen.Count(i => i.Kind == "field") == 3, "the account fields");
+					fill("hero1", "secret1", "secret1");
+					run.WaitForText("Account created.", 300);
+					Assert.Equal("hero1", Me(run).msAccount);
+					Assert.Equal(MSceneData.Instance.MD5Pw("secret1"), Me(run).msPWord);
+					Assert.Equal("hero1", PlayerPrefs.GetString("Game_Account_Name"));
+					run.NoErrors();
+				}
+			}
+			finally
+			{
+				NoSavedAccount();
 			}
 		}
 
 		[Fact]
 		public void LogOutGoesBackToTheLoginScene()
 		{
+			NoSavedAccount();
 			using (GameRun run = new GameRun("logout"))
 			{
 				Account account = run.Server.AddAccount("elsewhere", "hero1", MSceneData.Instance.MD5Pw("secret1"), "Hero");

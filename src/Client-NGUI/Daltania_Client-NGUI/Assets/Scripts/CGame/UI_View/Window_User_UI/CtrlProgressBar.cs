@@ -49,7 +49,7 @@ namespace MGUIWindows
 
         public override void OnDraw()
         {
-            if (mCurValue > 0)
+            if (mMaxValue > 0)
             {
                 float fCenterMaxWidth = mRect.width - mBarLeft.mRect.width - mBarRight.mRect.width;
                 mBarCenter.mRect.width = fCenterMaxWidth * mCurValue / mMaxValue;
