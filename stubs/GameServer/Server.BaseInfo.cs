@@ -45,25 +45,6 @@ namespace GameServer
 		public const uint HealthPotionId = 11;
 		public const int MaxShortResume = 25;
 
-		[Req(Protocol_BaseInfoProxy.Protocol_UpdateHealthReq)]
-		private void UpdateHealthReq(Session session, CSInPacket packet)
-		{
-			Account account = session.mAccount;
-			if (account == null)
-			{
-				CSOutPacket refused = Ack(Protocol_BaseInfoStub.Protocol_UpdateHealthAck, ENetAckResult.ENetAck_AccountNotFound);
-				refused.EncodeULONG(0);
-				refused.EncodeFLOAT(Account.HealthRecoverSeconds);
-				session.Send(refused);
-				return;
-			}
-			account.UpdateHealth(DateTime.UtcNow);
-			CSOutPacket ack = Ack(Protocol_BaseInfoStub.Protocol_UpdateHealthAck, ENetAckResult.ENetAck_Successed);
-			ack.EncodeULONG(account.mInfo.nHealth);
-			ack.EncodeFLOAT(account.mInfo.fNextUpdate);
-			session.Send(ack);
-		}
-
 		// A Health Potion refills the health; refused without a potion or at full health.
 		[Req(Protocol_BaseInfoProxy.Protocol_UseHealthRecoverReq)]
 		private void UseHealthRecoverReq(Session session, CSInPacket packet)
@@ -406,6 +387,25 @@ namespace GameServer
 				Push(account, push);
 			}
 			return item;
+		}
+
+		[Req(Protocol_BaseInfoProxy.Protocol_UpdateHealthReq)]
+		private void UpdateHealthReq(Session session, CSInPacket packet)
+		{
+			Account account = session.mAccount;
+			if (account == null)
+			{
+				CSOutPacket refused = Ack(Protocol_BaseInfoStub.Protocol_UpdateHealthAck, ENetAckResult.ENetAck_AccountNotFound);
+				refused.EncodeULONG(0);
+				refused.EncodeFLOAT(Account.HealthRecoverSeconds);
+				session.Send(refused);
+				return;
+			}
+			account.UpdateHealth(DateTime.UtcNow);
+			CSOutPacket ack = Ack(Protocol_BaseInfoStub.Protocol_UpdateHealthAck, ENetAckResult.ENetAck_Successed);
+			ack.EncodeULONG(account.mInfo.nHealth);
+			ack.EncodeFLOAT(account.mInfo.fNextUpdate);
+			session.Send(ack);
 		}
 	}
 }

@@ -132,59 +132,6 @@ namespace GameServer
 			return info;
 		}
 
-		// Binds the connection to the account that the login's AuthInfo names (a connection the account had before is
-		// kicked); 1004 while it has no character.
-		[Req(Protocol_MigrationProxy.Protocol_GameInitReq)]
-		private void GameInitReq(Session session, CSInPacket packet)
-		{
-			AuthInfo authInfo = packet.DecodeAuthInfo();
-			Account account = FindByASN(authInfo.nASN);
-			ENetAckResult eResult = ENetAckResult.ENetAck_Successed;
-			if (account == null || account.mnSequenceKey != authInfo.nSequenceKey)
-			{
-				eResult = ENetAckResult.ENetAck_AccountNotFound;
-			}
-			else
-			{
-				Session other = SessionOf(account);
-				if (other != null && other != session)
-				{
-					other.mAccount = null;
-					other.Send(Ack(Protocol_BaseInfoStub.Protocol_KickAck, ENetAckResult.ENetAck_DuplicatedLogin));
-				}
-				session.mAccount = account;
-				if (!account.HasCharacter)
-				{
-					eResult = ENetAckResult.ENetAck_NoCharacter;
-				}
-			}
-			Account data = eResult == ENetAckResult.ENetAck_Successed ? account : new Account();
-			DaliyRewardList daily = eResult == ENetAckResult.ENetAck_Successed ? DailyLogin(account) : new DaliyRewardList();
-			data.UpdateHealth(DateTime.UtcNow);
-			AccountRecords records = Records(data);
-			data.mInfo.nRank = records.nRank;
-			CSOutPacket ack = Ack(Protocol_MigrationStub.Protocol_GameInitAck, eResult);
-			ack.EncodeAccountInfo(data.mInfo);
-			ack.EncodeCardInventory(Cards(data));
-			ack.EncodeItemInventory(Items(data));
-			ack.EncodeTimeBaseItemInventory(TimeItems(data));
-			ack.EncodeDaliyRewardList(daily);
-			ack.EncodeAccountBrief(EventCounts(data, Brief(data)));
-			ack.EncodeAccountRecords(records);
-			ack.EncodeGameStartNoti(StartNoti(data));
-			session.Send(ack);
-		}
-
-		[Req(Protocol_MigrationProxy.Protocol_BackMainReq)]
-		private void BackMainReq(Session session, CSInPacket packet)
-		{
-			Account account = session.mAccount;
-			CSOutPacket ack = Ack(Protocol_MigrationStub.Protocol_BackMainAck,
-				account != null ? ENetAckResult.ENetAck_Successed : ENetAckResult.ENetAck_AccountNotFound);
-			ack.EncodeAccountBrief(EventCounts(account ?? new Account(), Brief(account ?? new Account())));
-			session.Send(ack);
-		}
-
 		[Req(Protocol_MigrationProxy.Protocol_DailyEventReq)]
 		private void DailyEventReq(Session session, CSInPacket packet)
 		{
@@ -288,6 +235,59 @@ namespace GameServer
 			account.mnSeasonRankTold = account.mnSeasonRank;
 			account.msBAAttacker = string.Empty;
 			return noti;
+		}
+
+		// Binds the connection to the account that the login's AuthInfo names (a connection the account had before is
+		// kicked); 1004 while it has no character.
+		[Req(Protocol_MigrationProxy.Protocol_GameInitReq)]
+		private void GameInitReq(Session session, CSInPacket packet)
+		{
+			AuthInfo authInfo = packet.DecodeAuthInfo();
+			Account account = FindByASN(authInfo.nASN);
+			ENetAckResult eResult = ENetAckResult.ENetAck_Successed;
+			if (account == null || account.mnSequenceKey != authInfo.nSequenceKey)
+			{
+				eResult = ENetAckResult.ENetAck_AccountNotFound;
+			}
+			else
+			{
+				Session other = SessionOf(account);
+				if (other != null && other != session)
+				{
+					other.mAccount = null;
+					other.Send(Ack(Protocol_BaseInfoStub.Protocol_KickAck, ENetAckResult.ENetAck_DuplicatedLogin));
+				}
+				session.mAccount = account;
+				if (!account.HasCharacter)
+				{
+					eResult = ENetAckResult.ENetAck_NoCharacter;
+				}
+			}
+			Account data = eResult == ENetAckResult.ENetAck_Successed ? account : new Account();
+			DaliyRewardList daily = eResult == ENetAckResult.ENetAck_Successed ? DailyLogin(account) : new DaliyRewardList();
+			data.UpdateHealth(DateTime.UtcNow);
+			AccountRecords records = Records(data);
+			data.mInfo.nRank = records.nRank;
+			CSOutPacket ack = Ack(Protocol_MigrationStub.Protocol_GameInitAck, eResult);
+			ack.EncodeAccountInfo(data.mInfo);
+			ack.EncodeCardInventory(Cards(data));
+			ack.EncodeItemInventory(Items(data));
+			ack.EncodeTimeBaseItemInventory(TimeItems(data));
+			ack.EncodeDaliyRewardList(daily);
+			ack.EncodeAccountBrief(EventCounts(data, Brief(data)));
+			ack.EncodeAccountRecords(records);
+			ack.EncodeGameStartNoti(StartNoti(data));
+			session.Send(ack);
+		}
+
+		[Req(Protocol_MigrationProxy.Protocol_BackMainReq)]
+		private void BackMainReq(Session session, CSInPacket packet)
+		{
+			Account account = session.mAccount;
+			CSOutPacket ack = Ack(Protocol_MigrationStub.Protocol_BackMainAck,
+				account != null ? ENetAckResult.ENetAck_Successed : ENetAckResult.ENetAck_AccountNotFound);
+			ack.EncodeAccountBrief(EventCounts(account ?? new Account(), Brief(account ?? new Account())));
+			session.Send(ack);
 		}
 	}
 }

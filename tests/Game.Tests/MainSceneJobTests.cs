@@ -186,23 +186,23 @@ namespace Game.Tests
 			long nSrl = 0;
 			using (GameRun run = LogIn("skill-relearn", (s, a) =>
 			{
-				var card = s.NewCard(10008);
-				card.nExpAll = 2520;
+				var card = s.NewCard(10007);
+				card.nExpAll = 1680;
 				card.LearnSkillList.Clear();
-				card.LearnSkillList.AddRange(new uint[] { 2, 3, 1 });
+				card.LearnSkillList.AddRange(new uint[] { 3, 1, 2 });
 				card.nSkillNeedUpdate = 1;
 				a.mlCards.Add(card);
 				nSrl = card.nCardSrl;
 			}))
 			{
 				run.Tap("Card_Hero01/h10001");
-				run.WaitForText("Dragon Rider can learn Ice Lance.");
-				run.Tap("War Cry");
+				run.WaitForText("Gold Paladin can learn Holy Strike");
+				run.Tap("Slash");
 				run.WaitForText("Skill learned.");
 				var learned = Me(run).GetCard(nSrl);
-				Assert.Equal(new uint[] { 2, 4, 1 }, learned.LearnSkillList.ToArray());
+				Assert.Equal(new uint[] { 3, 4, 2 }, learned.LearnSkillList.ToArray());
 				Assert.Equal(0, learned.nSkillNeedUpdate);
-				Assert.False(run.Shows("Dragon Rider can learn"));
+				Assert.False(run.Shows("Gold Paladin can learn"));
 				run.NoErrors();
 			}
 		}

@@ -1,4 +1,5 @@
-// Stand-in for the game server, CardOperation module (5000): the card operations.
+// Stand-in for the game server, CardOperation module (5005): a card that a new level offers a skill to (nSkillNeedUpdate)
+// forgets one of its skills for it.
 using CSNetBase;
 using CSNetLogic;
 
@@ -6,8 +7,7 @@ namespace GameServer
 {
 	public partial class Server
 	{
-		// A card whose level opened a skill while it knew three forgets one of them for the new one (a skill of its
-		// card base that it does not know yet).
+		// The new skill is one of the card base's that the card does not know yet.
 		[Req(Protocol_CardOperationProxy.Protocol_CardSkillUpdateReq)]
 		private void CardSkillUpdateReq(Session session, CSInPacket packet)
 		{
