@@ -1,5 +1,5 @@
 // Stand-in for the game server, BaseInfo module (3000): the account's own state and the pushes that change it.
-// The cash shop, recharge and 360 requests, and the battle array's shield, belong to their modules.
+// Its other requests (cash shop, recharge, 360, invite status, the battle array's shield) belong to those modules.
 using System;
 using System.Collections.Generic;
 using CSNetBase;
@@ -31,7 +31,7 @@ namespace GameServer
 		// Gift codes: the code, the team level it needs, what it gives; each account uses a code once.
 		private static readonly Dictionary<string, KeyValuePair<uint, Reward>> msGiftCodes = new Dictionary<string, KeyValuePair<uint, Reward>>
 		{
-			{ "WELCOME1", new KeyValuePair<uint, Reward>(1, new Reward(500, 0, 11, 1)) },
+			{ "WELCOME1", new KeyValuePair<uint, Reward>(1, new Reward(500, 0, HealthPotionId, 1)) },
 			{ "VETERAN5", new KeyValuePair<uint, Reward>(5, new Reward(0, 0, 20002, 1)) },
 		};
 
