@@ -381,7 +381,7 @@ namespace GameServer
 				QuestState quest = account.mQuest;
 				if (quest.mPending != null)
 				{
-					GrantReward(session, account, quest.mPending);
+					GrantReward(session, account, quest.mPending, true);
 					quest.mPending = null;
 				}
 				quest.mbNodeDone = false;
@@ -396,7 +396,7 @@ namespace GameServer
 						if (!quest.IsCleared(nChapterId))
 						{
 							quest.mClears[nChapterId] = 0;
-							GrantReward(session, account, ChapterReward(chapter));
+							GrantReward(session, account, ChapterReward(chapter), true);
 						}
 						quest.mClears[nChapterId]++;
 					}
@@ -446,7 +446,9 @@ namespace GameServer
 		}
 
 		// Adds a reward to the account and pushes the changes to its session (if it is online).
-		public void GrantReward(Session session, Account account, GameNodeReward reward)
+		// A chapter's items reach the client once it leaves the battle scene (bItemsLater): there an added item is taken
+		// for a bought potion and starts the current node again (BaseInfoMgr.AddItemAck, OnHealthItemUsed).
+		public void GrantReward(Session session, Account account, GameNodeReward reward, bool bItemsLater = false)
 		{
 			if (reward.GMoney > 0)
 			{
@@ -477,7 +479,11 @@ namespace GameServer
 				item.nItemCount += drop.nItemCount;
 				items.ItemList.Add(item);
 			}
-			if (session != null && items.ItemList.Count > 0)
+			if (bItemsLater)
+			{
+				account.mQuest.mlUnsentItems.AddRange(items.ItemList);
+			}
+			else if (session != null && items.ItemList.Count > 0)
 			{
 				CSOutPacket added = new CSOutPacket((uint)Protocol_BaseInfoStub.Protocol_AddItemAck);
 				added.EncodeItemInventory(items);

@@ -131,6 +131,7 @@ namespace GameServer
 		public GameNodeReward mPending;
 		public uint mnBossReviveMoney;
 		public Dictionary<uint, long> mBossSrls = new Dictionary<uint, long>();
+		public List<ItemInfo> mlUnsentItems = new List<ItemInfo>();
 
 		public bool IsCleared(uint nChapterId)
 		{

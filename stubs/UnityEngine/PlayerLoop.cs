@@ -60,6 +60,7 @@ namespace UnityEngine
 			IsQuit = false;
 			FrameCount = 0;
 			Time.Reset();
+			Random.InitState(1);
 			Input.Reset();
 			GUI.Reset();
 			PlayerPrefs.Reload();
