@@ -263,7 +263,7 @@ namespace GameServer
 		// Pushes: each change of an account's own state goes to its game connection, when it has one.
 		public Session SessionOf(Account account)
 		{
-			return mlSessions.Find(s => s.mAccount == account);
+			return mlSessions.FindLast(s => s.mAccount == account);
 		}
 
 		public void Push(Account account, CSOutPacket push)
@@ -311,6 +311,11 @@ namespace GameServer
 		public void GiveGMoney(Account account, long nGMoney)
 		{
 			account.mInfo.nGMoney += nGMoney;
+			PushGMoney(account);
+		}
+
+		public void PushGMoney(Account account)
+		{
 			CSOutPacket push = Ack(Protocol_BaseInfoStub.Protocol_UpdateGMoneyAck, ENetAckResult.ENetAck_Successed);
 			push.EncodeINT64(account.mInfo.nGMoney);
 			Push(account, push);
@@ -349,8 +354,9 @@ namespace GameServer
 			return item != null ? item.nItemCount : 0;
 		}
 
-		// The account's item of that id (a new one when it had none), nCount more; AddItemAck carries the new count.
-		public ItemInfo GiveItem(Account account, uint nItemId, uint nCount)
+		// The account's item of that id (a new one when it had none), nCount more; AddItemAck carries the new count
+		// unless the caller tells the client later.
+		public ItemInfo GiveItem(Account account, uint nItemId, uint nCount, bool bPush = true)
 		{
 			ItemInfo item = account.mlItems.Find(i => i.nItemID == nItemId);
 			if (item == null)
@@ -361,12 +367,15 @@ namespace GameServer
 				account.mlItems.Add(item);
 			}
 			item.nItemCount += nCount;
-			ItemInventory added = new ItemInventory();
-			added.nASN = account.ASN;
-			added.ItemList.Add(item);
-			CSOutPacket push = new CSOutPacket((uint)Protocol_BaseInfoStub.Protocol_AddItemAck);
-			push.EncodeItemInventory(added);
-			Push(account, push);
+			if (bPush)
+			{
+				ItemInventory added = new ItemInventory();
+				added.nASN = account.ASN;
+				added.ItemList.Add(item);
+				CSOutPacket push = new CSOutPacket((uint)Protocol_BaseInfoStub.Protocol_AddItemAck);
+				push.EncodeItemInventory(added);
+				Push(account, push);
+			}
 			return item;
 		}
 

@@ -232,22 +232,10 @@ namespace GameServer
 			return state.mlBases.Find(b => b.mnSrl == nBaseSrl);
 		}
 
-		private Session GameSession(Account account)
-		{
-			return mlSessions.FindLast(s => s.mAccount == account);
-		}
-
-		private void SendGMoney(Session session, Account account)
-		{
-			CSOutPacket gmoney = Ack(Protocol_BaseInfoStub.Protocol_UpdateGMoneyAck, ENetAckResult.ENetAck_Successed);
-			gmoney.EncodeINT64(account.mInfo.nGMoney);
-			session.Send(gmoney);
-		}
-
 		// Tells the owner of a base, if it is connected, how the base stands now.
 		private void SendBaseUpdate(Account account, BABase b)
 		{
-			Session session = GameSession(account);
+			Session session = SessionOf(account);
 			if (session != null)
 			{
 				CSOutPacket update = Ack(Protocol_BattleSeasonStub.Protocol_BABaseUpdateAck, ENetAckResult.ENetAck_Successed);
@@ -384,7 +372,7 @@ namespace GameServer
 				nTake = b.mnReady;
 				b.mnReady = 0;
 				account.mInfo.nGMoney += nTake;
-				SendGMoney(session, account);
+				PushGMoney(account);
 			}
 			CSOutPacket ack = Ack(Protocol_BattleSeasonStub.Protocol_BAGetBasePropertyAck,
 				account == null ? ENetAckResult.ENetAck_AccountNotFound : b == null ? BattleArrayRefused : ENetAckResult.ENetAck_Successed);
@@ -422,7 +410,7 @@ namespace GameServer
 			if (rival != null)
 			{
 				account.mInfo.nGMoney -= BASearchGMoney;
-				SendGMoney(session, account);
+				PushGMoney(account);
 				state.mnRivalASN = rival.ASN;
 				state.mnRevengeLogSrl = 0;
 			}
@@ -552,7 +540,7 @@ namespace GameServer
 			Account account = session.mAccount;
 			if (account != null)
 			{
-				SendGMoney(session, account);
+				PushGMoney(account);
 			}
 			session.Send(Ack(Protocol_BattleSeasonStub.Protocol_BAAttackEndAck,
 				account != null ? ENetAckResult.ENetAck_Successed : ENetAckResult.ENetAck_AccountNotFound));

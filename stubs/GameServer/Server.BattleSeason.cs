@@ -245,11 +245,7 @@ namespace GameServer
 			season.mtLastMatch = tNow;
 			season.mlRivals.Clear();
 
-			account.mInfo.nGMoney += reward.rewardGMoney;
-			CSOutPacket gold = new CSOutPacket((uint)Protocol_BaseInfoStub.Protocol_UpdateGMoneyAck);
-			gold.EncodeLONG((int)ENetAckResult.ENetAck_Successed);
-			gold.EncodeINT64(account.mInfo.nGMoney);
-			session.Send(gold);
+			GiveGMoney(account, reward.rewardGMoney);
 			if (nWin == SeasonRivalCount && ItemCount(account, SeasonTicketItemId) < SeasonTicketMaxCount)
 			{
 				reward.rewardItem.nItemID = SeasonTicketItemId;

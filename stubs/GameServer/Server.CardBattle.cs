@@ -246,7 +246,7 @@ namespace GameServer
 			session.Send(health);
 			if (nRevive > 0)
 			{
-				AddGMoney(session, account, -nRevive);
+				GiveGMoney(account, -nRevive);
 				nRevive = 0;
 			}
 			return ENetAckResult.ENetAckOk;
@@ -317,10 +317,10 @@ namespace GameServer
 				{
 					continue;
 				}
-				Session session = SessionOfAccount(account);
+				Session session = SessionOf(account);
 				if (account != finisher)
 				{
-					GrantReward(session, account, BossReward(boss));
+					GrantReward(account, BossReward(boss));
 				}
 				if (session != null)
 				{
@@ -381,7 +381,7 @@ namespace GameServer
 				QuestState quest = account.mQuest;
 				if (quest.mPending != null)
 				{
-					GrantReward(session, account, quest.mPending, true);
+					GrantReward(account, quest.mPending, true);
 					quest.mPending = null;
 				}
 				quest.mbNodeDone = false;
@@ -396,7 +396,7 @@ namespace GameServer
 						if (!quest.IsCleared(nChapterId))
 						{
 							quest.mClears[nChapterId] = 0;
-							GrantReward(session, account, ChapterReward(chapter), true);
+							GrantReward(account, ChapterReward(chapter), true);
 						}
 						quest.mClears[nChapterId]++;
 					}
@@ -440,79 +440,30 @@ namespace GameServer
 			session.Send(ack);
 		}
 
-		public Session SessionOfAccount(Account account)
-		{
-			return mlSessions.FindLast(s => s.mAccount == account);
-		}
-
-		// Adds a reward to the account and pushes the changes to its session (if it is online).
+		// Adds a reward to the account and tells its client (if it is online).
 		// A chapter's items reach the client once it leaves the battle scene (bItemsLater): there an added item is taken
 		// for a bought potion and starts the current node again (BaseInfoMgr.AddItemAck, OnHealthItemUsed).
-		public void GrantReward(Session session, Account account, GameNodeReward reward, bool bItemsLater = false)
+		public void GrantReward(Account account, GameNodeReward reward, bool bItemsLater = false)
 		{
 			if (reward.GMoney > 0)
 			{
-				AddGMoney(session, account, reward.GMoney);
+				GiveGMoney(account, reward.GMoney);
 			}
 			if (reward.Exp > 0)
 			{
-				account.mInfo.nExpAll += reward.Exp;
-				if (session != null)
-				{
-					CSOutPacket exp = Ack(Protocol_BaseInfoStub.Protocol_UpdateExpAck, ENetAckResult.ENetAck_Successed);
-					exp.EncodeULONG(account.mInfo.nExpAll);
-					session.Send(exp);
-				}
+				GiveExp(account, reward.Exp);
 			}
-			ItemInventory items = new ItemInventory();
-			items.nASN = account.ASN;
 			foreach (ItemBase drop in reward.DropList)
 			{
-				ItemInfo item = account.mlItems.Find(i => i.nItemID == drop.nItemID);
-				if (item == null)
+				ItemInfo item = GiveItem(account, drop.nItemID, drop.nItemCount, !bItemsLater);
+				if (bItemsLater && !account.mQuest.mlUnsentItems.Contains(item))
 				{
-					item = new ItemInfo();
-					item.nItemSrl = mnNextSrl++;
-					item.nItemID = drop.nItemID;
-					account.mlItems.Add(item);
+					account.mQuest.mlUnsentItems.Add(item);
 				}
-				item.nItemCount += drop.nItemCount;
-				items.ItemList.Add(item);
 			}
-			if (bItemsLater)
-			{
-				account.mQuest.mlUnsentItems.AddRange(items.ItemList);
-			}
-			else if (session != null && items.ItemList.Count > 0)
-			{
-				CSOutPacket added = new CSOutPacket((uint)Protocol_BaseInfoStub.Protocol_AddItemAck);
-				added.EncodeItemInventory(items);
-				session.Send(added);
-			}
-			CardInventory cards = new CardInventory();
-			cards.nASN = account.ASN;
 			foreach (uint nCardId in reward.Cards)
 			{
-				CardInfo card = NewCard(nCardId);
-				account.mlCards.Add(card);
-				cards.CardList.Add(card);
-			}
-			if (session != null && cards.CardList.Count > 0)
-			{
-				CSOutPacket added = new CSOutPacket((uint)Protocol_BaseInfoStub.Protocol_AddCardAck);
-				added.EncodeCardInventory(cards);
-				session.Send(added);
-			}
-		}
-
-		private void AddGMoney(Session session, Account account, long nDelta)
-		{
-			account.mInfo.nGMoney += nDelta;
-			if (session != null)
-			{
-				CSOutPacket gmoney = Ack(Protocol_BaseInfoStub.Protocol_UpdateGMoneyAck, ENetAckResult.ENetAck_Successed);
-				gmoney.EncodeINT64(account.mInfo.nGMoney);
-				session.Send(gmoney);
+				GiveCard(account, nCardId);
 			}
 		}
 	}

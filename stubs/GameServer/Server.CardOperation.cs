@@ -134,7 +134,7 @@ namespace GameServer
 			session.Send(ack);
 			if (eResult == ENetAckResult.ENetAck_Successed)
 			{
-				PushGMoney(session);
+				PushGMoney(account);
 			}
 		}
 
@@ -197,7 +197,7 @@ namespace GameServer
 			session.Send(ack);
 			if (eResult == ENetAckResult.ENetAck_Successed)
 			{
-				PushGMoney(session);
+				PushGMoney(account);
 			}
 		}
 
@@ -268,13 +268,6 @@ namespace GameServer
 					formation[nIdx] = 0;
 				}
 			}
-		}
-
-		public void PushGMoney(Session session)
-		{
-			CSOutPacket push = Ack(Protocol_BaseInfoStub.Protocol_UpdateGMoneyAck, ENetAckResult.ENetAck_Successed);
-			push.EncodeINT64(session.mAccount.mInfo.nGMoney);
-			session.Send(push);
 		}
 	}
 }

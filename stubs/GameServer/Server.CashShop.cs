@@ -233,33 +233,12 @@ namespace GameServer
 			Account account = session.mAccount;
 			if (nGMoney > 0)
 			{
-				account.mInfo.nGMoney += nGMoney;
-				CSOutPacket gold = Ack(Protocol_BaseInfoStub.Protocol_UpdateGMoneyAck, ENetAckResult.ENetAck_Successed);
-				gold.EncodeINT64(account.mInfo.nGMoney);
-				session.Send(gold);
+				GiveGMoney(account, nGMoney);
 			}
-			if (items.Length == 0)
-			{
-				return;
-			}
-			ItemInventory added = new ItemInventory();
-			added.nASN = account.ASN;
 			foreach (ItemBase item in items)
 			{
-				ItemInfo info = account.mlItems.Find(i => i.nItemID == item.nItemID);
-				if (info == null)
-				{
-					info = new ItemInfo();
-					info.nItemSrl = mnNextSrl++;
-					info.nItemID = item.nItemID;
-					account.mlItems.Add(info);
-				}
-				info.nItemCount += item.nItemCount;
-				added.ItemList.Add(info);
+				GiveItem(account, item.nItemID, item.nItemCount);
 			}
-			CSOutPacket push = new CSOutPacket((uint)Protocol_BaseInfoStub.Protocol_AddItemAck);
-			push.EncodeItemInventory(added);
-			session.Send(push);
 		}
 
 		// Real-money recharge: refused; no order is made, so no SDK pay starts and no cash is credited.

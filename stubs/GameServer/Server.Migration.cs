@@ -488,7 +488,7 @@ namespace GameServer
 				detail.nodeReward = BossReward(boss);
 				if (detail.BattleLog.bWon > 0)
 				{
-					GrantReward(session, account, detail.nodeReward);
+					GrantReward(account, detail.nodeReward);
 				}
 				else
 				{

@@ -93,16 +93,6 @@ namespace GameServer
 			return 10 + (int)account.Level - 1;
 		}
 
-		// A push to the account's game connection, if it is logged in.
-		public void PushToAccount(Account account, CSOutPacket packet)
-		{
-			Session session = mlSessions.FindLast(s => s.mAccount == account);
-			if (session != null)
-			{
-				session.Send(packet);
-			}
-		}
-
 		// New friends count as fought today on both sides, as the client marks them (MSceneData.OnNewFriendAck,
 		// OnFriendConfirmAck).
 		public void Befriend(Account a, Account b)
@@ -153,7 +143,7 @@ namespace GameServer
 			came.ItemList.AddRange(mail.mlItems);
 			CSOutPacket push = new CSOutPacket((uint)Protocol_BaseInfoStub.Protocol_MailNewCameAck);
 			push.EncodeMailNewCame(came);
-			PushToAccount(to, push);
+			Push(to, push);
 			return mail;
 		}
 
@@ -164,25 +154,6 @@ namespace GameServer
 			item.nItemID = nItemId;
 			item.nItemCount = nCount;
 			return item;
-		}
-
-		// Adds to the account's stack of the item (one stack per item id, as the client keeps it) and tells the client
-		// the stack (AddItemAck).
-		private void SocialAddItem(Session session, Account account, uint nItemId, uint nCount)
-		{
-			ItemInfo stack = account.mlItems.Find(i => i.nItemID == nItemId);
-			if (stack == null)
-			{
-				stack = NewItemInfo(nItemId, 0);
-				account.mlItems.Add(stack);
-			}
-			stack.nItemCount += nCount;
-			ItemInventory inven = new ItemInventory();
-			inven.nASN = account.ASN;
-			inven.ItemList.Add(stack);
-			CSOutPacket push = new CSOutPacket((uint)Protocol_BaseInfoStub.Protocol_AddItemAck);
-			push.EncodeItemInventory(inven);
-			session.Send(push);
 		}
 
 		private static void FriendPtPush(Session session, ENetAckResult eResult, int nDelta)
@@ -301,7 +272,7 @@ namespace GameServer
 			other.mlFriendRequests.Add(account.ASN);
 			CSOutPacket push = new CSOutPacket((uint)Protocol_BaseInfoStub.Protocol_FriendNewRequestAck);
 			push.EncodeAccountRecordServerData(AccountRecordData(account));
-			PushToAccount(other, push);
+			Push(other, push);
 			return ENetAckResult.ENetAck_Successed;
 		}
 
@@ -350,7 +321,7 @@ namespace GameServer
 			Befriend(account, other);
 			CSOutPacket push = new CSOutPacket((uint)Protocol_BaseInfoStub.Protocol_FriendNewFriendAck);
 			push.EncodeAccountRecordServerData(AccountRecordData(account));
-			PushToAccount(other, push);
+			Push(other, push);
 			return ENetAckResult.ENetAck_Successed;
 		}
 
@@ -381,7 +352,7 @@ namespace GameServer
 			other.mlFriends.RemoveAll(f => f.mnASN == account.ASN);
 			CSOutPacket push = new CSOutPacket((uint)Protocol_BaseInfoStub.Protocol_FriendDelFriendAck);
 			push.EncodeULONG(account.ASN);
-			PushToAccount(other, push);
+			Push(other, push);
 			return ENetAckResult.ENetAck_Successed;
 		}
 
@@ -433,10 +404,7 @@ namespace GameServer
 			mail.mbRead = true;
 			if (mail.mData.nAttachGMoney > 0)
 			{
-				account.mInfo.nGMoney += mail.mData.nAttachGMoney;
-				CSOutPacket gold = Ack(Protocol_BaseInfoStub.Protocol_UpdateGMoneyAck, ENetAckResult.ENetAck_Successed);
-				gold.EncodeINT64(account.mInfo.nGMoney);
-				session.Send(gold);
+				GiveGMoney(account, mail.mData.nAttachGMoney);
 			}
 			if (mail.mlCards.Count > 0)
 			{
@@ -450,7 +418,7 @@ namespace GameServer
 			}
 			foreach (ItemInfo item in mail.mlItems)
 			{
-				SocialAddItem(session, account, item.nItemID, item.nItemCount);
+				GiveItem(account, item.nItemID, item.nItemCount);
 			}
 			return ENetAckResult.ENetAck_Successed;
 		}
@@ -588,7 +556,7 @@ namespace GameServer
 			else
 			{
 				account.mInfo.nFriendPt -= msFriendShop[nRow, 2];
-				SocialAddItem(session, account, nItemId, msFriendShop[nRow, 1]);
+				GiveItem(account, nItemId, msFriendShop[nRow, 1]);
 			}
 			CSOutPacket ack = Ack(Protocol_SocialModuleStub.Protocol_BuyFriendPtItemAck, eResult);
 			ack.EncodeULONG(account != null ? account.mInfo.nFriendPt : 0);
