@@ -125,7 +125,7 @@ namespace GameServer
 					eResult = ENetAckResult.ENetAck_SeasonCantEnterGroup;
 					sRule = "Your PK team has no cards.";
 				}
-				else if (ItemCount(account, SeasonTicketItemId) == 0)
+				else if (InvenCount(account, SeasonTicketItemId) == 0)
 				{
 					eResult = ENetAckResult.ENetAck_SeasonNoEnterItem;
 				}
@@ -145,7 +145,7 @@ namespace GameServer
 						{
 							season.mlRivals.Add(Rival(rival, tNow));
 						}
-						session.Send(SeasonItemPush(Protocol_BaseInfoStub.Protocol_UseItemAck, account, SeasonTicketItemId, -1));
+						TakeItem(account, SeasonTicketItemId, 1);
 					}
 				}
 			}
@@ -188,7 +188,7 @@ namespace GameServer
 			List<NpcCardInfo> npcs = new List<NpcCardInfo>();
 			foreach (CardInfo card in theirs)
 			{
-				npcs.Add(Battle.Npc(card, SeasonCardLv(card)));
+				npcs.Add(Battle.Npc(card, CardTable.Level(card)));
 			}
 			log.nRivalASN = nRivalASN;
 			log.enemyInfo = Battle.Enemy(npcs, theirs);
@@ -246,11 +246,11 @@ namespace GameServer
 			season.mlRivals.Clear();
 
 			GiveGMoney(account, reward.rewardGMoney);
-			if (nWin == SeasonRivalCount && ItemCount(account, SeasonTicketItemId) < SeasonTicketMaxCount)
+			if (nWin == SeasonRivalCount && InvenCount(account, SeasonTicketItemId) < SeasonTicketMaxCount)
 			{
 				reward.rewardItem.nItemID = SeasonTicketItemId;
 				reward.rewardItem.nItemCount = 1;
-				session.Send(SeasonItemPush(Protocol_BaseInfoStub.Protocol_AddItemAck, account, SeasonTicketItemId, 1));
+				GiveItem(account, SeasonTicketItemId, 1);
 			}
 			reward.record = SeasonRecord(account, tNow);
 			return reward;
@@ -400,52 +400,6 @@ namespace GameServer
 				}
 			}
 			return cards;
-		}
-
-		// cardGrowths.xml: ExpAll(Lv) = k*(Lv-1)*Lv, k 5 (Normal), 8 (Slow: 10007, 10140), 12 (VerySlow: 10008, 10150).
-		private static uint SeasonCardLv(CardInfo card)
-		{
-			uint k = card.nCardID == 10008 || card.nCardID == 10150 ? 12u : card.nCardID == 10007 || card.nCardID == 10140 ? 8u : 5u;
-			uint nMaxLv = k == 12 ? 25u : k == 8 ? 20u : 15u;
-			uint nLv = 1;
-			while (nLv < nMaxLv && k * nLv * (nLv + 1) <= card.nExpAll)
-			{
-				nLv++;
-			}
-			return nLv;
-		}
-
-		private static uint ItemCount(Account account, uint nItemId)
-		{
-			ItemInfo item = account.mlItems.Find(i => i.nItemID == nItemId);
-			return item != null ? item.nItemCount : 0;
-		}
-
-		// Changes the count of an item and tells the client the new count (UseItemAck or AddItemAck).
-		private CSOutPacket SeasonItemPush(Protocol_BaseInfoStub eAck, Account account, uint nItemId, int nDelta)
-		{
-			ItemInfo item = account.mlItems.Find(i => i.nItemID == nItemId);
-			if (item == null)
-			{
-				item = new ItemInfo();
-				item.nItemSrl = mnNextSrl++;
-				item.nItemID = nItemId;
-				account.mlItems.Add(item);
-			}
-			item.nItemCount = (uint)Math.Max(0, item.nItemCount + nDelta);
-			CSOutPacket push = new CSOutPacket((uint)eAck);
-			if (eAck == Protocol_BaseInfoStub.Protocol_AddItemAck)
-			{
-				ItemInventory inven = new ItemInventory();
-				inven.nASN = account.ASN;
-				inven.ItemList.Add(item);
-				push.EncodeItemInventory(inven);
-			}
-			else
-			{
-				push.EncodeItemInfo(item);
-			}
-			return push;
 		}
 	}
 }

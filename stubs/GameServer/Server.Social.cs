@@ -563,17 +563,6 @@ namespace GameServer
 			session.Send(ack);
 		}
 
-		// cardGrowths.xml type 1: the highest Lv with 5*(Lv-1)*Lv <= exp, up to 15.
-		private static uint FriendCardLv(CardInfo card)
-		{
-			uint nLv = 1;
-			while (nLv < 15 && 5 * nLv * (nLv + 1) <= card.nExpAll)
-			{
-				nLv++;
-			}
-			return nLv;
-		}
-
 		// The player's formation against a friend's, once a friend a day: FriendFightWinPt friend points for a win,
 		// FriendFightLosePt for a loss; nFriendFight counts the day's fights.
 		[Req(Protocol_SocialModuleProxy.Protocol_FriendFightReq)]
@@ -609,7 +598,7 @@ namespace GameServer
 					if (card != null)
 					{
 						theirs.Add(card);
-						npcs.Add(Battle.Npc(card, FriendCardLv(card)));
+						npcs.Add(Battle.Npc(card, CardTable.Level(card)));
 					}
 				}
 				log.enemyInfo = Battle.Enemy(npcs, theirs);
