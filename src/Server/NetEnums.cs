@@ -31,7 +31,9 @@ public enum ENetAckResult
 	ENetAck_SeasonNoEnterItem = 16,
 	ENetAck_BattleArray_NoMoneyFind = 17,
 	ENetAck_BattleArray_OnShield = 18,
-	ENetAck_SeasonCantEnterGroup = 8001,
+	ENetAck_ActionMapRefused = 19,
+	ENetAck_BattleArrayRefused = 20,
+	ENetAck_QuestRefused = 100,
 	ENetAck_DuplicatedLogin = 1001,
 	ENetAck_AccountNotFound = 1002,
 	ENetAck_WrongPassword = 1003,
@@ -50,6 +52,7 @@ public enum ENetAckResult
 	ENetAck_CardOp_LvFull = 5004,
 	ENetAck_CardOp_CannotUpgrade = 5005,
 	ENetAck_CardOp_NoItem = 5006,
+	ENetAck_SeasonCantEnterGroup = 8001,
 }
 
 public enum ENetTutorialStep

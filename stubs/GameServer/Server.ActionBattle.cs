@@ -66,7 +66,6 @@ namespace GameServer
 		// The client stops its clock while a card turns over and while the player looks at it.
 		public const uint ActionRunGraceSeconds = 60;
 		// A map that is locked or unknown, or a card that no NPC of the run drops (no string: "Error Code: 19").
-		public const ENetAckResult ActionMapRefused = (ENetAckResult)19;
 
 		public static readonly ActionMapProp[] ActionMaps =
 		{
@@ -114,7 +113,7 @@ namespace GameServer
 			}
 			else if (map == null || account.Level < map.mnMinLv)
 			{
-				eResult = ActionMapRefused;
+				eResult = ENetAckResult.ENetAck_ActionMapRefused;
 			}
 			else
 			{
@@ -168,7 +167,7 @@ namespace GameServer
 			int nNpc = -1;
 			if (run == null)
 			{
-				eResult = account == null ? ENetAckResult.ENetAck_AccountNotFound : ActionMapRefused;
+				eResult = account == null ? ENetAckResult.ENetAck_AccountNotFound : ENetAckResult.ENetAck_ActionMapRefused;
 			}
 			else
 			{
@@ -181,7 +180,7 @@ namespace GameServer
 				}
 				else if (nNpc < 0)
 				{
-					eResult = ActionMapRefused;
+					eResult = ENetAckResult.ENetAck_ActionMapRefused;
 				}
 			}
 			if (eResult == ENetAckResult.ENetAck_Successed)
@@ -212,7 +211,7 @@ namespace GameServer
 			ENetAckResult eResult = ENetAckResult.ENetAck_Successed;
 			if (run == null)
 			{
-				eResult = account == null ? ENetAckResult.ENetAck_AccountNotFound : ActionMapRefused;
+				eResult = account == null ? ENetAckResult.ENetAck_AccountNotFound : ENetAckResult.ENetAck_ActionMapRefused;
 			}
 			else
 			{
@@ -241,7 +240,7 @@ namespace GameServer
 			}
 			else if (map == null)
 			{
-				eResult = ActionMapRefused;
+				eResult = ENetAckResult.ENetAck_ActionMapRefused;
 			}
 			else
 			{

@@ -97,7 +97,6 @@ namespace GameServer
 		public const uint BARankGap = 100;
 		public const int BARankCount = 20;
 		// A base, log, rival or item that the request may not use (no string: "Error Code: 20").
-		public const ENetAckResult BattleArrayRefused = (ENetAckResult)20;
 
 		public static readonly BABaseProp[] BABases =
 		{
@@ -247,7 +246,7 @@ namespace GameServer
 		private void SendRival(Session session, byte bVisit, long nRevengeLogSrl, Account rival)
 		{
 			CSOutPacket ack = Ack(Protocol_BattleSeasonStub.Protocol_BAFindRivalAck,
-				rival != null ? ENetAckResult.ENetAck_Successed : BattleArrayRefused);
+				rival != null ? ENetAckResult.ENetAck_Successed : ENetAckResult.ENetAck_BattleArrayRefused);
 			ack.EncodeBYTE(bVisit);
 			ack.EncodeINT64(nRevengeLogSrl);
 			ack.EncodeBattleArrayUserInfo(rival != null ? BattleArrayUser(rival) : new BattleArrayUserInfo());
@@ -327,7 +326,7 @@ namespace GameServer
 					!lCards.TrueForAll(n => b.mlFormation.Contains(n) || (account.GetCard(n) != null &&
 						!account.mInfo.FormationCardSrls.Contains(n) && !account.mInfo.PKFormationCardSrls.Contains(n))))
 				{
-					eResult = BattleArrayRefused;
+					eResult = ENetAckResult.ENetAck_BattleArrayRefused;
 				}
 				else
 				{
@@ -375,7 +374,7 @@ namespace GameServer
 				PushGMoney(account);
 			}
 			CSOutPacket ack = Ack(Protocol_BattleSeasonStub.Protocol_BAGetBasePropertyAck,
-				account == null ? ENetAckResult.ENetAck_AccountNotFound : b == null ? BattleArrayRefused : ENetAckResult.ENetAck_Successed);
+				account == null ? ENetAckResult.ENetAck_AccountNotFound : b == null ? ENetAckResult.ENetAck_BattleArrayRefused : ENetAckResult.ENetAck_Successed);
 			ack.EncodeINT64(nBaseSrl);
 			ack.EncodeULONG(nTake);
 			ack.EncodeULONG(b != null ? b.mnReady : 0);
@@ -520,7 +519,7 @@ namespace GameServer
 			}
 			else if (b == null)
 			{
-				eResult = BattleArrayRefused;
+				eResult = ENetAckResult.ENetAck_BattleArrayRefused;
 			}
 			else if (ShieldTimeLeft(b, DateTime.UtcNow) > 0)
 			{
@@ -580,7 +579,7 @@ namespace GameServer
 				}
 			}
 			CSOutPacket ack = Ack(Protocol_BattleSeasonStub.Protocol_BAGetDefLogAck,
-				account == null ? ENetAckResult.ENetAck_AccountNotFound : b == null ? BattleArrayRefused : ENetAckResult.ENetAck_Successed);
+				account == null ? ENetAckResult.ENetAck_AccountNotFound : b == null ? ENetAckResult.ENetAck_BattleArrayRefused : ENetAckResult.ENetAck_Successed);
 			ack.EncodeBattleArrayBattleLogBriefList(list);
 			session.Send(ack);
 		}
@@ -627,7 +626,7 @@ namespace GameServer
 				cards.CardList.AddRange(log.mlAtkCards);
 			}
 			CSOutPacket ack = Ack(Protocol_BattleSeasonStub.Protocol_BAReplayBattleAck,
-				account == null ? ENetAckResult.ENetAck_AccountNotFound : log == null ? BattleArrayRefused : ENetAckResult.ENetAck_Successed);
+				account == null ? ENetAckResult.ENetAck_AccountNotFound : log == null ? ENetAckResult.ENetAck_BattleArrayRefused : ENetAckResult.ENetAck_Successed);
 			ack.EncodeBattleArrayReplayData(replay);
 			ack.EncodeCardInventory(cards);
 			ack.EncodeBattleArrayBattleLog(log != null ? log.mLog : new BattleArrayBattleLog());
@@ -643,7 +642,7 @@ namespace GameServer
 			BALog log = account != null ? mlBALogs.Find(l => l.mnSrl == nLogSrl && l.mnDefASN == account.ASN && !l.mbRevenged) : null;
 			Account rival = log != null ? FindByASN(log.mnAtkASN) : null;
 			session.Send(RevengeAck(account == null ? ENetAckResult.ENetAck_AccountNotFound :
-				rival == null ? BattleArrayRefused : ENetAckResult.ENetAck_Successed, nLogSrl));
+				rival == null ? ENetAckResult.ENetAck_BattleArrayRefused : ENetAckResult.ENetAck_Successed, nLogSrl));
 			if (rival == null)
 			{
 				return;
@@ -712,7 +711,7 @@ namespace GameServer
 				visited = null;
 			}
 			session.Send(Ack(Protocol_BattleSeasonStub.Protocol_BAVisitAck,
-				account == null ? ENetAckResult.ENetAck_AccountNotFound : visited == null ? BattleArrayRefused : ENetAckResult.ENetAck_Successed));
+				account == null ? ENetAckResult.ENetAck_AccountNotFound : visited == null ? ENetAckResult.ENetAck_BattleArrayRefused : ENetAckResult.ENetAck_Successed));
 			if (account != null && visited != null)
 			{
 				SendRival(session, 1, 0, visited);
@@ -729,7 +728,7 @@ namespace GameServer
 			BABase b = account != null ? FindBase(BattleArray(account), nBaseSrl) : null;
 			ItemInfo item = account != null && nItemId == BAShieldItemId ? account.mlItems.Find(i => i.nItemID == nItemId && i.nItemCount > 0) : null;
 			ENetAckResult eResult = account == null ? ENetAckResult.ENetAck_AccountNotFound :
-				b == null || item == null ? BattleArrayRefused : ENetAckResult.ENetAck_Successed;
+				b == null || item == null ? ENetAckResult.ENetAck_BattleArrayRefused : ENetAckResult.ENetAck_Successed;
 			if (eResult == ENetAckResult.ENetAck_Successed)
 			{
 				item.nItemCount--;

@@ -11,7 +11,6 @@ namespace GameServer
 	public partial class Server
 	{
 		// A request that does not fit the account's state (no name in the client's strings: "Error Code: 100").
-		public const ENetAckResult QuestRefused = (ENetAckResult)100;
 
 		[Req(Protocol_CardBattleProxy.Protocol_CardDungeonChapterInfoReq)]
 		private void CardDungeonChapterInfoReq(Session session, CSInPacket packet)
@@ -19,7 +18,7 @@ namespace GameServer
 			QuestDungeon dungeon = FindDungeon(packet.DecodeULONG());
 			Account account = session.mAccount;
 			bool bOpen = account != null && dungeon != null && IsChapterOpen(account, dungeon.mChapters[0]);
-			CSOutPacket ack = Ack(Protocol_CardBattleStub.Protocol_CardDungeonChapterInfoAck, bOpen ? ENetAckResult.ENetAckOk : QuestRefused);
+			CSOutPacket ack = Ack(Protocol_CardBattleStub.Protocol_CardDungeonChapterInfoAck, bOpen ? ENetAckResult.ENetAckOk : ENetAckResult.ENetAck_QuestRefused);
 			ack.EncodeCardDungeonChapterInfo(bOpen ? DungeonChapters(account, dungeon) : new CardDungeonChapterInfo());
 			session.Send(ack);
 		}
@@ -40,7 +39,7 @@ namespace GameServer
 			{
 				account.mInfo.nTutorialState |= (uint)ENetTutorialStep.ENetTutorial_QuestMap;
 			}
-			CSOutPacket ack = Ack(Protocol_CardBattleStub.Protocol_ChapterGameNodeListAck, bOpen ? ENetAckResult.ENetAckOk : QuestRefused);
+			CSOutPacket ack = Ack(Protocol_CardBattleStub.Protocol_ChapterGameNodeListAck, bOpen ? ENetAckResult.ENetAckOk : ENetAckResult.ENetAck_QuestRefused);
 			ack.EncodeGameNodeList(bOpen ? NodeList(account, chapter) : new GameNodeList());
 			session.Send(ack);
 		}
@@ -53,7 +52,7 @@ namespace GameServer
 			Account account = session.mAccount;
 			if (account == null || chapter == null || !account.mQuest.IsCleared(chapter.mnId))
 			{
-				CSOutPacket refused = Ack(Protocol_CardBattleStub.Protocol_NextChapterAck, QuestRefused);
+				CSOutPacket refused = Ack(Protocol_CardBattleStub.Protocol_NextChapterAck, ENetAckResult.ENetAck_QuestRefused);
 				refused.EncodeCardDungeonChapterInfo(new CardDungeonChapterInfo());
 				refused.EncodeGameNodeList(new GameNodeList());
 				session.Send(refused);
@@ -115,7 +114,7 @@ namespace GameServer
 			if (account == null || chapter == null || account.mQuest.mnChapter != nChapterId || nNodeIdx >= chapter.mNodes.Length ||
 				account.mQuest.mnNodeIdx != nNodeIdx)
 			{
-				eResult = QuestRefused;
+				eResult = ENetAckResult.ENetAck_QuestRefused;
 			}
 			else
 			{
@@ -135,7 +134,7 @@ namespace GameServer
 			case ENetGameNodeType.ENetGameNode_Battle:
 				if (bSkip)
 				{
-					return QuestRefused;
+					return ENetAckResult.ENetAck_QuestRefused;
 				}
 				ENetAckResult eCost = PayFight(session, account, chapter.mnEnergy, ref quest.mnReviveMoney);
 				if (eCost != ENetAckResult.ENetAckOk)
@@ -161,7 +160,7 @@ namespace GameServer
 				{
 					if (!bBeaten && node.mbSkip == 0)
 					{
-						return QuestRefused;
+						return ENetAckResult.ENetAck_QuestRefused;
 					}
 					detail.BattleLog.bWon = 1;
 					quest.mbNodeDone = true;
@@ -374,7 +373,7 @@ namespace GameServer
 			uint nCurIdx = nNodeIdx;
 			if (account == null || chapter == null || account.mQuest.mnChapter != nChapterId || account.mQuest.mnNodeIdx != nNodeIdx)
 			{
-				eResult = QuestRefused;
+				eResult = ENetAckResult.ENetAck_QuestRefused;
 			}
 			else if (account.mQuest.mbNodeDone)
 			{
@@ -422,7 +421,7 @@ namespace GameServer
 			ENetAckResult eResult = ENetAckResult.ENetAckOk;
 			if (account == null || boss == null || boss.mnOwnerASN != account.ASN || !boss.IsAlive(DateTime.UtcNow))
 			{
-				eResult = QuestRefused;
+				eResult = ENetAckResult.ENetAck_QuestRefused;
 			}
 			else
 			{

@@ -438,7 +438,7 @@ namespace GameServer
 			ENetAckResult eResult = ENetAckResult.ENetAckOk;
 			if (account == null || boss == null || (boss.mnOwnerASN != account.ASN && !boss.mlInvited.Contains(account.ASN)))
 			{
-				eResult = QuestRefused;
+				eResult = ENetAckResult.ENetAck_QuestRefused;
 			}
 			else if (boss.mbBeaten)
 			{
@@ -446,7 +446,7 @@ namespace GameServer
 			}
 			else if (!boss.IsAlive(tNow))
 			{
-				eResult = QuestRefused;
+				eResult = ENetAckResult.ENetAck_QuestRefused;
 			}
 			CSOutPacket ack = Ack(Protocol_MigrationStub.Protocol_TakeRandomBossNodeAck, eResult);
 			GameNodeInfo node = new GameNodeInfo();
@@ -474,7 +474,7 @@ namespace GameServer
 			if (account == null || boss == null || (boss.mnOwnerASN != account.ASN && !boss.mlInvited.Contains(account.ASN)) ||
 				!boss.IsAlive(DateTime.UtcNow))
 			{
-				eResult = boss != null && boss.mbBeaten ? ENetAckResult.ENetAckRandomBossWin : QuestRefused;
+				eResult = boss != null && boss.mbBeaten ? ENetAckResult.ENetAckRandomBossWin : ENetAckResult.ENetAck_QuestRefused;
 			}
 			else
 			{

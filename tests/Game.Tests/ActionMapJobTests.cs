@@ -219,7 +219,7 @@ namespace Game.Tests
 				Account account = run.Server.FindByDevice("am-cheat");
 				EnterFight(run);
 				NetworkManager.Instance.ActionMapConfirmCardReq(10008);
-				run.WaitForText("Error Code: 19");
+				run.WaitForText("This action map cannot be played now.");
 				Assert.Equal(2, account.mlCards.Count);
 				for (int i = 0; i < 6; i++)
 				{
@@ -240,7 +240,7 @@ namespace Game.Tests
 			{
 				Account account = run.Server.FindByDevice("am-locked");
 				NetworkManager.Instance.ActionMapEnterReq(2, 0);
-				run.WaitForText("Error Code: 19");
+				run.WaitForText("This action map cannot be played now.");
 				Assert.Equal(1u, Count(account, 1));
 				Assert.Equal((int)MGameDefines.MSceneIDs.ActionQuestMap, run.Scene);
 				run.NoErrors();
