@@ -1,8 +1,7 @@
 using UnityEngine;
-using System.Collections.Generic;
 using MGUIElements;
 
-public class BackgroundSprite : MonoBehaviour, IKeyFrameCallback
+public class BackgroundSprite : KeyFrameSprite
 {
     private enum EBackgroundState
     {
@@ -10,19 +9,6 @@ public class BackgroundSprite : MonoBehaviour, IKeyFrameCallback
         EBackground_Walk,
         EBackground_Wait,
     }
-
-    private SpriteAnimation mAnimation;
-    private MImageDisplay mImageDislay;
-
-    private Mesh mSpriteMesh;
-    private Material mSpriteMat;
-
-    private List<GameObject> mEffectList = new List<GameObject>();
-    private List<GameObject> mEffectSpriteList = new List<GameObject>();
-
-    private Transform mTrans;
-    private SoundMgr mSoundMgr;
-    private Vector3 mAnchor;
 
     private EBackgroundState meState = EBackgroundState.EBackground_Idle;
     private float mfStateTime = 0.0f;
@@ -38,9 +24,8 @@ public class BackgroundSprite : MonoBehaviour, IKeyFrameCallback
 
     public void InitSprite(float width, float height, float scale)
     {
-        mTrans = GetComponent<Transform>();
+        InitQuad("Diffuse");
         mAnchor = mTrans.position;
-        mSpriteMesh = GetComponent<MeshFilter>().mesh;
         float fScale = scale * Screen.width / 960.0f;
         Vector3[] vertices = mSpriteMesh.vertices;
         for (int i = 0; i < vertices.Length; ++i)
@@ -49,14 +34,6 @@ public class BackgroundSprite : MonoBehaviour, IKeyFrameCallback
             vertices[i].y *= height * fScale;
         }
         mSpriteMesh.vertices = vertices;
-
-        MeshRenderer mr = GetComponent<MeshRenderer>();
-        if (mr != null && mr.materials.Length > 0)
-        {
-            mSpriteMat = mr.materials[0];
-            mSpriteMat.shader = Shader.Find("Diffuse");
-            mSpriteMat.color = Color.white;
-        }
     }
 
     public void SetShader(string shaderName)
@@ -108,14 +85,7 @@ public class BackgroundSprite : MonoBehaviour, IKeyFrameCallback
         {
             return;
         }
-        Rect tc = mImageDislay.texCoords;
-        float u = tc.x + tc.width * mfScroll;
-        Vector2[] uvs = new Vector2[4];
-        uvs[0] = new Vector2(u + tc.width, tc.y);
-        uvs[1] = new Vector2(u, tc.y);
-        uvs[2] = new Vector2(u + tc.width, tc.y + tc.height);
-        uvs[3] = new Vector2(u, tc.y + tc.height);
-        mSpriteMesh.uv = uvs;
+        SetUV(mImageDislay, mfScroll);
     }
 
     public void PlayAnimation(string animName)
@@ -154,73 +124,9 @@ public class BackgroundSprite : MonoBehaviour, IKeyFrameCallback
         return false;
     }
 
-    public void SetScale(Vector2 scale)
+    protected override void Update()
     {
-        mTrans.localScale = new Vector3(scale.x, scale.y, 1.0f);
-    }
-
-    public void SetColor(Color c)
-    {
-        mSpriteMat.color = c;
-    }
-
-    public void SetTrans(Vector3 trans)
-    {
-        mTrans.position = mAnchor + new Vector3(trans.x * Screen.width, trans.y * Screen.height, trans.z);
-    }
-
-    public void PlayEffect(string effect, Vector3 offset, float life)
-    {
-        Vector3 point = mTrans.position + new Vector3(offset.x * Screen.width, offset.y * Screen.height, offset.z);
-        GameObject go = Instantiate(Resources.Load(effect), point, Quaternion.identity) as GameObject;
-        mEffectList.Add(go);
-    }
-
-    public void PlaySound(string sName)
-    {
-        if (null != mSoundMgr)
-        {
-            mSoundMgr.PlaySound(sName, false);
-        }
-    }
-
-    public void PlaySprite(MGameDefines.SpriteEffect sprite)
-    {
-        Vector3 pos = new Vector3(Screen.width * sprite.spritePos.x, Screen.height * sprite.spritePos.y, sprite.spritePos.z);
-        GameObject go = Instantiate(Resources.Load(sprite.spritePath), pos, Quaternion.identity) as GameObject;
-        EffectSprite esprite = go.GetComponent<EffectSprite>();
-        if (null != esprite)
-        {
-            Vector3 size = new Vector3(Screen.width * sprite.spriteSize.x, Screen.height * sprite.spriteSize.y, 1.0f);
-            esprite.InitSprite(new SpriteAnimation(sprite.spriteAnim, esprite), size);
-            esprite.SetSoundMgr(mSoundMgr);
-        }
-        mEffectSpriteList.Add(go);
-    }
-
-    void OnDestroy()
-    {
-        foreach (GameObject go in mEffectList)
-        {
-            Destroy(go);
-        }
-        mEffectList.Clear();
-        foreach (GameObject go in mEffectSpriteList)
-        {
-            Destroy(go);
-        }
-        mEffectSpriteList.Clear();
-        mAnimation = null;
-        mImageDislay = null;
-    }
-
-    void Update()
-    {
-        if (mAnimation != null)
-        {
-            mAnimation.Update();
-        }
-
+        base.Update();
         if (meState == EBackgroundState.EBackground_Walk)
         {
             float dt = Time.deltaTime;
@@ -246,25 +152,6 @@ public class BackgroundSprite : MonoBehaviour, IKeyFrameCallback
             if (mfStateTime >= mfWaitTime)
             {
                 meState = EBackgroundState.EBackground_Idle;
-            }
-        }
-
-        for (int i = mEffectList.Count - 1; i >= 0; --i)
-        {
-            ParticleSystem ps = mEffectList[i].GetComponentInChildren<ParticleSystem>();
-            if (ps != null && !ps.IsAlive())
-            {
-                Destroy(mEffectList[i]);
-                mEffectList.RemoveAt(i);
-            }
-        }
-        for (int i = mEffectSpriteList.Count - 1; i >= 0; --i)
-        {
-            EffectSprite sprite = mEffectSpriteList[i].GetComponent<EffectSprite>();
-            if (sprite != null && !sprite.IsPlaying())
-            {
-                Destroy(mEffectSpriteList[i]);
-                mEffectSpriteList.RemoveAt(i);
             }
         }
     }
