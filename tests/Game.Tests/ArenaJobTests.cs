@@ -346,7 +346,7 @@ namespace Game.Tests
 				run.WaitForText("Defence lost");
 				Assert.True(run.Shows("ba_txt_deflog"));
 				Assert.True(run.Shows("Rival"));
-				Assert.True(run.Shows("-150"));
+				Assert.True(run.Shows("- 150"));
 				Assert.True(run.Shows("Revenge"));
 				Assert.True(run.Server.BattleArrayLogs(account).TrueForAll(l => l.mnDefASN != account.ASN || l.mbViewed));
 				run.Tap(60, 600);
