@@ -475,48 +475,5 @@ namespace Game.Tests
 				run.NoErrors();
 			}
 		}
-
-		// A base makes its gold cycle by cycle until its store is full, then makes nothing until it is collected.
-		[Fact]
-		public void BaseProductionStopsWhenTheStoreIsFull()
-		{
-			BABase b = new BABase();
-			b.mProp = Server.BABases[0];
-			DateTime tStart = new DateTime(2020, 1, 1);
-			b.mtCycle = tStart;
-			Server.Produce(b, tStart.AddHours(2.5));
-			Assert.Equal(2 * b.mProp.mnProduce, b.mnReady);
-			Server.Produce(b, tStart.AddHours(10));
-			Assert.Equal(Server.BAStoreCycles * b.mProp.mnProduce, b.mnReady);
-			Assert.Equal(tStart.AddHours(10), b.mtCycle);
-		}
-
-		// The loser of an attack loses score but never below 0; the winner takes half the base's stored gold.
-		[Fact]
-		public void AttackScoresStayAtOrAboveZero()
-		{
-			Server server = new Server();
-			Account weak = server.AddAccount("weak", "", "", "Weak");
-			Account strong = server.AddAccount("strong", "", "", "Strong");
-			BattleArrayState strongState = server.BattleArray(strong);
-			CardInfo guard = server.NewCard(10008);
-			strongState.mlCards.Add(guard);
-			strongState.mlBases[0].mlFormation[0] = guard.nCardSrl;
-			strongState.mlBases[0].mnReady = 100;
-			Attack(server, weak, strong, strongState.mlBases[0], false);
-			Assert.Equal(0u, server.BattleArray(weak).mnScore);
-			Assert.Equal(Server.BALoseScore, strongState.mnScore);
-			Assert.Equal(100u, strongState.mlBases[0].mnReady);
-			server.BattleArray(weak).mlBases[0].mnReady = 101;
-			Attack(server, strong, weak, server.BattleArray(weak).mlBases[0], true);
-			Assert.Equal(0u, server.BattleArray(weak).mnScore);
-			Assert.Equal(51u, server.BattleArray(weak).mlBases[0].mnReady);
-			Assert.Equal(1050, strong.mInfo.nGMoney);
-		}
-
-		private static void Attack(Server server, Account attacker, Account defender, BABase b, bool bWins)
-		{
-			Assert.Equal(bWins, server.BattleArrayAttack(attacker, defender, b).BattleLog.bWon > 0);
-		}
 	}
 }

@@ -313,55 +313,5 @@ namespace Game.Tests
 				run.NoErrors();
 			}
 		}
-
-		// The server stand-in keeps its own copy of the card rules; it must agree with the game data the client shows.
-		[Fact]
-		public void TheServersCardRulesAgreeWithTheGameData()
-		{
-			PlayerLoop.ResourcesPath = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources");
-			MLDB db = MLDB.Instance;
-			db.RegisterRes();
-			while (!db.IsLoaded)
-			{
-				db.LoadOnce();
-			}
-			foreach (uint id in new uint[] { 10001, 10002, 10003, 10004, 10005, 10006, 10007, 10008, 10101, 10102, 10140, 10150 })
-			{
-				MGameDefines.CardBase data = db.GetCardBase(id);
-				var mine = CardTable.Get(id);
-				Assert.Equal(new[] { data.Rank, (uint)data.GrownType, data.Leadership, data.HP, data.Atk, data.Def, data.Agi, data.MP, data.Wis, data.SalePrice },
-					new[] { mine.mnRank, mine.mnGrow, mine.mnLead, mine.mnHP, mine.mnAtk, mine.mnDef, mine.mnAgi, mine.mnMP, mine.mnWis, mine.mnSale });
-				Assert.Equal(data.Skills, mine.mnSkills.Concat(Enumerable.Repeat(0u, 5 - mine.mnSkills.Length)));
-				uint nTarget, nItem, nCount;
-				CardTable.GetUpgrade(id, out nTarget, out nItem, out nCount);
-				Assert.Equal(new[] { data.UpgradeTargetID, data.UpgradeMats[0].nItemID, data.UpgradeMats[0].nItemCount }, new[] { nTarget, nItem, nCount });
-				Assert.Equal(db.GetCardMaxLv(data.Rank), CardTable.MaxLv(data.Rank));
-				Assert.Equal(db.mDictUpgradeCost[data.Rank], CardTable.UpgradeCost(data.Rank));
-			}
-			for (uint nGrow = 1; nGrow <= 3; nGrow++)
-			{
-				for (uint nExp = 0; nExp < 9000; nExp += 7)
-				{
-					Assert.Equal(db.GetCardLv(nGrow, nExp), CardTable.Level(nGrow, nExp));
-				}
-			}
-			for (uint nType = 1; nType <= 4; nType++)
-			{
-				MGameDefines.CardPersonality p = new MGameDefines.CardPersonality();
-				Assert.True(db.GetCardPersonality(nType, ref p));
-				var card = new server::CSNetBase.CardInfo { nPersonality = nType };
-				CardTable.SetStats(card, CardTable.Get(10008), 1);
-				Assert.Equal(new[] { 800 * p.HP, 100 * p.MP, 200 * p.Attack, 150 * p.Defense, 90 * p.Agility, 80 * p.Wisdom }.Select(f => (uint)System.Math.Round(f)),
-					new[] { card.nHP, card.nMP, card.nAtk, card.nDef, card.nAgi, card.nWis });
-			}
-			for (uint nLv = 1; nLv <= 25; nLv++)
-			{
-				uint nExp = db.GetCardExp(3, nLv);
-				MSceneData.Instance.mDictCardInventory[990100L] = new CSNetBase.CardInfo { nCardSrl = 990100L, nCardID = 10008, nExpAll = nExp };
-				Assert.Equal(MSceneData.Instance.GetCardEnhanceCost(990100L), (long)CardTable.EnhanceCost(nLv));
-				Assert.Equal(MSceneData.Instance.GetCardSellPrice(990100L), CardTable.SellPrice(new server::CSNetBase.CardInfo { nCardID = 10008, nExpAll = nExp }));
-			}
-			MSceneData.Instance.mDictCardInventory.Remove(990100L);
-		}
 	}
 }

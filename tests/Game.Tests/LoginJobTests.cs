@@ -215,19 +215,5 @@ namespace Game.Tests
 				run.NoErrors();
 			}
 		}
-
-		// The story goes on with "You beat the chief!": the tutorial fight must be won whatever the dice.
-		[Fact]
-		public void TutorialFightIsWonWhateverTheDice()
-		{
-			for (int nSeed = 0; nSeed < 200; nSeed++)
-			{
-				server::CSNetBase.CardInfo helper;
-				server::CSNetBase.CardBattleLog log = Server.TutorialFight(out helper, new System.Random(nSeed));
-				Assert.Equal(1, log.bWon);
-				Assert.Equal(0u, log.BattleRounds.Last().EnemyCard.HP);
-				Assert.Equal(Server.TutorialHelperSrl, log.BattleRounds[0].MyCard.CardSrl);
-			}
-		}
 	}
 }

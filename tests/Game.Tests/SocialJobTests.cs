@@ -17,7 +17,7 @@ namespace Game.Tests
 	// character with the tutorials done logs in from scene 0; the other characters are accounts of the server.
 	public class SocialJobTests
 	{
-		private static GameRun Main(string sDevice, Action<Server, Account> seed)
+		private static GameRun ToMainScene(string sDevice, Action<Server, Account> seed)
 		{
 			GameRun run = new GameRun(sDevice);
 			Account me = run.Server.AddAccount(sDevice, "", "", "Hero");
@@ -110,7 +110,7 @@ namespace Game.Tests
 		public void RankListShowsADetailThatSendsAFriendRequestAndAMail()
 		{
 			Account carl = null;
-			using (GameRun run = Main("soc-rank", (s, me) =>
+			using (GameRun run = ToMainScene("soc-rank", (s, me) =>
 			{
 				Other(s, "Bob");
 				carl = Other(s, "Carl");
@@ -146,7 +146,7 @@ namespace Game.Tests
 		public void FriendListClearsTheNewFlagAndDeletesAfterTheYesNoBox()
 		{
 			Account dana = null;
-			using (GameRun run = Main("soc-list", (s, me) =>
+			using (GameRun run = ToMainScene("soc-list", (s, me) =>
 			{
 				s.Befriend(me, Other(s, "Bob"));
 				dana = Other(s, "Dana");
@@ -180,7 +180,7 @@ namespace Game.Tests
 			Account bobby = null;
 			Account carl = null;
 			Account dana = null;
-			using (GameRun run = Main("soc-search", (s, me) =>
+			using (GameRun run = ToMainScene("soc-search", (s, me) =>
 			{
 				s.Befriend(me, Other(s, "Bob"));
 				bobby = Other(s, "Bobby");
@@ -220,7 +220,7 @@ namespace Game.Tests
 			Account dana = null;
 			Account eve = null;
 			Account finn = null;
-			using (GameRun run = Main("soc-req", (s, me) =>
+			using (GameRun run = ToMainScene("soc-req", (s, me) =>
 			{
 				bob = Other(s, "Bob");
 				carl = Other(s, "Carl");
@@ -269,7 +269,7 @@ namespace Game.Tests
 		{
 			Account bob = null;
 			Account carl = null;
-			using (GameRun run = Main("soc-hi", (s, me) =>
+			using (GameRun run = ToMainScene("soc-hi", (s, me) =>
 			{
 				bob = Other(s, "Bob");
 				carl = Other(s, "Carl");
@@ -296,7 +296,7 @@ namespace Game.Tests
 		public void FightingAFriendReplaysTheBattleAndAddsItsFriendPoints()
 		{
 			Account bob = null;
-			using (GameRun run = Main("soc-fight", (s, me) =>
+			using (GameRun run = ToMainScene("soc-fight", (s, me) =>
 			{
 				bob = Other(s, "Bob");
 				s.Befriend(me, bob);
@@ -335,7 +335,7 @@ namespace Game.Tests
 		[Fact]
 		public void NewMailIsOpenedAndAcceptedWithItsAttachments()
 		{
-			using (GameRun run = Main("soc-mail", (s, me) =>
+			using (GameRun run = ToMainScene("soc-mail", (s, me) =>
 			{
 				Account dana = Other(s, "Dana");
 				s.PostMail(me, dana.ASN, "Dana", "Hello", "Take this gold", 500, new List<CardInfo> { s.NewCard(10005) },
@@ -373,7 +373,7 @@ namespace Game.Tests
 		public void ReadMailIsRepliedToAndDeleted()
 		{
 			Account dana = null;
-			using (GameRun run = Main("soc-hist", (s, me) =>
+			using (GameRun run = ToMainScene("soc-hist", (s, me) =>
 			{
 				dana = Other(s, "Dana");
 				Account bob = Other(s, "Bob");
@@ -411,7 +411,7 @@ namespace Game.Tests
 		[Fact]
 		public void FriendPointShopSellsForPointsAndRefusesWhatTheyDoNotCover()
 		{
-			using (GameRun run = Main("soc-shop", (s, me) => { me.mInfo.nFriendPt = 50; }))
+			using (GameRun run = ToMainScene("soc-shop", (s, me) => { me.mInfo.nFriendPt = 50; }))
 			{
 				Friends(run);
 				TapStill(run, "btn_shop");
@@ -435,7 +435,7 @@ namespace Game.Tests
 		[Fact]
 		public void InviteViewShowsTheInviteesAndTheRewardTiers()
 		{
-			using (GameRun run = Main("soc-invite", (s, me) =>
+			using (GameRun run = ToMainScene("soc-invite", (s, me) =>
 			{
 				Other(s, "Dana").mnInvitedBy = me.ASN;
 				Account eve = Other(s, "Eve");
@@ -462,7 +462,7 @@ namespace Game.Tests
 		public void AcceptingBeyondTheFriendLimitIsRefused()
 		{
 			Account zed = null;
-			using (GameRun run = Main("soc-full", (s, me) =>
+			using (GameRun run = ToMainScene("soc-full", (s, me) =>
 			{
 				for (int i = 0; i < 10; i++)
 				{
@@ -488,7 +488,7 @@ namespace Game.Tests
 		[Fact]
 		public void GreetingTheSameFriendTwiceADayGainsPointsOnce()
 		{
-			using (GameRun run = Main("soc-hi2", (s, me) => { s.Befriend(me, Other(s, "Bob")); }))
+			using (GameRun run = ToMainScene("soc-hi2", (s, me) => { s.Befriend(me, Other(s, "Bob")); }))
 			{
 				Friends(run);
 				for (int i = 0; i < 2; i++)
@@ -508,7 +508,7 @@ namespace Game.Tests
 		[Fact]
 		public void AnInviteTierIsRewardedOnce()
 		{
-			using (GameRun run = Main("soc-invite2", (s, me) => { Other(s, "Dana").mnInvitedBy = me.ASN; }))
+			using (GameRun run = ToMainScene("soc-invite2", (s, me) => { Other(s, "Dana").mnInvitedBy = me.ASN; }))
 			{
 				for (int i = 0; i < 2; i++)
 				{
