@@ -44,7 +44,9 @@ namespace GameServer
 			AccountBrief brief = new AccountBrief();
 			brief.nNeMailCount = (uint)account.mlMails.FindAll(m => !m.mbRead).Count;
 			brief.nNewFriendCount = (uint)(account.mlFriendRequests.Count + account.mlFriends.FindAll(f => f.mbNew).Count);
+			brief.PendingBADefCnt = (uint)mlBALogs.FindAll(l => l.mnDefASN == account.ASN && !l.mbViewed).Count;
 			QuestBrief(account, brief);
+			EventCounts(account, brief);
 			return brief;
 		}
 

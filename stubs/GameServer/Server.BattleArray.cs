@@ -487,6 +487,7 @@ namespace GameServer
 				state.mnTotalLose++;
 				rivalState.mnTotalWin++;
 			}
+			rival.msBAAttacker = account.mInfo.sCharName;
 			state.mnScore = (uint)(state.mnScore + baLog.nDeltaScore);
 			rivalState.mnScore = (uint)(rivalState.mnScore + baLog.nRivalDeltaScore);
 			log.mLog = baLog;

@@ -253,6 +253,9 @@ namespace GameServer
 				GiveItem(account, SeasonTicketItemId, 1);
 			}
 			reward.record = SeasonRecord(account, tNow);
+			CountDaily(account, DailyQuestSeasonBattle);
+			account.msSeasonName = Season(tNow).sSeasonName;
+			account.mnSeasonRank = reward.record.nSeasonRank;
 			return reward;
 		}
 

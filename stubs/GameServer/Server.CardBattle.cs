@@ -144,6 +144,7 @@ namespace GameServer
 				detail.BattleLog = Battle.Log(account, account.mInfo.FormationCardSrls, node.mnEnemies, node.mnEnemyLv, mRandom);
 				if (detail.BattleLog.bWon > 0)
 				{
+					CountDaily(account, DailyQuestQuestWin);
 					detail.nodeReward = BattleReward(node);
 					quest.mPending = detail.nodeReward;
 					quest.mbNodeDone = true;

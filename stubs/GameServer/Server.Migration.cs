@@ -103,7 +103,7 @@ namespace GameServer
 		}
 
 		// The brief with the daily quests and accomplishments done but not taken, and the recharge bonuses to take.
-		private AccountBrief EventCounts(Account account, AccountBrief brief)
+		private void EventCounts(Account account, AccountBrief brief)
 		{
 			brief.DaliyQuestCnt = (uint)Array.FindAll(msDailyQuests,
 				q => DailyCount(account, q.mnType) >= q.mnMax && !account.mlDailyTaken.Contains(q.mnType)).Length;
@@ -113,7 +113,6 @@ namespace GameServer
 				AccomplishmentInfo info = AccomplishmentInfoOf(account, g);
 				return info.bTaken == 0 && info.CurCount >= info.MaxCount;
 			}).Length;
-			return brief;
 		}
 
 		// The tier after the ones taken, or the last tier once all are taken.
@@ -263,7 +262,7 @@ namespace GameServer
 			ack.EncodeItemInventory(Items(data));
 			ack.EncodeTimeBaseItemInventory(TimeItems(data));
 			ack.EncodeDaliyRewardList(daily);
-			ack.EncodeAccountBrief(EventCounts(data, Brief(data)));
+			ack.EncodeAccountBrief(Brief(data));
 			ack.EncodeAccountRecords(records);
 			ack.EncodeGameStartNoti(StartNoti(data));
 			session.Send(ack);
@@ -296,7 +295,7 @@ namespace GameServer
 			Account account = session.mAccount;
 			CSOutPacket ack = Ack(Protocol_MigrationStub.Protocol_BackMainAck,
 				account != null ? ENetAckResult.ENetAck_Successed : ENetAckResult.ENetAck_AccountNotFound);
-			ack.EncodeAccountBrief(EventCounts(account ?? new Account(), Brief(account ?? new Account())));
+			ack.EncodeAccountBrief(Brief(account ?? new Account()));
 			session.Send(ack);
 		}
 
