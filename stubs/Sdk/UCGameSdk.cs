@@ -1,7 +1,7 @@
 // Stand-in for the UC (9game) game SDK's Unity plug-in (UCGameSdk, UCConfig): the members the game calls.
 // Sign-in answers at once with a session id made from the device id; logging out (the game's call, or the user's in
-// the SDK's own float-button menu, which is not drawn here) answers at once; pay always answers unpaid; the rest does
-// nothing.
+// the SDK's own float-button menu, which is not drawn here) answers at once; the exit answers as the SDK does once its
+// own exit question is confirmed; pay always answers unpaid; the rest does nothing.
 using UnityEngine;
 
 public static class UCConfig
@@ -24,6 +24,7 @@ public static class UCGameSdk
 
 	public static void exitSDK()
 	{
+		UnitySendMessage.Send("UCCallbackMessage", "onExit", string.Empty);
 	}
 
 	public static void pay(bool allowContinuousPay, uint amount, int serverId, string roleId, string roleName, string grade, string customInfo, string notifyUrl)

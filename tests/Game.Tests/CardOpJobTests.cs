@@ -1,4 +1,5 @@
 extern alias server;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityPlayer;
@@ -120,6 +121,8 @@ namespace Game.Tests
 				TapEdit(run, 1);
 				TapText(run, "Remove");
 				run.WaitFor(() => OnScreen(run, "image", "h10002") == null, "the card out of the team");
+				MGameDefines.CardFormationOverall overall = MSceneData.Instance.CalcFormationOverall(new List<long> { Srl(account, 10001), Srl(account, 10005) });
+				Assert.True(ShowsText(run, overall.Overall.ToString()) && ShowsText(run, overall.Leadership + "s" + overall.MaxLeadership), "the team status of the two cards left");
 				ScreenItem leader = OnScreen(run, "image", "h10001");
 				run.Tap(leader.CenterX, leader.CenterY);
 				run.WaitForText("A young swordsman");

@@ -1,5 +1,6 @@
 extern alias server;
 using System.Linq;
+using UnityEngine;
 using UnityPlayer;
 using Xunit;
 using Account = server::GameServer.Account;
@@ -123,7 +124,7 @@ namespace Game.Tests
 		}
 
 		// The UC SDK signs in without a tap; its logout (from its own menu, which is not drawn here) leads back through
-		// the login, where it signs in again.
+		// the login, where it signs in again; the back key leaves through the SDK's exit.
 		[Fact]
 		public void UcSdkSignsInAndLogsOut()
 		{
@@ -137,6 +138,8 @@ namespace Game.Tests
 				run.WaitForScene((int)MGameDefines.MSceneIDs.LoginScene);
 				run.WaitForScene(MainScene);
 				run.WaitForText("Hero");
+				Player.Key(KeyCode.Escape);
+				Assert.True(PlayerLoop.IsQuit);
 				run.NoErrors();
 			}
 		}

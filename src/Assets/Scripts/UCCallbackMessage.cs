@@ -15,6 +15,12 @@ public class UCCallbackMessage : MonoBehaviour
         GetComponent<SceneMigrator>().MigrateTo(MGameDefines.MSceneIDs.LoginScene);
     }
 
+    // The user confirmed the SDK's exit question: the game ends.
+    public void onExit(string msg)
+    {
+        Application.Quit();
+    }
+
     public void onPayResult(string result)
     {
         Debug.Log("UC pay result: " + result);

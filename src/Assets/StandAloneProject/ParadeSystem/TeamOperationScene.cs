@@ -135,6 +135,7 @@ public class TeamOperation : BaseSceneComponent, ICardOperationStub
             if(result==ECardOpResult.ECardOp_Success)
             {
                 mUIOperateContent.mTeamCard.ResetCards();
+                mUIOperateContent.mTeamSatus.ResetData();
             }
             else
             {
