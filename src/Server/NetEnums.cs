@@ -52,6 +52,7 @@ public enum ENetAckResult
 	ENetAck_CardOp_LvFull = 5004,
 	ENetAck_CardOp_CannotUpgrade = 5005,
 	ENetAck_CardOp_NoItem = 5006,
+	ENetAck_FriendRequested = 7001,
 	ENetAck_SeasonCantEnterGroup = 8001,
 }
 

@@ -64,6 +64,26 @@ namespace GameServer
 			new SeasonGroup(2, "Veteran League", 10, 19, 10008),
 		};
 
+		// The server's own players (made at its start), so that a lone player meets rivals in each group and in the
+		// battle array's search: SeasonRivalCount characters at the lowest levels of each group, their cards as the PK
+		// team and a Footman (10003) guarding their first base.
+		private static readonly string[] msOwnPlayers = { "Aldric", "Mirela", "Kestin", "Thorne", "Velka", "Gundar" };
+
+		private void AddOwnPlayers()
+		{
+			for (int i = 0; i < msOwnPlayers.Length; i++)
+			{
+				uint nLv = msSeasonGroups[i / SeasonRivalCount].mnMinLv + (uint)(i % SeasonRivalCount);
+				Account account = AddAccount(string.Empty, string.Empty, string.Empty, msOwnPlayers[i]);
+				GiveExp(account, 25 * (nLv - 1) * nLv);
+				account.mInfo.PKFormationCardSrls.AddRange(account.mlCards.ConvertAll(c => c.nCardSrl));
+				CardInfo guard = GiveCard(account, 10003);
+				account.mlCards.Remove(guard);
+				BattleArray(account).mlCards.Add(guard);
+				account.mBattleArray.mlBases[0].mlFormation[0] = guard.nCardSrl;
+			}
+		}
+
 		// The account's season, started over when a new season begins.
 		public SeasonPlayer SeasonOf(Account account)
 		{

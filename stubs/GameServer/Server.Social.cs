@@ -37,10 +37,11 @@ namespace GameServer
 		public const uint FriendFightLosePt = 3;
 		public const uint FriendGreetPt = 2;
 
-		// The friend-point shop: item id, count, price in friend points (itemdatas.xml ids).
+		// The friend-point shop: item id, count, price in friend points (itemdatas.xml ids). The cheapest is in reach on
+		// the first day of a friendship: one greeting and one fight, even a lost one.
 		private static readonly uint[,] msFriendShop =
 		{
-			{ 1, 1, 20 },
+			{ 1, 1, FriendGreetPt + FriendFightLosePt },
 			{ 11, 1, 30 },
 			{ 20001, 1, 100 },
 		};
@@ -93,20 +94,18 @@ namespace GameServer
 			return 10 + (int)account.Level - 1;
 		}
 
-		// New friends count as fought today on both sides, as the client marks them (MSceneData.OnNewFriendAck,
-		// OnFriendConfirmAck).
+		// New friends can be fought from the day they become friends.
 		public void Befriend(Account a, Account b)
 		{
-			DateTime tNow = DateTime.Now;
 			a.mlFriendRequests.Remove(b.ASN);
 			b.mlFriendRequests.Remove(a.ASN);
 			if (FindFriend(a, b.ASN) == null)
 			{
-				a.mlFriends.Add(new FriendLink { mnASN = b.ASN, mbNew = true, mtFought = tNow });
+				a.mlFriends.Add(new FriendLink { mnASN = b.ASN, mbNew = true });
 			}
 			if (FindFriend(b, a.ASN) == null)
 			{
-				b.mlFriends.Add(new FriendLink { mnASN = a.ASN, mbNew = true, mtFought = tNow });
+				b.mlFriends.Add(new FriendLink { mnASN = a.ASN, mbNew = true });
 			}
 		}
 
@@ -264,8 +263,12 @@ namespace GameServer
 		public ENetAckResult FriendRequest(Account account, uint nASN)
 		{
 			Account other = FindByASN(nASN);
+			if (account != null && other != null && other.mlFriendRequests.Contains(account.ASN))
+			{
+				return ENetAckResult.ENetAck_FriendRequested;
+			}
 			if (account == null || other == null || other == account || !other.HasCharacter || FindFriend(account, nASN) != null ||
-				other.mlFriendRequests.Contains(account.ASN) || account.mlFriends.Count >= MaxFriends(account))
+				account.mlFriends.Count >= MaxFriends(account))
 			{
 				return ENetAckResult.ENetAck_AccountNotFound;
 			}

@@ -47,6 +47,7 @@ namespace GameServer
 					mHandlers.Add(req.mnId, (Handler)method.CreateDelegate(typeof(Handler), this));
 				}
 			}
+			AddOwnPlayers();
 		}
 
 		public int Port { get; private set; }

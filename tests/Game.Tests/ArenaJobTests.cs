@@ -13,7 +13,8 @@ using Server = server::GameServer.Server;
 namespace Game.Tests
 {
 	// The battle array (scenes.md §2 job 43): a character with the tutorials done (and a rival, "Rival", whose first
-	// base a Footman guards), logged in from scene 0, then the main menu's PK button and the season screen's Conquest.
+	// base a Footman guards, as the server's own players' are), logged in from scene 0, then the main menu's PK button
+	// and the season screen's Conquest. The search finds one of the other characters.
 	public class ArenaJobTests
 	{
 		private static GameRun Arena(string sDevice, Action<Server, Account, Account> seed = null)
@@ -115,6 +116,15 @@ namespace Game.Tests
 			run.WaitFor(() => run.Shows("ba_rival_name_bg") && run.Shows(sName), sName + "'s bases", 600);
 		}
 
+		// The rival that the search found, once its map shows.
+		private static Account Found(GameRun run, Account account)
+		{
+			run.WaitFor(() => State(run, account).mnRivalASN != 0, "a rival found");
+			Account rival = run.Server.FindByASN(State(run, account).mnRivalASN);
+			WaitForRival(run, rival.mInfo.sCharName);
+			return rival;
+		}
+
 		[Fact]
 		public void FirstEntryHintsLeadFromABaseToItsGoldTheFormationAndARival()
 		{
@@ -149,7 +159,7 @@ namespace Game.Tests
 				run.Tap("Back");
 				ReadHint(run, "Search for a rival base to attack.");
 				run.Tap("Search");
-				WaitForRival(run, "Rival");
+				Found(run, account);
 				ReadHint(run, "Attack the rival base!");
 				run.WaitFor(() => MSceneData.Instance.IsTutorialDone(ENetTutorialStep.ENetTutorial_FirstBAAttack), "the last hint done");
 				run.NoErrors();
@@ -269,15 +279,18 @@ namespace Game.Tests
 		public void SearchPaysForARivalWhoseShieldedBaseCannotBeAttacked()
 		{
 			using (GameRun run = Arena("ba-search", (server, account, rival) =>
-				server.BattleArray(rival).mlBases[1].mtShieldEnd = DateTime.UtcNow.AddHours(1)))
+			{
+				for (uint n = 1; n < account.ASN; n++)
+				{
+					server.BattleArray(server.FindByASN(n)).mlBases[1].mtShieldEnd = DateTime.UtcNow.AddHours(1);
+				}
+			}))
 			{
 				Account account = run.Server.FindByDevice("ba-search");
-				Account rival = run.Server.FindByDevice("ba-search-rival");
 				run.Tap("Search");
-				WaitForRival(run, "Rival");
 				run.WaitForText("900");
 				Assert.Equal(900, account.mInfo.nGMoney);
-				Assert.Equal(rival.ASN, State(run, account).mnRivalASN);
+				Found(run, account);
 				Assert.True(run.Shows("Next"));
 				run.Tap("ba_base_2");
 				run.WaitForText("That base has a shield.");
@@ -305,14 +318,14 @@ namespace Game.Tests
 		[Fact]
 		public void AttackWinsHalfTheBasesGoldAndScoreThenEnds()
 		{
-			using (GameRun run = Arena("ba-attack", (server, account, rival) => server.BattleArray(rival).mlBases[0].mnReady = 200))
+			using (GameRun run = Arena("ba-attack"))
 			{
 				Account account = run.Server.FindByDevice("ba-attack");
-				Account rival = run.Server.FindByDevice("ba-attack-rival");
 				run.Tap("Search");
-				WaitForRival(run, "Rival");
+				Account rival = Found(run, account);
+				State(run, rival).mlBases[0].mnReady = 200;
 				run.Tap("ba_base_1");
-				run.WaitForText("Attack Rival at the Dragon Base!");
+				run.WaitForText("Attack " + rival.mInfo.sCharName + " at the Dragon Base!");
 				TapStill(run, "Fight");
 				Fight(run, "ba_txt_battle_result");
 				Assert.True(run.Shows("GUI_CardBattle/txt_win"));

@@ -162,14 +162,15 @@ namespace Game.Tests
 			using (GameRun run = new GameRun("device-friend-rcmd"))
 			{
 				Account account = LogIn(run);
-				Account alice = run.Server.AddAccount("device-alice", string.Empty, string.Empty, "Alice");
+				// The first character not yet a friend: the server's first own player.
+				Account aldric = run.Server.FindByCharName("Aldric");
 				AtNode(account, 10111, 4);
 				Start(run);
 				EnterChapter(run, "map_icon1", "Wolf Forest", "Forest Road");
-				run.WaitForText("You meet Alice.");
+				run.WaitForText("You meet Aldric.");
 				Settled(run, "btn_add_frd");
 				run.WaitForText("Friend request sent.");
-				Assert.Contains(account.ASN, alice.mlFriendRequests);
+				Assert.Contains(account.ASN, aldric.mlFriendRequests);
 				Forward(run, "The road is clear.");
 				run.NoErrors();
 			}

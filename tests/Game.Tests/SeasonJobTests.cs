@@ -11,7 +11,8 @@ using SeasonPlayer = server::GameServer.SeasonPlayer;
 namespace Game.Tests
 {
 	// The season battle (scenes.md §2 job 42): a character with a PK team and PK tickets (item 10001), logged in from
-	// scene 0, then the main menu's PK button; rivals are other characters with a PK team.
+	// scene 0, then the main menu's PK button; rivals are other characters with a PK team, the server's own players
+	// (Aldric, Mirela and Kestin in the Rookie League) when the player is alone.
 	public class SeasonJobTests
 	{
 		private const uint AllDone = uint.MaxValue;
@@ -37,9 +38,8 @@ namespace Game.Tests
 			return account;
 		}
 
-		// The player (tutorial state, tickets, PK team of the given cards; none: his first two) and three rivals.
-		private static GameRun Season(string sDevice, uint nTutorial, uint nTickets, uint[] nPKCards, uint[] nRivalCards,
-			out Account account)
+		// The player (tutorial state, tickets, PK team of the given cards; none: his first two), alone on the server.
+		private static GameRun Season(string sDevice, uint nTutorial, uint nTickets, uint[] nPKCards, out Account account)
 		{
 			GameRun run = new GameRun(sDevice);
 			account = Character(run, sDevice, "Hero", nPKCards);
@@ -47,10 +47,6 @@ namespace Game.Tests
 			if (nTickets > 0)
 			{
 				account.mlItems.Add(new ItemInfo { nItemSrl = 9001, nItemID = 10001, nItemCount = nTickets });
-			}
-			for (int i = 0; i < 3; i++)
-			{
-				Character(run, sDevice + "-rival" + i, "Rival" + i, nRivalCards);
 			}
 			run.Tap("Start");
 			run.WaitForScene((int)MGameDefines.MSceneIDs.CardMainScene);
@@ -143,7 +139,7 @@ namespace Game.Tests
 		{
 			Account account;
 			using (GameRun run = Season("pk-match", AllDone & ~FirstEnterPK, 2, new uint[] { 10008, 10008, 10008 },
-				new uint[0], out account))
+				out account))
 			{
 				ScreenItem btn1v1 = run.Find("btn_season_1v1");
 				Assert.True(run.Shows("Conquest"));
@@ -161,7 +157,7 @@ namespace Game.Tests
 				Assert.True(PointsAt(run, run.Screen.First(i => i.Name == "GUI_MainMenu/btn_enter")));
 				TapStill(run, "btn_enter");
 				run.WaitForText("Choose a rival and fight!");
-				Assert.True(run.Shows("Rival0") && run.Shows("Rival1") && run.Shows("Rival2"));
+				Assert.True(run.Shows("Aldric") && run.Shows("Mirela") && run.Shows("Kestin"));
 				Assert.Equal(1u, Tickets(account));
 				Assert.True(run.Server.SeasonOf(account).InMatch);
 				run.Tap(480, 560);
@@ -212,7 +208,7 @@ namespace Game.Tests
 		public void LostMatchBreaksTheChainAndGivesNoTicketBack()
 		{
 			Account account;
-			using (GameRun run = Season("pk-lose", AllDone, 1, new uint[] { 10002 }, new uint[] { 10008, 10008 }, out account))
+			using (GameRun run = Season("pk-lose", AllDone, 1, new uint[] { 10002 }, out account))
 			{
 				run.Server.SeasonOf(account).mnConsecutiveWon = 2;
 				run.Server.SeasonOf(account).mtLastMatch = DateTime.UtcNow.AddHours(-1);
@@ -251,7 +247,7 @@ namespace Game.Tests
 		public void GroupRewardsShowAndLeavingTheRivalsKeepsTheMatch()
 		{
 			Account account;
-			using (GameRun run = Season("pk-leave", AllDone, 2, new uint[0], new uint[0], out account))
+			using (GameRun run = Season("pk-leave", AllDone, 2, new uint[0], out account))
 			{
 				run.Tap("btn_season_1v1");
 				TapStill(run, "btn_reward");
@@ -267,7 +263,7 @@ namespace Game.Tests
 				run.WaitForText("Leave the season battle?");
 				run.Tap("btn_no");
 				run.WaitFor(() => !run.Shows("Leave the season"), "the box to close");
-				Assert.True(run.Shows("Rival0"));
+				Assert.True(run.Shows("Aldric"));
 				run.Tap("Back");
 				run.Tap("btn_yes");
 				run.WaitFor(() => !run.Shows("Rivals"), "the season to close");
@@ -277,7 +273,7 @@ namespace Game.Tests
 
 				TapStill(run, "btn_enter");
 				run.WaitForText("Rivals");
-				Assert.True(run.Shows("Rival0") && run.Shows("Rival2"));
+				Assert.True(run.Shows("Aldric") && run.Shows("Kestin"));
 				Assert.Equal(1u, Tickets(account));
 				run.NoErrors();
 			}
@@ -287,7 +283,7 @@ namespace Game.Tests
 		public void GroupsAreEnteredOnlyAtTheirLevelAndWithATicket()
 		{
 			Account account;
-			using (GameRun run = Season("pk-rules", AllDone, 0, new uint[0], new uint[0], out account))
+			using (GameRun run = Season("pk-rules", AllDone, 0, new uint[0], out account))
 			{
 				run.Tap("btn_season_1v1");
 				run.WaitForText("Veteran League");
@@ -309,7 +305,7 @@ namespace Game.Tests
 		public void EmptyPkTeamIsTurnedAwayAndBackLeadsToTheMainMenu()
 		{
 			Account account;
-			using (GameRun run = Season("pk-noteam", AllDone, 1, new uint[] { 0 }, new uint[0], out account))
+			using (GameRun run = Season("pk-noteam", AllDone, 1, new uint[] { 0 }, out account))
 			{
 				run.Tap("btn_season_1v1");
 				run.WaitForText("Your PK team has no cards.");
@@ -325,7 +321,7 @@ namespace Game.Tests
 		{
 			Account account;
 			uint nTutorial = AllDone & ~(FirstEnterPK | FirstEnterBA | FirstPKFormationStart | FirstPKFormationEnd);
-			using (GameRun run = Season("pk-hint", nTutorial, 0, new uint[0], new uint[0], out account))
+			using (GameRun run = Season("pk-hint", nTutorial, 0, new uint[0], out account))
 			{
 				run.WaitForText("Welcome to PK mode. Fight other players here.");
 				run.Tap(480, 560);
@@ -343,7 +339,7 @@ namespace Game.Tests
 		public void SmallPkTeamIsSentToTheFormation()
 		{
 			Account account;
-			using (GameRun run = Season("pk-small", AllDone & ~FirstPKFormationEnd, 1, new uint[0], new uint[0], out account))
+			using (GameRun run = Season("pk-small", AllDone & ~FirstPKFormationEnd, 1, new uint[0], out account))
 			{
 				run.Tap("btn_season_1v1");
 				run.WaitForText("Set up your PK team first.");
@@ -364,7 +360,7 @@ namespace Game.Tests
 				account.mlItems.Add(new ItemInfo { nItemSrl = 9001, nItemID = 10001, nItemCount = 1 });
 				run.Server.SeasonOf(account).mnScore = 10;
 				string[] names = { "Near1", "Near2", "Near3", "Far", "Veteran", "Idle" };
-				uint[] scores = { 5, 12, 20, 300, 10, 10 };
+				uint[] scores = { 5, 12, 18, 300, 10, 10 };
 				for (int i = 0; i < names.Length; i++)
 				{
 					Account other = Character(run, "pk-near-" + i, names[i]);

@@ -125,6 +125,7 @@ namespace Game.Tests
 				run.WaitForText("Soldier");
 				TapStill(run, "btn_add_frd");
 				run.WaitForText("Friend request sent.");
+				run.WaitForText("You asked this player already.");
 				Assert.Contains(Me(run).ASN, carl.mlFriendRequests);
 
 				TapStill(run, "btn_mail_send");
@@ -178,14 +179,12 @@ namespace Game.Tests
 		public void SearchAndRandomRecommendationsSendRequests()
 		{
 			Account bobby = null;
-			Account carl = null;
-			Account dana = null;
 			using (GameRun run = ToMainScene("soc-search", (s, me) =>
 			{
 				s.Befriend(me, Other(s, "Bob"));
 				bobby = Other(s, "Bobby");
-				carl = Other(s, "Carl");
-				dana = Other(s, "Dana");
+				Other(s, "Carl");
+				Other(s, "Dana");
 			}))
 			{
 				Friends(run);
@@ -202,12 +201,17 @@ namespace Game.Tests
 				run.WaitForText("Friend request sent.");
 				Assert.Equal(new List<uint> { Me(run).ASN }, bobby.mlFriendRequests);
 
+				// Five drawn from the other characters not yet asked (Carl, Dana and the server's own players).
 				TapStill(run, "btn_random");
-				Still(run, "Carl");
-				Assert.True(run.Shows("Dana"));
-				Assert.Null(Item(run, "Bobby"));
+				List<Account> shown = null;
+				run.WaitFor(() =>
+				{
+					shown = run.Screen.Select(i => run.Server.FindByCharName(i.Name)).Where(a => a != null && a != Me(run)).ToList();
+					return shown.Count == 5;
+				}, "five recommendations");
+				Assert.DoesNotContain(bobby, shown);
 				TapStill(run, "btn_add_all");
-				run.WaitFor(() => carl.mlFriendRequests.Count == 1 && dana.mlFriendRequests.Count == 1, "requests to Carl and Dana");
+				run.WaitFor(() => shown.All(a => a.mlFriendRequests.Contains(Me(run).ASN)), "requests to the five");
 				run.NoErrors();
 			}
 		}
@@ -280,11 +284,11 @@ namespace Game.Tests
 				Friends(run);
 				TapStill(run, "btn_say_hi");
 				Still(run, "ALL");
-				Assert.True(run.Shows("Write your message here."));
+				Assert.True(run.Shows("Hi! Good luck in your fights today."));
 				TapStill(run, "btn_send");
 				run.WaitForText("Mail sent.");
 				run.WaitForText("You greeted a friend. Friend points +4");
-				Assert.Equal("Write your message here.", Assert.Single(bob.mlMails).mData.sMailContent);
+				Assert.Equal("Hi! Good luck in your fights today.", Assert.Single(bob.mlMails).mData.sMailContent);
 				Assert.Single(carl.mlMails);
 				Assert.Equal(4u, Me(run).mInfo.nFriendPt);
 				Assert.Equal(4u, MSceneData.Instance.mAccountData.nFriendPt);
@@ -292,15 +296,15 @@ namespace Game.Tests
 			}
 		}
 
+		// A friend made today is fought today; with a greeting, the day's points buy the shop's cheapest item.
 		[Fact]
-		public void FightingAFriendReplaysTheBattleAndAddsItsFriendPoints()
+		public void FightingANewFriendReplaysTheBattleAndWithAGreetingBuysTheCheapestItem()
 		{
 			Account bob = null;
 			using (GameRun run = ToMainScene("soc-fight", (s, me) =>
 			{
 				bob = Other(s, "Bob");
 				s.Befriend(me, bob);
-				me.mlFriends[0].mtFought = DateTime.Now.AddDays(-1);
 			}))
 			{
 				Friends(run);
@@ -328,6 +332,15 @@ namespace Game.Tests
 				Still(run, "btn_fight");
 				Assert.Equal(Me(run).mInfo.nFriendPt, MSceneData.Instance.mAccountData.nFriendPt);
 				Assert.Equal(1, MSceneData.Instance.mSocialFriend.dataList[0].bFighted);
+
+				TapStill(run, "btn_say_hi");
+				TapStill(run, "btn_send");
+				run.WaitForText("Mail sent.");
+				TapStill(run, "btn_shop");
+				TapInRow(run, "Action Ticket", "btn_buy");
+				run.WaitForText("Bought with friend points.");
+				Assert.Equal(bWon ? 7u : 0u, Me(run).mInfo.nFriendPt);
+				Assert.Equal(1u, Count(Me(run), 1));
 				run.NoErrors();
 			}
 		}
@@ -419,14 +432,14 @@ namespace Game.Tests
 				Assert.True(run.Shows("100 friend points") && run.Shows("50"));
 				TapInRow(run, "Action Ticket", "btn_buy");
 				run.WaitForText("Bought with friend points.");
-				Still(run, "30");
-				Assert.Equal(30u, Me(run).mInfo.nFriendPt);
+				Still(run, "45");
+				Assert.Equal(45u, Me(run).mInfo.nFriendPt);
 				Assert.Equal(1u, Count(Me(run), 1));
 				Assert.Equal(1u, MSceneData.Instance.GetInvenItemCount(1));
 
 				TapInRow(run, "Bronze Card Pack", "btn_buy");
 				run.WaitForText("Not enough friend points.");
-				Assert.Equal(30u, Me(run).mInfo.nFriendPt);
+				Assert.Equal(45u, Me(run).mInfo.nFriendPt);
 				Assert.Equal(0u, Count(Me(run), 20001));
 				run.NoErrors();
 			}
