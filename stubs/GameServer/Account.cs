@@ -24,6 +24,8 @@ namespace GameServer
 		public uint mnTotalWinCnt;
 		public uint mnTotalLoseCnt;
 		public string msShortResume = string.Empty;
+		// The level, card count and honour that the client's records last showed (Server.PushRecords).
+		public string msRecordsTold;
 		public DateTime mtHealth = DateTime.UtcNow;
 		public ActionRun mActionRun;
 		public Dictionary<uint, List<uint>> mdActionCollects = new Dictionary<uint, List<uint>>();

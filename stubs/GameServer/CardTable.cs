@@ -44,7 +44,7 @@ namespace GameServer
 
 		private static readonly CardBase[] msCards =
 		{
-			new CardBase(10001, 2, 1, 5, 320, 90, 60, 50, 40, 30, 200, 1),
+			new CardBase(10001, 2, 1, 5, 320, 90, 60, 50, 40, 30, 200, 1, 3, 2, 4),
 			new CardBase(10002, 1, 1, 3, 220, 80, 40, 60, 30, 30, 100, 1),
 			new CardBase(10003, 1, 1, 3, 260, 60, 70, 30, 20, 20, 100, 1),
 			new CardBase(10004, 2, 1, 5, 380, 75, 100, 35, 30, 30, 300, 1),
@@ -105,7 +105,7 @@ namespace GameServer
 		// cardbaserules.xml: Rank<n>MaxLv, UpgradeCost<n>, Skill1Lv..Skill4Lv (the level that opens skill 2..5).
 		private static readonly uint[] msMaxLvs = { 10, 15, 20, 25, 30 };
 		private static readonly uint[] msUpgradeCosts = { 500, 2000, 5000, 10000 };
-		private static readonly uint[] msSkillLvs = { 5, 10, 15, 20 };
+		private static readonly uint[] msSkillLvs = { 2, 3, 4, 20 };
 		// cardGrowths.xml: ExpAll(Lv) = k*(Lv-1)*Lv for GrownType 1..3, up to the last row.
 		private static readonly uint[] msGrowthK = { 5, 8, 12 };
 		private static readonly uint[] msGrowthLastLv = { 15, 20, 25 };

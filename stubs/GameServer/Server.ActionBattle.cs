@@ -61,8 +61,9 @@ namespace GameServer
 
 	public partial class Server
 	{
-		// NPCs met per entry; the fight's time limit ends the run before that as a rule.
-		public const int ActionRunNpcs = 5;
+		// NPCs met per entry, for each second of the fight's time limit: an NPC's dying alone takes half a second of the
+		// fight's clock (spriteanimations.xml carddead), so the time limit ends the run before its NPCs run out.
+		public const uint ActionRunNpcsPerSecond = 2;
 		// The client stops its clock while a card turns over and while the player looks at it.
 		public const uint ActionRunGraceSeconds = 60;
 		// A map that is locked or unknown, or a card that no NPC of the run drops (no string: "Error Code: 19").
@@ -139,7 +140,7 @@ namespace GameServer
 				ActionRun run = new ActionRun();
 				run.mnMapId = map.mnId;
 				run.mtStart = DateTime.UtcNow;
-				for (int i = 0; i < ActionRunNpcs; i++)
+				for (int i = 0; i < map.mnTimeLimit * ActionRunNpcsPerSecond; i++)
 				{
 					WinCardNpcInfo npc = new WinCardNpcInfo();
 					npc.nNpcId = map.mnNpcId;

@@ -275,6 +275,24 @@ namespace GameServer
 			}
 		}
 
+		// After each request: each account online whose level, card count or honour changed since its client last saw
+		// them gets its records (UpdateRankAck).
+		private void PushRecords()
+		{
+			foreach (Session session in mlSessions)
+			{
+				Account account = session.mAccount;
+				string sRecords = account != null ? account.Level + " " + account.mlCards.Count + " " + account.mnHonorPoint : null;
+				if (account != null && account.HasCharacter && sRecords != account.msRecordsTold)
+				{
+					account.msRecordsTold = sRecords;
+					CSOutPacket push = Ack(Protocol_BaseInfoStub.Protocol_UpdateRankAck, ENetAckResult.ENetAck_Successed);
+					push.EncodeAccountRecords(Records(account));
+					session.Send(push);
+				}
+			}
+		}
+
 		public void Give(Account account, Reward reward)
 		{
 			if (reward.mnGMoney > 0)
@@ -391,11 +409,17 @@ namespace GameServer
 			}
 			if (bPush)
 			{
-				CSOutPacket push = new CSOutPacket((uint)Protocol_BaseInfoStub.Protocol_UseItemAck);
-				push.EncodeItemInfo(item);
-				Push(account, push);
+				PushItemCount(account, item);
 			}
 			return item;
+		}
+
+		// UseItemAck: the item's count, with no other effect on the client.
+		public void PushItemCount(Account account, ItemInfo item)
+		{
+			CSOutPacket push = new CSOutPacket((uint)Protocol_BaseInfoStub.Protocol_UseItemAck);
+			push.EncodeItemInfo(item);
+			Push(account, push);
 		}
 
 		[Req(Protocol_BaseInfoProxy.Protocol_UpdateHealthReq)]

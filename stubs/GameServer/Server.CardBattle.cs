@@ -441,9 +441,9 @@ namespace GameServer
 		}
 
 		// Adds a reward to the account and tells its client (if it is online).
-		// A chapter's items reach the client once it leaves the battle scene (bItemsLater): there an added item is taken
-		// for a bought potion and starts the current node again (BaseInfoMgr.AddItemAck, OnHealthItemUsed).
-		public void GrantReward(Account account, GameNodeReward reward, bool bItemsLater = false)
+		// A chapter's items reach the battle scene by UseItemAck, which only sets their counts (bInBattle): there an added
+		// item is taken for a bought potion and starts the current node again (BaseInfoMgr.AddItemAck, OnHealthItemUsed).
+		public void GrantReward(Account account, GameNodeReward reward, bool bInBattle = false)
 		{
 			if (reward.GMoney > 0)
 			{
@@ -455,10 +455,10 @@ namespace GameServer
 			}
 			foreach (ItemBase drop in reward.DropList)
 			{
-				ItemInfo item = GiveItem(account, drop.nItemID, drop.nItemCount, !bItemsLater);
-				if (bItemsLater && !account.mQuest.mlUnsentItems.Contains(item))
+				ItemInfo item = GiveItem(account, drop.nItemID, drop.nItemCount, !bInBattle);
+				if (bInBattle)
 				{
-					account.mQuest.mlUnsentItems.Add(item);
+					PushItemCount(account, item);
 				}
 			}
 			foreach (uint nCardId in reward.Cards)

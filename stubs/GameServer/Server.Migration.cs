@@ -57,8 +57,8 @@ namespace GameServer
 		private static readonly Accomplishment[] msAccomplishments =
 		{
 			new Accomplishment(1, a => (uint)a.mlCards.Count, new uint[] { 3, 5, 10, 20 },
-				new[] { "Own 3 cards: 300 gold", "Own 5 cards: 500 gold", "Own 10 cards: 1000 gold", "Own 20 cards: 2000 gold" },
-				new[] { new Reward(300, 0, 0, 0), new Reward(500, 0, 0, 0), new Reward(1000, 0, 0, 0), new Reward(2000, 0, 0, 0) }),
+				new[] { "Own 3 cards: 300 gold, 1 Upgrade Stone", "Own 5 cards: 500 gold", "Own 10 cards: 1000 gold", "Own 20 cards: 2000 gold" },
+				new[] { new Reward(300, 0, 50001, 1), new Reward(500, 0, 0, 0), new Reward(1000, 0, 0, 0), new Reward(2000, 0, 0, 0) }),
 			new Accomplishment(2, a => a.Level, new uint[] { 2, 5, 10, 15 },
 				new[] { "Reach level 2: 1 Bronze Card Pack", "Reach level 5: 1 Bronze Card Pack", "Reach level 10: 1 Silver Card Pack",
 					"Reach level 15: a Gold Paladin" },
@@ -277,16 +277,6 @@ namespace GameServer
 				bOk ? ENetAckResult.ENetAck_Successed : ENetAckResult.ENetAck_AccountNotFound);
 			ack.EncodeUserMapInfo(bOk ? UserMap(account) : new UserMapInfo());
 			session.Send(ack);
-			if (bOk && account.mQuest.mlUnsentItems.Count > 0)
-			{
-				ItemInventory items = new ItemInventory();
-				items.nASN = account.ASN;
-				items.ItemList.AddRange(account.mQuest.mlUnsentItems);
-				account.mQuest.mlUnsentItems.Clear();
-				CSOutPacket added = new CSOutPacket((uint)Protocol_BaseInfoStub.Protocol_AddItemAck);
-				added.EncodeItemInventory(items);
-				session.Send(added);
-			}
 		}
 
 		[Req(Protocol_MigrationProxy.Protocol_BackMainReq)]

@@ -131,7 +131,6 @@ namespace GameServer
 		public GameNodeReward mPending;
 		public uint mnBossReviveMoney;
 		public Dictionary<uint, long> mBossSrls = new Dictionary<uint, long>();
-		public List<ItemInfo> mlUnsentItems = new List<ItemInfo>();
 
 		public bool IsCleared(uint nChapterId)
 		{
@@ -417,7 +416,8 @@ namespace GameServer
 			return info;
 		}
 
-		// The nodes of a chapter as the run stands; a random boss node carries the boss the account met there.
+		// The nodes of a chapter as the run stands; a random boss node carries the boss the account met there, and once
+		// that boss is beaten (by friends it called) the node is a walk, as the client passes it (ENetAckRandomBossWin).
 		public GameNodeList NodeList(Account account, QuestChapter chapter)
 		{
 			GameNodeList list = new GameNodeList();
@@ -442,7 +442,15 @@ namespace GameServer
 				}
 				else if (node.meType == ENetGameNodeType.ENetGameNode_RndBoss)
 				{
-					info.lBattleData.Add(BossNodeInfo(MeetBoss(account, chapter, i, tNow, false), tNow));
+					RandomBoss met = MetBoss(account, chapter, i);
+					if (met != null && met.mbBeaten)
+					{
+						info.nNodeType = (uint)ENetGameNodeType.ENetGameNode_Walk;
+					}
+					else
+					{
+						info.lBattleData.Add(BossNodeInfo(MeetBoss(account, chapter, i, tNow, false), tNow));
+					}
 				}
 				list.NodeList.Add(info);
 			}

@@ -106,6 +106,7 @@ namespace GameServer
 				if (mHandlers.TryGetValue(nId, out handler))
 				{
 					handler(session, packet);
+					PushRecords();
 				}
 				else
 				{

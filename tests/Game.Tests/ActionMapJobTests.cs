@@ -171,16 +171,19 @@ namespace Game.Tests
 			{
 				Account account = run.Server.FindByDevice("am-fight");
 				EnterFight(run);
-				KillNpc(run, "wincard_accquire");
-				Assert.Contains(account.mlCards, c => c.nCardID == 10006);
-				run.Tap("wincard_accquire");
-				run.Tap("wincard_start");
+				for (int i = 0; i < 6; i++)
+				{
+					KillNpc(run, "wincard_accquire");
+					run.Tap("wincard_accquire");
+					run.Tap("wincard_start");
+				}
+				Assert.Equal(6, account.mlCards.Count(c => c.nCardID == 10006));
 				run.WaitForText("wincard_end", 2400);
 				run.Tap("wincard_end");
 				run.WaitForText("Cards Won");
 				Assert.True(run.Shows("Card_Hero01/h10006"));
 				Assert.Null(account.mActionRun);
-				Assert.Equal(3, account.mlCards.Count);
+				Assert.Equal(8, account.mlCards.Count);
 				Assert.Equal(0u, Count(account, 1));
 				TapStill(run, "btn_ok");
 				run.WaitForScene((int)MGameDefines.MSceneIDs.ActionQuestMap);
@@ -221,13 +224,14 @@ namespace Game.Tests
 				NetworkManager.Instance.ActionMapConfirmCardReq(10008);
 				run.WaitForText("This action map cannot be played now.");
 				Assert.Equal(2, account.mlCards.Count);
-				for (int i = 0; i < 6; i++)
+				int nNpcs = account.mActionRun.mlNpcs.Count;
+				for (int i = 0; i <= nNpcs; i++)
 				{
 					NetworkManager.Instance.ActionMapConfirmCardReq(10006);
 				}
-				run.WaitFor(() => run.Shows("wincard_accquire"), "the card");
+				run.WaitFor(() => run.Shows("wincard_accquire") && account.mlCards.Count == nNpcs + 2, "a card for each NPC");
 				run.Frames(10);
-				Assert.Equal(server::GameServer.Server.ActionRunNpcs + 2, account.mlCards.Count);
+				Assert.Equal(nNpcs + 2, account.mlCards.Count);
 				run.NoErrors();
 			}
 		}

@@ -188,8 +188,17 @@ namespace Game.Tests
 				var baseCard = account.mlCards[2];
 				var twin = account.mlCards[3];
 				CardTable.AddExp(twin, 450);
-				account.mlItems.Add(new server::CSNetBase.ItemInfo { nItemID = 50001, nItemCount = 1 });
-				EnterCardOp(run);
+				run.Tap("Start");
+				run.WaitForScene((int)MGameDefines.MSceneIDs.CardMainScene);
+				run.Tap("btn_accomplish");
+				run.WaitForText("Own 3 cards: 300 gold, 1 Upgrade Stone");
+				ScreenItem row = run.Find("Own 3 cards");
+				ScreenItem take = run.Screen.Last(i => i.Name == "GUI_MainMenu_New/btn_get" && System.Math.Abs(i.Rect.y - row.Rect.y) < 40);
+				run.Tap(take.CenterX, take.CenterY);
+				run.WaitForText("Own 5 cards");
+				TapText(run, "Back");
+				run.Tap("btn_formation");
+				run.WaitForScene((int)MGameDefines.MSceneIDs.CardOperation);
 				PickBase(run, "h10001", "Upgrade");
 				run.WaitForText("This card");
 				TapText(run, "Back");
@@ -207,7 +216,7 @@ namespace Game.Tests
 				Assert.Equal(baseCard.nPersonality, upgraded.nPersonality);
 				Assert.DoesNotContain(account.mlCards, c => c.nCardID == 10003);
 				Assert.DoesNotContain(account.mlItems, i => i.nItemID == 50001);
-				Assert.Equal(4500, account.mInfo.nGMoney);
+				Assert.Equal(4800, account.mInfo.nGMoney);
 				run.WaitFor(() => TapUntil(run, () => ShowsText(run, "Level up")), "the end of the upgrade effect");
 				Assert.NotNull(OnScreen(run, "sprite", "h10004"));
 				run.NoErrors();
@@ -241,23 +250,23 @@ namespace Game.Tests
 		{
 			using (GameRun run = new GameRun("cardop-skill"))
 			{
-				Account account = Seed(run, 10007, 10003);
-				var paladin = account.mlCards[2];
-				CardTable.AddExp(paladin, 1670);
+				Account account = Seed(run, 10003, 10006);
+				var hero = account.mlCards[0];
 				EnterCardOp(run);
-				PickBase(run, "h10007", "Level up");
+				PickBase(run, "h10001", "Level up");
 				TapSprite(run, "h10003");
+				TapSprite(run, "h10006");
 				TapText(run, "Done");
 				TapText(run, "OK");
 				run.WaitForText("enhance_result_bg");
-				Assert.Equal(1, paladin.nSkillNeedUpdate);
-				run.WaitFor(() => TapUntil(run, () => run.Shows("Gold Paladin can learn Holy Strike")), "the skill choice");
+				Assert.Equal(1, hero.nSkillNeedUpdate);
+				run.WaitFor(() => TapUntil(run, () => run.Shows("Swordsman can learn Holy Strike")), "the skill choice");
 				TapText(run, "Slash");
 				run.WaitForText("Skill learned.");
 
-				Assert.Equal(new uint[] { 3, 4, 2 }, paladin.LearnSkillList);
-				Assert.Equal(0, paladin.nSkillNeedUpdate);
-				Assert.Equal(15u, MLDB.Instance.GetCardLv(2, paladin.nExpAll));
+				Assert.Equal(new uint[] { 4, 3, 2 }, hero.LearnSkillList);
+				Assert.Equal(0, hero.nSkillNeedUpdate);
+				Assert.Equal(4u, MLDB.Instance.GetCardLv(1, hero.nExpAll));
 				run.NoErrors();
 			}
 		}

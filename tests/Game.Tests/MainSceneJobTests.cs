@@ -168,8 +168,8 @@ namespace Game.Tests
 			using (GameRun run = LogIn("accomplish", (s, a) => a.mlCards.Add(s.NewCard(10003))))
 			{
 				run.Tap("btn_accomplish");
-				run.WaitForText("Own 3 cards: 300 gold");
-				ScreenItem row = Item(run, i => i.Name == "Own 3 cards: 300 gold");
+				run.WaitForText("Own 3 cards: 300 gold, 1 Upgrade Stone");
+				ScreenItem row = Item(run, i => i.Name == "Own 3 cards: 300 gold, 1 Upgrade Stone");
 				TapItem(run, Item(run, i => i.Name == "GUI_MainMenu_New/btn_get" && Math.Abs(i.Rect.y - row.Rect.y) < 40));
 				run.WaitForText("Own 5 cards: 500 gold");
 				Assert.True(ShowsText(run, "1300"));
@@ -304,7 +304,16 @@ namespace Game.Tests
 		{
 			using (GameRun run = LogIn("resume"))
 			{
+				run.Tap("btn_daily_event");
+				run.WaitForText("Log in today");
+				TapItem(run, run.Screen.Where(i => i.Name == "GUI_MainMenu/btn_take").OrderBy(i => i.Rect.y).ThenBy(i => i.Rect.x).First());
+				run.WaitForText("level_up_bg");
+				run.Frames(100);
+				run.Tap(480, 320);
+				run.Tap("Back");
 				OpenMyInfo(run);
+				run.WaitForText("0 / 11");
+				Assert.Equal(2u, MSceneData.Instance.mMyRecords.nLv);
 				Assert.True(ShowsText(run, Me(run).mInfo.sMyInviteCode));
 				run.Tap("GUI_MainMenu/btn_edit");
 				run.WaitFor(() => run.Screen.Any(i => i.Kind == "field"), "the resume field");

@@ -282,7 +282,8 @@ namespace Game.Tests
 		{
 			using (GameRun run = new GameRun("device-next-dungeon"))
 			{
-				Account account = LogIn(run, 0xFFFFFFFF, 10111);
+				// A player who has had no PK ticket yet: the chapter's ticket brings the hint that leads to the season.
+				Account account = LogIn(run, 0xFFFFFFFF & ~0x600u, 10111);
 				AtNode(account, 10112, 6);
 				Start(run);
 				EnterChapter(run, "map_icon1", "Wolf Forest", "Wolf Den");
@@ -290,10 +291,14 @@ namespace Game.Tests
 				Forward(run, "txt_quest_complete");
 				Assert.True(account.mQuest.IsCleared(10112));
 				Assert.Contains(account.mlItems, i => i.nItemID == 10001);
-				Forward(run, "Bandit Camp", "process_txt_nextquest");
-				Assert.Equal(QuestMap, run.Scene);
-				Settled(run, "Bandit Camp");
-				run.WaitForText("Camp Gate");
+				run.WaitForText("You got a PK Ticket!");
+				Assert.Equal(1u, MSceneData.Instance.GetInvenItemCount(10001));
+				Forward(run, "tutorial_click", "You got a PK Ticket!");
+				Settled(run, "btn_back");
+				run.WaitForScene(QuestMap);
+				run.WaitForText("tutorial_click");
+				Assert.True(GameServer.IsChapterOpen(account, GameServer.FindChapter(10121)));
+				Assert.Equal(0x200u, account.mInfo.nTutorialState & 0x200u);
 				run.NoErrors();
 			}
 		}
@@ -379,33 +384,57 @@ namespace Game.Tests
 			}
 		}
 
+		// The owner left the chapter at the boss it called its friend to; the friend beats it, and the owner's run passes
+		// the beaten boss's node.
 		[Fact]
 		public void RandomBossAFriendCalledForIsBeatenAndRewardsEveryone()
 		{
-			using (GameRun run = new GameRun("device-boss-friend"))
+			GameServer shared = new GameServer();
+			shared.Start(0);
+			try
 			{
-				Account account = LogIn(run);
-				Account owner = Friend(run, account, "Bob");
-				server::GameServer.RandomBoss boss = run.Server.MeetBoss(owner, GameServer.FindChapter(10112), 3, DateTime.UtcNow);
-				boss.mlInvited.Add(account.ASN);
-				boss.mnHP = 30;
-				Start(run);
-				Settled(run, "banner_click_to_go");
-				run.WaitForScene(BossScene);
-				run.WaitForText("30s1575");
-				Forward(run, "Cannot skip");
-				Settled(run, "btn_start_fight");
-				run.WaitForText("Ogre King was beaten. Take your reward!");
-				run.Tap("process_txt_fast");
-				run.WaitForText("Rewards", 1500);
-				Assert.True(boss.mbBeaten);
-				Assert.Equal(1200, account.mInfo.nGMoney);
-				Assert.Equal(1200, owner.mInfo.nGMoney);
-				Forward(run, "btn_back");
-				Settled(run, "btn_back");
-				run.WaitForScene(Main);
-				Assert.False(run.Shows("btn_boss_invite"));
-				run.NoErrors();
+				Account owner;
+				using (GameRun run = new GameRun("device-boss-friend", "None", shared))
+				{
+					Account account = LogIn(run);
+					owner = Friend(run, account, "Bob");
+					owner.mInfo.nTutorialState = 0xFFFFFFFF;
+					owner.mQuest.mClears[10111] = 1;
+					AtNode(owner, 10112, 3);
+					server::GameServer.RandomBoss boss = run.Server.MeetBoss(owner, GameServer.FindChapter(10112), 3, DateTime.UtcNow);
+					boss.mlInvited.Add(account.ASN);
+					boss.mnHP = 30;
+					Start(run);
+					Settled(run, "banner_click_to_go");
+					run.WaitForScene(BossScene);
+					run.WaitForText("30s1575");
+					Forward(run, "Cannot skip");
+					Settled(run, "btn_start_fight");
+					run.WaitForText("Ogre King was beaten. Take your reward!");
+					run.Tap("process_txt_fast");
+					run.WaitForText("Rewards", 1500);
+					Assert.True(boss.mbBeaten);
+					Assert.Equal(1200, account.mInfo.nGMoney);
+					Assert.Equal(1200, owner.mInfo.nGMoney);
+					Forward(run, "btn_back");
+					Settled(run, "btn_back");
+					run.WaitForScene(Main);
+					Assert.False(run.Shows("btn_boss_invite"));
+					run.NoErrors();
+				}
+				using (GameRun run = new GameRun("device-Bob", "None", shared))
+				{
+					Start(run);
+					EnterChapter(run, "map_icon1", "Wolf Forest", "Wolf Den");
+					Forward(run, "You meet Forest Wolf!");
+					Assert.Equal(6u, owner.mQuest.mnNodeIdx);
+					Assert.False(owner.mQuest.mbSkipped);
+					run.NoErrors();
+				}
+			}
+			finally
+			{
+				shared.Stop();
 			}
 		}
 
