@@ -107,6 +107,7 @@ namespace GameServer
 				if (mHandlers.TryGetValue(nId, out handler))
 				{
 					handler(session, packet);
+					PushRecords();
 				}
 				else
 				{
