@@ -218,6 +218,7 @@ namespace GameServer
 				gained.nASN = account.ASN;
 				gained.CardList.AddRange(run.mlGained);
 				account.mActionRun = null;
+				TutorialStepDone(account, ENetTutorialStep.ENetTutorial_FirstActionEnded);
 			}
 			CSOutPacket ack = Ack(Protocol_ActionBattleStub.Protocol_ActionMapWinCardsAck, eResult);
 			ack.EncodeCardInventory(gained);

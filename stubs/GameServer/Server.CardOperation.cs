@@ -19,6 +19,7 @@ namespace GameServer
 			if (eResult == ENetAckResult.ENetAck_Successed)
 			{
 				session.mAccount.mInfo.FormationCardSrls = new List<long>(formation.CardSrls);
+				TutorialStepDone(session.mAccount, ENetTutorialStep.ENetTutorial_FirstFormation);
 			}
 			CSOutPacket ack = Ack(Protocol_CardOperationStub.Protocol_QuestFormationUpdateAck, eResult);
 			ack.EncodeCardFormation(formation);
@@ -72,6 +73,11 @@ namespace GameServer
 				else
 				{
 					account.mInfo.PKFormationCardSrls = new List<long>(formation.CardSrls);
+					// The PK team's tutorial step ends with a full team made here (TeamOperation.AutoFormationAck).
+					if (!formation.CardSrls.Contains(0))
+					{
+						TutorialStepDone(account, ENetTutorialStep.ENetTutorial_FirstPKFormationEnd);
+					}
 				}
 			}
 			CSOutPacket ack = Ack(Protocol_CardOperationStub.Protocol_AutoFormationAck, eResult);

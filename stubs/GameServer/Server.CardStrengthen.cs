@@ -52,6 +52,7 @@ namespace GameServer
 				{
 					account.mlItems.Remove(item);
 				}
+				TutorialStepDone(account, ENetTutorialStep.ENetTutorial_FirstCardStrengthenEnd);
 			}
 			CSOutPacket ack = Ack(Protocol_CardStrengthenStub.Protocol_CardStrengthenAck, eResult);
 			ack.EncodeULONG(nItemId);

@@ -79,6 +79,16 @@ namespace GameServer
 			return card;
 		}
 
+		// A step that the client marks done by itself, with no CheckTutorial, kept where it happens: when the account is on
+		// it (the step before it done, as MSceneData.IsOnTutorial asks).
+		public static void TutorialStepDone(Account account, ENetTutorialStep eStep)
+		{
+			if ((account.mInfo.nTutorialState & (uint)eStep / 2) != 0)
+			{
+				account.mInfo.nTutorialState |= (uint)eStep;
+			}
+		}
+
 		[Req(Protocol_TutorialModuleProxy.Protocol_GetARandomCharacterNameReq)]
 		private void GetARandomCharacterNameReq(Session session, CSInPacket packet)
 		{

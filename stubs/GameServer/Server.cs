@@ -156,17 +156,18 @@ namespace GameServer
 			return mlAccounts.Find(a => a.ASN == nASN);
 		}
 
-		// The character a new player starts with: the initial cards (cardbaserules.xml InitCardId1/2) in the formation.
+		// The character a new player starts with: the initial cards (cardbaserules.xml), InitCardId1 in the formation and
+		// InitCardId2 in the inventory for the formation tutorial, and the ticket that the action map's tutorial spends.
 		public void CreateCharacter(Account account, string sCharName)
 		{
 			account.mInfo.sCharName = sCharName;
 			account.mInfo.nGMoney = 1000;
 			foreach (uint nCardId in CardTable.InitCardIds)
 			{
-				CardInfo card = NewCard(nCardId);
-				account.mlCards.Add(card);
-				account.mInfo.FormationCardSrls.Add(card.nCardSrl);
+				account.mlCards.Add(NewCard(nCardId));
 			}
+			account.mInfo.FormationCardSrls.Add(account.mlCards[0].nCardSrl);
+			GiveItem(account, ActionMaps[0].mnItemId, 1, false);
 			account.mInfo.nHealth = account.MaxHealth;
 			account.mtHealth = DateTime.UtcNow;
 		}

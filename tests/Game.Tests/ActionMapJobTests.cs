@@ -22,7 +22,7 @@ namespace Game.Tests
 			account.mInfo.nTutorialState = uint.MaxValue;
 			if (nTickets > 0)
 			{
-				account.mlItems.Add(new ItemInfo { nItemSrl = 9001, nItemID = 1, nItemCount = nTickets });
+				account.mlItems.Find(i => i.nItemID == 1).nItemCount = nTickets;
 			}
 			if (nSeniorTickets > 0)
 			{
@@ -60,7 +60,7 @@ namespace Game.Tests
 			return item == null ? 0 : item.nItemCount;
 		}
 
-		private static List<ScreenItem> Dots(GameRun run)
+		internal static List<ScreenItem> Dots(GameRun run)
 		{
 			return run.Screen.Where(i => i.Kind == "sprite" && i.Name == Dot).ToList();
 		}
@@ -80,7 +80,7 @@ namespace Game.Tests
 		}
 
 		// Drags from the first dot the screen shows to the last, gesture after gesture, until the NPC's card turns up.
-		private static void KillNpc(GameRun run, string sEnd)
+		internal static void KillNpc(GameRun run, string sEnd)
 		{
 			float fFullHp = EnemyHpWidth(run);
 			for (int i = 0; i < 10 && !run.Shows(sEnd); i++)

@@ -80,8 +80,8 @@ namespace Game.Tests
 			return run.Screen.Any(i => i.Name == sText);
 		}
 
-		// Taps the talk of a hint until it has gone.
-		private static void ReadHint(GameRun run, string sTalk)
+		// Taps the talk of a hint until it has gone, and the half second after which the tutorial takes input again.
+		internal static void ReadHint(GameRun run, string sTalk)
 		{
 			run.WaitForText(sTalk);
 			run.WaitFor(() =>
@@ -93,6 +93,7 @@ namespace Game.Tests
 				}
 				return true;
 			}, "the hint read");
+			run.Frames(20);
 		}
 
 		// Taps on through the fight until its result panel shows.
@@ -261,7 +262,7 @@ namespace Game.Tests
 				Assert.False(run.Shows("Protects a base from attacks for 8 hours."));
 				Assert.Equal(0u, Server.ShieldTimeLeft(State(run, account).mlBases[0], DateTime.UtcNow));
 				Assert.Equal(0, account.mInfo.nCash);
-				Assert.Empty(account.mlItems);
+				Assert.DoesNotContain(account.mlItems, i => i.nItemID == Server.BAShieldItemId);
 			}
 		}
 

@@ -17,6 +17,7 @@ namespace Game.Tests
 		{
 			Account account = run.Server.AddAccount(run.Settings.DeviceId, "", "", "Hero");
 			account.mInfo.nTutorialState = 0xFFFFFFFF;
+			account.mInfo.FormationCardSrls.Add(account.mlCards[1].nCardSrl);
 			account.mInfo.nGMoney = 5000;
 			foreach (uint id in cardIds)
 			{
@@ -39,7 +40,7 @@ namespace Game.Tests
 		}
 
 		// Taps a card sprite of the scene by its image name: in a card list, a small one rather than the focused one.
-		static void TapSprite(GameRun run, string sPart)
+		internal static void TapSprite(GameRun run, string sPart)
 		{
 			run.WaitFor(() => OnScreen(run, "sprite", sPart) != null, "sprite " + sPart);
 			run.Frames(30);
@@ -49,7 +50,7 @@ namespace Game.Tests
 			run.Frames(5);
 		}
 
-		static void TapText(GameRun run, string sText)
+		internal static void TapText(GameRun run, string sText)
 		{
 			run.WaitFor(() => run.Screen.Any(i => i.Kind == "text" && i.Name == sText && i.CenterX > 0 && i.CenterX < 960), "text " + sText);
 			run.Frames(5);
@@ -75,7 +76,7 @@ namespace Game.Tests
 		}
 
 		// Opens the edit buttons of the team's nth place, once the team screen has settled.
-		static void TapEdit(GameRun run, int nPlace)
+		internal static void TapEdit(GameRun run, int nPlace)
 		{
 			run.WaitForText("Edit");
 			run.Frames(30);

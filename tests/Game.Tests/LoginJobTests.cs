@@ -97,6 +97,65 @@ namespace Game.Tests
 				Assert.Equal(new uint[] { 10001, 10002, 10002 }, account.mlCards.Select(c => c.nCardID));
 				Assert.Equal(inviter.ASN, account.mnInvitedBy);
 				Assert.Contains(inviter.mlMails, m => m.mlCards.Exists(c => c.nCardID == 10005));
+
+				// The first chapter, the action map's win-card run and the formation step, each where the tutorial points.
+				QuestJobTests.Settled(run, "map_icon1");
+				QuestJobTests.Settled(run, "Wolf Forest");
+				QuestJobTests.Settled(run, "Forest Road");
+				QuestJobTests.Forward(run, "You meet Forest Wolf!");
+				QuestJobTests.Replay(run, "txt_win");
+				QuestJobTests.Forward(run, "Now try the action map");
+				ArenaJobTests.ReadHint(run, "Now try the action map");
+				run.Tap("btn_back");
+				run.Tap("btn_action");
+				ArenaJobTests.ReadHint(run, "Tap a map to hunt for cards.");
+				run.Tap("actionmap_1");
+				run.Tap("btn_enter_junior");
+				ArenaJobTests.ReadHint(run, "Tap the screen to start the fight.");
+				run.Tap("wincard_start");
+				ArenaJobTests.ReadHint(run, "Tap the glowing dot to strike.");
+				run.Tap("wincard_touch_dot");
+				ArenaJobTests.ReadHint(run, "Now draw a line through the dots in order.");
+				ScreenItem[] dots = ActionMapJobTests.Dots(run).ToArray();
+				Player.Drag(dots[0].CenterX, dots[0].CenterY, dots[1].CenterX, dots[1].CenterY);
+				ActionMapJobTests.KillNpc(run, "wincard_accquire");
+				run.Tap("wincard_accquire");
+				ArenaJobTests.ReadHint(run, "You won a card! Tap it to take it.");
+				for (int i = 0; i < 12 && !run.Shows("wincard_end"); i++)
+				{
+					if (run.Shows("wincard_start"))
+					{
+						run.Tap("wincard_start");
+						ActionMapJobTests.KillNpc(run, "wincard_accquire");
+					}
+					run.Tap(480, 320);
+					run.Frames(30);
+				}
+				run.Tap("wincard_end");
+				QuestJobTests.Settled(run, "btn_ok");
+				ArenaJobTests.ReadHint(run, "A good hunt! Now go back to your quests.");
+				QuestJobTests.EnterChapter(run, "map_icon1", "Wolf Forest", "Wolf Den");
+				QuestJobTests.Forward(run, "You meet Bandit!");
+				ArenaJobTests.ReadHint(run, "Before the fight, check your team. Tap Formation.");
+				run.Tap("btn_back_formation");
+				ArenaJobTests.ReadHint(run, "Tap Edit under the empty slot.");
+				CardOpJobTests.TapEdit(run, 1);
+				ArenaJobTests.ReadHint(run, "Tap Add to put a card in the slot.");
+				CardOpJobTests.TapText(run, "Add");
+				ArenaJobTests.ReadHint(run, "Pick the Archer to join your team.");
+				CardOpJobTests.TapSprite(run, "h10002");
+				ArenaJobTests.ReadHint(run, "Tap Back to save the team.");
+				CardOpJobTests.TapText(run, "Back");
+				ArenaJobTests.ReadHint(run, "Now tap Fight to start the battle.");
+				Assert.Equal(2, account.mInfo.FormationCardSrls.Count(n => n > 0));
+				Assert.Equal(0xFu, account.mInfo.nTutorialState);
+				Assert.DoesNotContain(account.mlItems, i => i.nItemID == 1);
+
+				// Started again, the game goes on in the main scene.
+				GameRun.NewProcess();
+				Player.Start(run.Settings);
+				run.Tap("Start");
+				run.WaitForScene((int)MGameDefines.MSceneIDs.CardMainScene);
 				run.NoErrors();
 			}
 		}

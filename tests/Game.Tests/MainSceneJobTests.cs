@@ -76,6 +76,7 @@ namespace Game.Tests
 				a.mInfo.nExpAll = 150;
 				a.mInfo.nHealth = 5;
 				a.mInfo.nGMoney = 1234;
+				a.mInfo.FormationCardSrls.Add(a.mlCards[1].nCardSrl);
 			}))
 			{
 				Assert.NotNull(Item(run, i => i.Name == "3" && i.Rect.y < 60 && i.Rect.x < 40));
@@ -598,7 +599,7 @@ namespace Game.Tests
 				run.WaitForText("level_up_bg");
 				run.WaitFor(() => ShowsText(run, "1250") && ShowsText(run, "24/24"), "the gold and the health of level 3");
 				Assert.NotNull(Item(run, i => i.Name == "3" && i.Rect.y < 60 && i.Rect.x < 40));
-				Assert.Equal(2u, MSceneData.Instance.GetInvenItemCount(1));
+				Assert.Equal(3u, MSceneData.Instance.GetInvenItemCount(1));
 				Assert.True(MSceneData.Instance.mDictCardInventory.ContainsKey(nSrl));
 				run.NoErrors();
 			}

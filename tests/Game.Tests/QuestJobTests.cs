@@ -23,6 +23,7 @@ namespace Game.Tests
 		{
 			Account account = run.Server.AddAccount(run.Settings.DeviceId, string.Empty, string.Empty, "Hero");
 			account.mInfo.nTutorialState = nTutorial;
+			account.mInfo.FormationCardSrls.Add(account.mlCards[1].nCardSrl);
 			foreach (uint nChapter in nCleared)
 			{
 				account.mQuest.mClears[nChapter] = 1;
@@ -51,7 +52,7 @@ namespace Game.Tests
 		}
 
 		// Quest map → the map's icon → the dungeon → the chapter, into the battle scene.
-		private static void EnterChapter(GameRun run, string sMapIcon, string sDungeon, string sChapter)
+		internal static void EnterChapter(GameRun run, string sMapIcon, string sDungeon, string sChapter)
 		{
 			run.Tap("btn_quest");
 			run.WaitForScene(QuestMap);
@@ -62,7 +63,7 @@ namespace Game.Tests
 		}
 
 		// Taps what shows the name once it has stopped moving in.
-		private static void Settled(GameRun run, string sName)
+		internal static void Settled(GameRun run, string sName)
 		{
 			run.WaitForText(sName);
 			float x = float.NaN;
@@ -81,7 +82,7 @@ namespace Game.Tests
 		}
 
 		// Taps the process button (forward, next, ok, fast; or another) until the part shows.
-		private static void Forward(GameRun run, string sPart, string sButton = "process_txt")
+		internal static void Forward(GameRun run, string sPart, string sButton = "process_txt")
 		{
 			for (int i = 0; i < 40 && !run.Shows(sPart); i++)
 			{
@@ -96,7 +97,7 @@ namespace Game.Tests
 		}
 
 		// The fight replayed, the fast button held: until the result shows.
-		private static void Replay(GameRun run, string sResult)
+		internal static void Replay(GameRun run, string sResult)
 		{
 			Settled(run, "btn_start_fight");
 			run.WaitForText("txt_begin");

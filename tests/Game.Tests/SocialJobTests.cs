@@ -309,7 +309,7 @@ namespace Game.Tests
 				run.Tap(480, 300);
 				run.WaitFor(() => run.Shows("GUI_CardBattle/txt_win") || run.Shows("GUI_CardBattle/txt_lose"), "the battle's end", 3000);
 				bool bWon = run.Shows("GUI_CardBattle/txt_win");
-				Assert.Equal(2, run.Screen.Count(i => i.Name == "GUI_CardBattle/card_txt_lose" && (i.CenterX > 480) == bWon));
+				Assert.Equal(1, run.Screen.Count(i => i.Name == "GUI_CardBattle/card_txt_lose" && (i.CenterX > 480) == bWon));
 				run.WaitFor(() =>
 				{
 					if (run.Shows("Friend points +"))
@@ -421,8 +421,8 @@ namespace Game.Tests
 				run.WaitForText("Bought with friend points.");
 				Still(run, "30");
 				Assert.Equal(30u, Me(run).mInfo.nFriendPt);
-				Assert.Equal(1u, Count(Me(run), 1));
-				Assert.Equal(1u, MSceneData.Instance.GetInvenItemCount(1));
+				Assert.Equal(2u, Count(Me(run), 1));
+				Assert.Equal(2u, MSceneData.Instance.GetInvenItemCount(1));
 
 				TapInRow(run, "Bronze Card Pack", "btn_buy");
 				run.WaitForText("Not enough friend points.");
