@@ -380,7 +380,7 @@ public class CardQuestMapController : MainFunctionScene, IDlgCardQuestMap, ICard
             mTutorial = gameObject.AddComponent("Tutorial1") as Tutorial1;
             mTutorial.Init(0, 0, mUIMainFunction.mFuncList.mPKBtn, null, false);
 
-            NetworkManager.Instance.CheckTutorial((uint)ENetTutorialStep.ENetTutorial_FirstRecvPKEnterItemStart);
+            NetworkManager.Instance.CheckTutorial((uint)ENetTutorialStep.ENetTutorial_FirstRecvPKEnterItemEnd);
             MSceneData.Instance.SetTutorialDone(ENetTutorialStep.ENetTutorial_FirstRecvPKEnterItemEnd);
         }
 

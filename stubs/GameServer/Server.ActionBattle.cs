@@ -11,6 +11,7 @@ namespace GameServer
 	public class ActionRun
 	{
 		public uint mnMapId;
+		public bool mbSenior;
 		public List<WinCardNpcInfo> mlNpcs = new List<WinCardNpcInfo>();
 		public int mnNextNpc;
 		public List<CardInfo> mlGained = new List<CardInfo>();
@@ -97,7 +98,8 @@ namespace GameServer
 			return lCards;
 		}
 
-		// One ticket of the map (senior or junior) is taken at the entry; the client learns the count by UseItemAck.
+		// One ticket of the map (senior or junior) is taken at the entry; the client learns the count by UseItemAck. A run
+		// left unfinished (the game closed before its end) was paid for: an entry of its map and kind goes on with it.
 		[Req(Protocol_ActionBattleProxy.Protocol_ActionMapEnterReq)]
 		private void ActionMapEnterReq(Session session, CSInPacket packet)
 		{
@@ -108,6 +110,7 @@ namespace GameServer
 			WinCardContext context = new WinCardContext();
 			ENetAckResult eResult = ENetAckResult.ENetAck_Successed;
 			ItemInfo ticket = null;
+			ActionRun run = null;
 			if (account == null)
 			{
 				eResult = ENetAckResult.ENetAck_AccountNotFound;
@@ -115,6 +118,10 @@ namespace GameServer
 			else if (map == null || account.Level < map.mnMinLv)
 			{
 				eResult = ENetAckResult.ENetAck_ActionMapRefused;
+			}
+			else if (account.mActionRun != null && account.mActionRun.mnMapId == map.mnId && account.mActionRun.mbSenior == bSenior)
+			{
+				run = account.mActionRun;
 			}
 			else
 			{
@@ -125,7 +132,7 @@ namespace GameServer
 					eResult = bSenior ? ENetAckResult.ENetAck_ActionMapNoSeniorItem : ENetAckResult.ENetAck_ActionMapNoItem;
 				}
 			}
-			if (eResult == ENetAckResult.ENetAck_Successed)
+			if (eResult == ENetAckResult.ENetAck_Successed && run == null)
 			{
 				ticket.nItemCount--;
 				if (ticket.nItemCount == 0)
@@ -137,8 +144,9 @@ namespace GameServer
 				session.Send(used);
 
 				uint[] nPool = bSenior ? map.mnSeniorDrops : map.mnDrops;
-				ActionRun run = new ActionRun();
+				run = new ActionRun();
 				run.mnMapId = map.mnId;
+				run.mbSenior = bSenior;
 				run.mtStart = DateTime.UtcNow;
 				for (int i = 0; i < map.mnTimeLimit * ActionRunNpcsPerSecond; i++)
 				{
@@ -148,15 +156,19 @@ namespace GameServer
 					run.mlNpcs.Add(npc);
 				}
 				account.mActionRun = run;
+			}
+			if (eResult == ENetAckResult.ENetAck_Successed)
+			{
 				context.nMapId = run.mnMapId;
-				context.npcInfoList.AddRange(run.mlNpcs);
+				context.npcInfoList.AddRange(run.mlNpcs.GetRange(run.mnNextNpc, run.mlNpcs.Count - run.mnNextNpc));
 			}
 			CSOutPacket ack = Ack(Protocol_ActionBattleStub.Protocol_ActionMapEnterAck, eResult);
 			ack.EncodeWinCardContext(context);
 			session.Send(ack);
 		}
 
-		// A killed NPC's card: the first NPC from the next in turn that drops it gives it, unless the time is over.
+		// A killed NPC's card: the first NPC from the next in turn that drops it gives it, unless the time is over. The
+		// tutorial's run has no time limit: the client stops its clock for it (WinCardSceneCtrl).
 		[Req(Protocol_ActionBattleProxy.Protocol_ActionMapConfirmCardReq)]
 		private void ActionMapConfirmCardReq(Session session, CSInPacket packet)
 		{
@@ -175,7 +187,7 @@ namespace GameServer
 				ActionMapProp map = Array.Find(ActionMaps, m => m.mnId == run.mnMapId);
 				nTimePast = (uint)(DateTime.UtcNow - run.mtStart).TotalSeconds;
 				nNpc = run.mlNpcs.FindIndex(run.mnNextNpc, n => n.nDropCardId == nCardId);
-				if (nTimePast > map.mnTimeLimit + ActionRunGraceSeconds)
+				if (nTimePast > map.mnTimeLimit + ActionRunGraceSeconds && !IsOnTutorial(account, ENetTutorialStep.ENetTutorial_FirstActionEnded))
 				{
 					eResult = ENetAckResult.Result_ActionMap_TimeOver;
 				}

@@ -79,11 +79,16 @@ namespace GameServer
 			return card;
 		}
 
-		// A step that the client marks done by itself, with no CheckTutorial, kept where it happens: when the account is on
-		// it (the step before it done, as MSceneData.IsOnTutorial asks).
+		// The account is on a step: the step before it done and this one not, as MSceneData.IsOnTutorial asks.
+		public static bool IsOnTutorial(Account account, ENetTutorialStep eStep)
+		{
+			return (account.mInfo.nTutorialState & (uint)eStep / 2) != 0 && (account.mInfo.nTutorialState & (uint)eStep) == 0;
+		}
+
+		// A step that the client marks done by itself, with no CheckTutorial, kept where it happens while the account is on it.
 		public static void TutorialStepDone(Account account, ENetTutorialStep eStep)
 		{
-			if ((account.mInfo.nTutorialState & (uint)eStep / 2) != 0)
+			if (IsOnTutorial(account, eStep))
 			{
 				account.mInfo.nTutorialState |= (uint)eStep;
 			}

@@ -233,6 +233,7 @@ namespace Game.Tests
 			using (GameRun run = new GameRun("cardop-strengthen"))
 			{
 				Account account = Seed(run);
+				account.mInfo.nTutorialState &= ~(uint)ENetTutorialStep.ENetTutorial_FirstCardStrengthenEnd;
 				account.mlItems.Add(new server::CSNetBase.ItemInfo { nItemID = 40001, nItemCount = 2 });
 				var hero = account.mlCards[0];
 				uint nAtk = hero.nAtk;
@@ -241,6 +242,7 @@ namespace Game.Tests
 				TapText(run, "Attack Crystal");
 				TapText(run, "Use");
 				run.WaitForText("Strengthened");
+				Assert.NotEqual(0u, account.mInfo.nTutorialState & (uint)ENetTutorialStep.ENetTutorial_FirstCardStrengthenEnd);
 
 				Assert.Equal(nAtk + 10, hero.nAtk);
 				Assert.Equal(1u, account.mlItems.Single(i => i.nItemID == 40001).nItemCount);

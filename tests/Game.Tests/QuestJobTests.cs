@@ -301,6 +301,7 @@ namespace Game.Tests
 				run.WaitForText("tutorial_click");
 				Assert.True(GameServer.IsChapterOpen(account, GameServer.FindChapter(10121)));
 				Assert.Equal(0x200u, account.mInfo.nTutorialState & 0x200u);
+				run.WaitFor(() => (account.mInfo.nTutorialState & 0x400u) != 0, "the quest map's PK pointer kept on the server");
 				run.NoErrors();
 			}
 		}

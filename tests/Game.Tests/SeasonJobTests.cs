@@ -329,7 +329,9 @@ namespace Game.Tests
 				ScreenItem btn1v1 = run.Find("btn_season_1v1");
 				Assert.True(PointsAt(run, btn1v1));
 				run.Tap(btn1v1.CenterX, btn1v1.CenterY);
-				run.WaitForText("You need a PK Ticket to enter a season battle.");
+				ArenaJobTests.ReadHint(run, "Season battles need a PK Ticket. Tap Quest to win one.");
+				run.WaitForText("GUI_MainMenu/tutorial_click");
+				Assert.True(PointsAt(run, run.Find("btn_quest")));
 				Assert.False(run.Shows("Choose a group"));
 				run.NoErrors();
 			}
@@ -339,14 +341,26 @@ namespace Game.Tests
 		public void SmallPkTeamIsSentToTheFormation()
 		{
 			Account account;
-			using (GameRun run = Season("pk-small", AllDone & ~FirstPKFormationEnd, 1, new uint[0], out account))
+			using (GameRun run = Season("pk-small", AllDone & ~FirstPKFormationEnd, 1, new uint[] { 10003, 10005, 10003 }, out account))
 			{
 				run.Tap("btn_season_1v1");
-				run.WaitForText("Set up your PK team first.");
-				run.Tap(480, 560);
+				ArenaJobTests.ReadHint(run, "Set up your PK team first. Tap Team.");
 				run.WaitForText("GUI_MainMenu/tutorial_click");
 				Assert.True(PointsAt(run, run.Find("btn_formation")));
 				Assert.False(run.Shows("Choose a group"));
+
+				// The card operation's PK team step: Team, Arena, Auto fill the team of five, which the server keeps.
+				run.Tap("btn_formation");
+				ArenaJobTests.ReadHint(run, "Tap Team to set up the PK team");
+				run.Tap("card_op_team");
+				ArenaJobTests.ReadHint(run, "Tap Arena to see your PK team.");
+				CardOpJobTests.TapText(run, "Arena");
+				ArenaJobTests.ReadHint(run, "Tap Auto to fill the PK team.");
+				CardOpJobTests.TapText(run, "Auto");
+				run.WaitFor(() => (account.mInfo.nTutorialState & FirstPKFormationEnd) != 0, "the PK team's step kept");
+				Assert.DoesNotContain(0L, account.mInfo.PKFormationCardSrls);
+				CardOpJobTests.TapText(run, "Back");
+				run.WaitFor(() => PointsAt(run, run.Find("btn_pk")), "the pointer at PK");
 				run.NoErrors();
 			}
 		}
