@@ -134,14 +134,7 @@ namespace GameServer
 			}
 			if (eResult == ENetAckResult.ENetAck_Successed && run == null)
 			{
-				ticket.nItemCount--;
-				if (ticket.nItemCount == 0)
-				{
-					account.mlItems.Remove(ticket);
-				}
-				CSOutPacket used = new CSOutPacket((uint)Protocol_BaseInfoStub.Protocol_UseItemAck);
-				used.EncodeItemInfo(ticket);
-				session.Send(used);
+				TakeItem(account, ticket.nItemID, 1);
 
 				uint[] nPool = bSenior ? map.mnSeniorDrops : map.mnDrops;
 				run = new ActionRun();

@@ -732,14 +732,7 @@ namespace GameServer
 				b == null || item == null ? ENetAckResult.ENetAck_BattleArrayRefused : ENetAckResult.ENetAck_Successed;
 			if (eResult == ENetAckResult.ENetAck_Successed)
 			{
-				item.nItemCount--;
-				if (item.nItemCount == 0)
-				{
-					account.mlItems.Remove(item);
-				}
-				CSOutPacket used = new CSOutPacket((uint)Protocol_BaseInfoStub.Protocol_UseItemAck);
-				used.EncodeItemInfo(item);
-				session.Send(used);
+				TakeItem(account, nItemId, 1);
 				DateTime tNow = DateTime.UtcNow;
 				b.mtShieldEnd = (b.mtShieldEnd > tNow ? b.mtShieldEnd : tNow).AddSeconds(BAShieldSeconds);
 				SendBaseUpdate(account, b);
