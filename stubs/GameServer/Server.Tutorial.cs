@@ -168,6 +168,7 @@ namespace GameServer
 			else
 			{
 				CreateCharacter(account, sName);
+				CountDaily(account, DailyQuestLogin); // the day's login, as GameInitReq found no character to count it
 				if (inviter != null)
 				{
 					account.mnInvitedBy = inviter.ASN;

@@ -205,6 +205,8 @@ namespace Game.Tests
 				run.Tap(row.Rect.x + 175, row.Rect.y + 75);
 				run.Tap("btn_formation_add");
 				Still(run, "status_board_bg");
+				TapStill(run, "Card_Hero01/h10001");
+				run.WaitForText("A card in a team cannot guard a base.");
 				TapStill(run, "Card_Hero01/h10004");
 				run.WaitForText("Card_Icon01/i10004");
 				Assert.Equal(knight.nCardSrl, b.mlFormation[0]);

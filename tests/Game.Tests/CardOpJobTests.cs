@@ -208,6 +208,15 @@ namespace Game.Tests
 				TapText(run, "Back");
 				run.WaitForText("Level up");
 				TapSprite(run, "lcard_br_black");
+				run.Frames(30);
+				ScreenItem maxLevel = run.Screen.Where(i => i.Name == "Card_Hero01/h10003").OrderBy(i => i.Rect.width).Last();
+				run.Tap(maxLevel.CenterX, maxLevel.CenterY);
+				run.WaitForText("Tap to change");
+				TapText(run, "Upgrade");
+				run.WaitForText("another c"); // "You need another copy of this card at max level.", wrapped in the card
+				TapText(run, "Back");
+				run.WaitForText("Level up");
+				TapSprite(run, "lcard_br_black");
 				TapSprite(run, "h10003");
 				run.WaitForText("Tap to change");
 				TapText(run, "Upgrade");

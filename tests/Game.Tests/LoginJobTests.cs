@@ -143,6 +143,8 @@ namespace Game.Tests
 				ArenaJobTests.ReadHint(run, "Tap Add to put a card in the slot.");
 				CardOpJobTests.TapText(run, "Add");
 				ArenaJobTests.ReadHint(run, "Pick the Archer to join your team.");
+				CardOpJobTests.TapSprite(run, "h10001");
+				run.WaitForText("Pick the suggested card for your team.");
 				CardOpJobTests.TapSprite(run, "h10002");
 				ArenaJobTests.ReadHint(run, "Tap Back to save the team.");
 				CardOpJobTests.TapText(run, "Back");
@@ -150,12 +152,14 @@ namespace Game.Tests
 				Assert.Equal(2, account.mInfo.FormationCardSrls.Count(n => n > 0));
 				Assert.Equal(0xFu, account.mInfo.nTutorialState);
 				Assert.DoesNotContain(account.mlItems, i => i.nItemID == 1);
+				Assert.Equal(1u, run.Server.DailyCount(account, Server.DailyQuestLogin));
 
 				// Started again, the game goes on in the main scene.
 				GameRun.NewProcess();
 				Player.Start(run.Settings);
 				run.Tap("Start");
 				run.WaitForScene((int)MGameDefines.MSceneIDs.CardMainScene);
+				Assert.Equal(1u, run.Server.DailyCount(account, Server.DailyQuestLogin));
 				run.NoErrors();
 			}
 		}
