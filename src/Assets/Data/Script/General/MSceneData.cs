@@ -1017,7 +1017,7 @@ public class MSceneData
         card1.nHP = card1Base.HP;
         card1.nMP = card1Base.MP;
         card1.nWis = card1Base.Wis;
-        card1.nAgi = card1Base.Atk;
+        card1.nAgi = card1Base.Agi;
         card1.nAtk = card1Base.Atk;
         mDictCardInventory.Add(1, card1);
         mAccountData.FormationCardSrls.Add(1);
