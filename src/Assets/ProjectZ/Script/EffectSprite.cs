@@ -151,7 +151,7 @@ public class EffectSprite : MonoBehaviour, IKeyFrameCallback
 		for (int i = 0; i < psObj.transform.childCount; ++i)
 		{
 			GameObject childObj = psObj.transform.GetChild(i).gameObject;
-			childObj.transform.position *= scale;
+			childObj.transform.localPosition *= scale;
 			ScaleParticleRcursive(childObj, scale);
 		}
 	}
@@ -176,6 +176,10 @@ public class EffectSprite : MonoBehaviour, IKeyFrameCallback
         Vector3 point = mTrans.position + parentOffset;
         GameObject go = Instantiate(Resources.Load(effect), point, Quaternion.identity) as GameObject;
 		ScaleParticleRcursive(go, Screen.width *1.0f/ 960);
+        if (life > 0.0f)
+        {
+            Destroy(go, life);
+        }
         mEffectList.Add(go);
     }
 	
@@ -227,7 +231,7 @@ public class EffectSprite : MonoBehaviour, IKeyFrameCallback
             size.y = Screen.height * sprite.spriteSize.y;
             esprite.InitSprite(new SpriteAnimation(sprite.spriteAnim, esprite), size);
 
-			go.transform.localScale = size;
+			go.transform.localScale = Vector3.one;
         }
         mEffectSpriteList.Add(go);
     }
