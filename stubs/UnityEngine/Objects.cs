@@ -19,6 +19,15 @@ namespace UnityEngine
 			}
 		}
 
+		// Destroys the object once t seconds of game time have passed.
+		public static void Destroy(Object obj, float t)
+		{
+			if (obj != null)
+			{
+				PlayerLoop.DestroyAt(obj, Time.time + t);
+			}
+		}
+
 		public static Object Instantiate(Object original)
 		{
 			GameObject template = original as GameObject;

@@ -34,6 +34,7 @@ namespace UnityEngine
 
 		private static readonly List<GameObject> sObjects = new List<GameObject>();
 		private static readonly List<Object> sToDestroy = new List<Object>();
+		private static readonly Dictionary<Object, float> sDestroyTimes = new Dictionary<Object, float>();
 		private static readonly Queue<InputStep> sInput = new Queue<InputStep>();
 		private static readonly Dictionary<Type, Dictionary<string, MethodInfo>> sMessages = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 		private static readonly Dictionary<string, Type> sComponentTypes = new Dictionary<string, Type>();
@@ -50,6 +51,7 @@ namespace UnityEngine
 		{
 			sObjects.Clear();
 			sToDestroy.Clear();
+			sDestroyTimes.Clear();
 			sInput.Clear();
 			sPendingOps.Clear();
 			Errors.Clear();
@@ -166,6 +168,14 @@ namespace UnityEngine
 			GUIPass(EventType.Repaint, step);
 			GUI.EndFrame();
 
+			foreach (KeyValuePair<Object, float> due in new List<KeyValuePair<Object, float>>(sDestroyTimes))
+			{
+				if (due.Value <= Time.time)
+				{
+					sDestroyTimes.Remove(due.Key);
+					DestroyLater(due.Key);
+				}
+			}
 			while (sToDestroy.Count > 0)
 			{
 				Object[] batch = sToDestroy.ToArray();
@@ -242,6 +252,11 @@ namespace UnityEngine
 			{
 				sToDestroy.Add(obj);
 			}
+		}
+
+		internal static void DestroyAt(Object obj, float time)
+		{
+			sDestroyTimes[obj] = time;
 		}
 
 		private static void DestroyNow(Object obj)

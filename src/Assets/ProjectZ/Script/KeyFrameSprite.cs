@@ -64,6 +64,10 @@ public class KeyFrameSprite : MonoBehaviour, IKeyFrameCallback
     {
         Vector3 point = mTrans.position + new Vector3(offset.x * Screen.width, offset.y * Screen.height, offset.z);
         GameObject go = Instantiate(Resources.Load(effect), point, Quaternion.identity) as GameObject;
+        if (life > 0.0f)
+        {
+            Destroy(go, life);
+        }
         mEffectList.Add(go);
     }
 
@@ -113,6 +117,11 @@ public class KeyFrameSprite : MonoBehaviour, IKeyFrameCallback
         }
         for (int i = mEffectList.Count - 1; i >= 0; --i)
         {
+            if (mEffectList[i] == null)
+            {
+                mEffectList.RemoveAt(i);
+                continue;
+            }
             ParticleSystem ps = mEffectList[i].GetComponentInChildren<ParticleSystem>();
             if (ps != null && !ps.IsAlive())
             {
