@@ -46,7 +46,7 @@ namespace MGUIWindows
 
         public bool IsPlaying()
         {
-            return mCurAnimTime >= mAnimTime;
+            return mCurAnimTime < mAnimTime;
         }
 
         public void EndAnim()
