@@ -254,6 +254,7 @@ public class SceneMigrator : MonoBehaviour, IGUICallback, IClientSocketCallback
 		else if( winName == "MsgBtnNo" )
 		{	// only msg box have NO button //
 			mModalMsgBox = null;
+			mModalConfirmType = EModalConfirmType.EModalConfirm_None;
 		}
 		
 		return true;
@@ -383,6 +384,7 @@ public class SceneMigrator : MonoBehaviour, IGUICallback, IClientSocketCallback
                     if (mModalMsgBox != null && mModalConfirmType == EModalConfirmType.EModalConfirm_QuitGame)
                     {
                         mModalMsgBox = null;
+                        mModalConfirmType = EModalConfirmType.EModalConfirm_None;
                     }
                     else
                     {
@@ -419,6 +421,7 @@ public class SceneMigrator : MonoBehaviour, IGUICallback, IClientSocketCallback
 
 		if( mSystemWaitIcon != null && mSystemWaitIcon.mfWaited > 15f )
 		{
+			SystemDone();
 			OnClose(SocketError.TimedOut);
 		}
 	}
