@@ -295,6 +295,12 @@ public class RandomBossSceneCtrl : BaseScene, MGUIWindows.IProcessBtnPress, IMig
 				mCardFormation.Show(true);
 			}
 
+			if (mBossNode != null)
+			{
+				mBossNode.CleanUp(false);
+				mBossNode = null;
+			}
+
 			mBossNode = new CardSceneNodes.TakeInviteBossSceneNode(MSceneData.Instance.mRandomBossNodeDetail.nodeReward,
 				MSceneData.Instance.mRandomBossNodeInfo.lBattleData[0].nTimeLeft,
 				MSceneData.Instance.mRandomBossNodeDetail.nRandomBossNodeSrl,
