@@ -79,6 +79,11 @@ public class MLDB
                 }
             }
         }
+        UInt32 topLv = GetAccountLevel(expAll);
+        if (mDictTeamProperty.ContainsKey(topLv) && expAll >= mDictTeamProperty[topLv].ExpAll)
+        {
+            return mDictTeamProperty[topLv].Health;
+        }
         return 0;
     }
 
