@@ -115,6 +115,8 @@ public class Tutorial1 : MonoBehaviour
 		mnStartTalkId = nStartTalkId;
 		mnEndTalkId = nEndTalkId;
 		mInputRcver = inputRecv;
+		mInputRcver2 = inputRecv2;
+		mbClickLeft = bClickLeft;
 	}
 	
 	private void InvalidateState()
