@@ -216,7 +216,8 @@ public class WinCardSceneCtrl : BaseScene, IMigrationStub, IActionBattleStub {
             mPlayerChar.MoveIn();
             UpdateStatus();
         }
-        mCurState = MESceneState.MEScene_Init;
+        if (mCurState != MESceneState.MEScene_GameOver)
+            mCurState = MESceneState.MEScene_Init;
         ShowCenterSprite(true);
     }
     protected void StartFightFailed() {
