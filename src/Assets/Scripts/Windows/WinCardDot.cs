@@ -41,7 +41,13 @@ public class WinCardDot
 			UnityEngine.GameObject.Destroy(mSpriteObj);
 		}
 
+		if (null != mEffectObj)
+		{
+			UnityEngine.GameObject.Destroy(mEffectObj);
+		}
+
 		mSpriteObj = null;
+		mEffectObj = null;
 		mSprite = null;
 		mCircleDislay = null;
 		mCircleDoneDislay = null;
