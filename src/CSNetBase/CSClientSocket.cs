@@ -169,6 +169,7 @@ namespace CSNetBase
                     m_sock = null;
 				}
 				m_sock = null;
+				m_eSockState = ClientState.ClientState_None;
 				if ( mCallback != null )
 				{
 					mCallback.OnClose( errorCode );
