@@ -337,6 +337,7 @@ public class InventoryCardList
     {
         if (order == ESortOrder.ESortByCardLv)
         {
+            mCurOrder = order;
             return ApplyFilter(mCurFilter, true);
         }
         else
@@ -463,13 +464,13 @@ public class InventoryCardList
             {
                 float scaleH = (mBigCardHeight - mSmallCardHeight) / mFocusRange * (fStandardX + mFocusRange - crossX) + mSmallCardHeight;
                 scaleX = scaleH * 150 / 200;
-                centerX = crossX - scaleX / 2;
+                centerX = crossX + scaleX / 2;
             }
             else if (crossX < fStandardX && Mathf.Abs(crossX - fStandardX) < mFocusRange)
             {
                 float scaleH = (mBigCardHeight - mSmallCardHeight) / mFocusRange * (mFocusRange - fStandardX + crossX) + mSmallCardHeight;
                 scaleX = scaleH * 150 / 200;
-                centerX = crossX - scaleX / 2;
+                centerX = crossX + scaleX / 2;
             }
 
             mDisplayDatas[i].scalefactor = new Vector2(scaleX / mCardBaseWidth, scaleX / mCardBaseWidth);
