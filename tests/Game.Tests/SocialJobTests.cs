@@ -171,6 +171,14 @@ namespace Game.Tests
 				Assert.Null(run.Server.FindFriend(Me(run), dana.ASN));
 				Assert.Empty(dana.mlFriends);
 				Assert.True(run.Shows("Bob"));
+
+				// The same box from a friend's detail.
+				TapInRow(run, "Bob", "btn_detail");
+				TapStill(run, "btn_delfrd");
+				run.WaitForText("Remove this friend?");
+				TapStill(run, "btn_yes");
+				run.WaitFor(() => !run.Shows("Bob"), "Bob gone from the list");
+				Assert.Empty(Me(run).mlFriends);
 				run.NoErrors();
 			}
 		}

@@ -680,7 +680,7 @@ public class SocialFriend : MonoBehaviour, IGUICallback, IProcessBtnPress
 				if( mUISocialUserDetail != null )		//From Friend Detail
 				{
 					uint nASN = mUISocialUserDetail.mData.nASN;
-					DlgSocialUserDetail.EShowItem itemType = (DlgSocialUserDetail.EShowItem)param;
+					DlgSocialUserDetail.EShowItem itemType = mUISocialUserDetail.CurShowItem;
                     if (nASN > 0 && nASN != MSceneData.Instance.mAccountData.nASN)
 					{
 						if( ! mMigrator.IsSystemWait && itemType == DlgSocialUserDetail.EShowItem.EItem_Friend )
@@ -827,8 +827,10 @@ public class SocialFriend : MonoBehaviour, IGUICallback, IProcessBtnPress
 		if( mUIModalWin != null )
 		{
 			mUIModalWin.OnDraw();
+			if( mUIDelFriendMsgbox != null ) { mUIDelFriendMsgbox.OnDraw(); }
 			
 			if( mMigrator.IsMigrating || mMigrator.IsModal || mBaseInfoMgr.IsShowItem ) { return; }
+			if( mUIDelFriendMsgbox != null ) { mUIDelFriendMsgbox.OnInput(); return; }
 			mUIModalWin.OnInput();
 		}
 		else
