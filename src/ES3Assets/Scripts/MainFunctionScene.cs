@@ -366,6 +366,7 @@ public class MainFunctionScene : BaseScene, IMigrationStub
         }
         else
         {
+            mMigrator.SystemDone();
             mMigrator.ShowNetErrorMsgBox((ENetAckResult)nResult);
         }
     }
