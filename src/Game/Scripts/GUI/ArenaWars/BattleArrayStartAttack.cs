@@ -34,7 +34,7 @@ namespace MGUIWindows
 			mFixedPosY = (Screen.height - VerticalMargin - mRect.height) / 2f;
 			mHidePosX = Screen.width;
 
-			Vector3 pos = new Vector3(mFixedPosX, mHidePosX);
+			Vector3 pos = new Vector3(mHidePosX, mFixedPosY);
 			SetScreenPos(pos);
 
 			mSoundmgr = soundmgr;
