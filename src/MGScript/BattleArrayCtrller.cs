@@ -97,7 +97,7 @@ public class BattleArrayCtrller : BaseScene, IBattleSeasonStub
         {
             this.mUIBattleArrayMap.Show(true);
         }
-        else if (mBattleArrayFormation != null)
+        if (mBattleArrayFormation != null)
         {
             this.mBattleArrayFormation.OnRestoreScene();
         }
@@ -110,7 +110,7 @@ public class BattleArrayCtrller : BaseScene, IBattleSeasonStub
         {
             if (this.mBattleArrayAttackView != null)
             {
-                this.mBattleArrayAttackView.OnPauseHideScene();
+                this.mBattleArrayAttackView.OnRestoreScene();
             }
         }
         else if (this.mCurUIState == EBattleArrayUIState.UIState_FormationEdit)
