@@ -28,6 +28,7 @@ namespace MGUIElements
 
 			if (separator > 0)
 			{
+				name = findPath.Substring(0, separator);
 				if (separator + 1 < findPath.Length)
 				{
 					findPath = findPath.Substring(separator + 1);
@@ -43,7 +44,7 @@ namespace MGUIElements
 			{
 				if (window.mWinName == name)
 				{
-					return window;
+					return findPath == string.Empty ? window : window.FindWindow(findPath);
 				}
 
 				MWindow win = window.FindWindow(findPath);
