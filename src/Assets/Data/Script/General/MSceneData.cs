@@ -1373,7 +1373,8 @@ public class MSceneData
         {
             if (mMailData.lNewMailData[i].nMailSrl == nMailSrl)
             {
-                if (mMailData.lNewMailData[i].nAttachGMoney > 0 || mMailData.lNewMailData[i].lAttachCards.Count > 0 
+                if (mMailData.lNewMailData[i].nAttachGMoney > 0 || mMailData.lNewMailData[i].nAttachCash > 0
+                    || mMailData.lNewMailData[i].nAttachExp > 0 || mMailData.lNewMailData[i].lAttachCards.Count > 0 
                     || mMailData.lNewMailData[i].lAttachItems.Count > 0 || mMailData.lNewMailData[i].lAttachTimebaseItems.Count > 0)
                 {
                     bHasItem = true;

@@ -441,7 +441,7 @@ namespace MGUIWindows
         {
             if (status == DlgSocialMailDetail.EShowStatus.EStatus_NewMail)
             {
-                if (data.nAttachGMoney > 0 || data.lAttachCards.Count > 0 
+                if (data.nAttachGMoney > 0 || data.nAttachCash > 0 || data.nAttachExp > 0 || data.lAttachCards.Count > 0 
                     || data.lAttachItems.Count > 0 || data.lAttachTimebaseItems.Count > 0)
                 {
                     mConfirmBtn.InitImage("GUI_MainMenu_New", "btn_get");
