@@ -74,8 +74,8 @@ namespace MGUIWindows
 
         private void MoveChapterList(float deltaY)
         {
-            float ypos = mChapterList.mRect.y + deltaY;
-            if (ypos < 0 && ypos + mChapterList.mRect.height >= mRect.height)
+            float ypos = Mathf.Min(Mathf.Max(mChapterList.mRect.y + deltaY, mRect.height - mChapterList.mRect.height), 0.0f);
+            if (ypos != mChapterList.mRect.y)
             {
                 mChapterList.mRect.y = ypos;
                 mChapterList.SetScreenPos(mScreenPos);
