@@ -340,7 +340,7 @@ public partial class MGUIManager
 			for ( int i=0; i<textDisplay.Length; i++ )
 			{
 				string charName = new string(textDisplay[i],1);
-				if(mDictImageFont[fontName].mDictElements.ContainsKey(charName))
+				if(mDictFontGroupTex.ContainsKey(fontTexPath) && mDictImageFont[fontName].mDictElements.ContainsKey(charName))
 				{
 					MImageDisplay iDisplay=new MImageDisplay(mDictFontGroupTex[fontTexPath],mDictImageFont[fontName].mDictElements[charName].texCoords,mDictImageFont[fontName].mDictElements[charName].pixelSize*scale);
 					display.listElement.Add(iDisplay);
@@ -398,6 +398,7 @@ public partial class MGUIManager
                     else
                     {
                         Debug.LogError("Can't Find texture: " + texPath);
+                        return null;
                     }
                 }
 				mDictImageGroupTex[texPath].mRefCount++;
