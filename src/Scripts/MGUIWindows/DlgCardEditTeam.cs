@@ -84,6 +84,9 @@ namespace MGUIWindows {
 			
 			for (int nIdx = nCount; nIdx < mListBABaseCard.Count; nIdx++)
 			{
+				mListBABaseCard[nIdx].mnBaseSrl = nBaseSrl;
+				mListBABaseCard[nIdx].mnCardSrl = 0L;
+				mListBABaseCard[nIdx].mbVisit = bVisit;
 				mListBABaseCard[nIdx].ResetInfo(null);
 			}
 		}
