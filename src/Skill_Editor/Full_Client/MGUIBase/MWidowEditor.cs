@@ -282,6 +282,11 @@ namespace MGUIElements
         {
             base.InitLayout(win);
 
+            if (mStaticText != null && mStaticText.Value != null)
+            {
+                mEditString = mStaticText.Value;
+            }
+
             System.Xml.XmlNodeList winList = win.SelectNodes("Window");
             foreach (System.Xml.XmlNode win_child in winList)
             {
