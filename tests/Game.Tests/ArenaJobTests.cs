@@ -218,6 +218,13 @@ namespace Game.Tests
 				run.WaitFor(() => !run.Shows("Card_Icon01/i10004"), "the slot emptied");
 				Assert.Equal(0, b.mlFormation[0]);
 				Assert.NotNull(account.GetCard(knight.nCardSrl));
+
+				// The shop opened over the editor and closed again brings the editor back.
+				run.Tap("vip_tag_bg");
+				run.WaitForText("Recharge");
+				TapStill(run, "Back");
+				run.WaitFor(() => !run.Shows("Recharge"), "the shop closed");
+				Assert.Equal(195, Still(run, "ba_base_1").Rect.x);
 				run.Tap("Back");
 				WaitForMyMap(run);
 				run.NoErrors();

@@ -37,6 +37,13 @@ public class BattleArrayFormation : BaseSceneComponent
 	{
 		if (mTeamCardSelection != null)
 			mTeamCardSelection.OnRestoreScene();
+		else
+		{
+			if (mUIBattleArrayEditFunc != null)
+				mUIBattleArrayEditFunc.MoveIn();
+			if (mUIBACardFormationAll != null)
+				mUIBACardFormationAll.MoveIn();
+		}
 	}
 	
 	public override bool OnClicked( string winName,long param)
