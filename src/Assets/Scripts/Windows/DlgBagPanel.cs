@@ -165,6 +165,8 @@ public class DlgBagPanel : HorizontalMovablePanel {
         mGeneralItemContainer.Show(true);
         mEnhanceItemContainer.Show(false);
         mUpgradeItemContainer.Show(false);
+        mTabEnhance.Show(true);
+        mTabUpgrade.Show(true);
         
         List<CSNetBase.ItemInfo> filteredlist = new List<CSNetBase.ItemInfo>();
         foreach (CSNetBase.ItemInfo item in 
