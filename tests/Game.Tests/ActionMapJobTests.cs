@@ -9,7 +9,7 @@ using ItemInfo = server::CSNetBase.ItemInfo;
 
 namespace Game.Tests
 {
-	// The action map and the win-card gesture battle (scenes.md §2 jobs 26-29): a character with the tutorials done,
+	// The action map and the win-card gesture battle: a character with the tutorials done,
 	// logged in from scene 0, then the main menu's Action button.
 	public class ActionMapJobTests
 	{

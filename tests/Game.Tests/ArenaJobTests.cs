@@ -12,7 +12,7 @@ using Server = server::GameServer.Server;
 
 namespace Game.Tests
 {
-	// The battle array (scenes.md §2 job 43): a character with the tutorials done (and a rival, "Rival", whose first
+	// The battle array: a character with the tutorials done (and a rival, "Rival", whose first
 	// base a Footman guards, as the server's own players' are), logged in from scene 0, then the main menu's PK button
 	// and the season screen's Conquest. The search finds one of the other characters.
 	public class ArenaJobTests

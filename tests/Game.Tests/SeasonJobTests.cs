@@ -10,7 +10,7 @@ using SeasonPlayer = server::GameServer.SeasonPlayer;
 
 namespace Game.Tests
 {
-	// The season battle (scenes.md §2 job 42): a character with a PK team and PK tickets (item 10001), logged in from
+	// The season battle: a character with a PK team and PK tickets (item 10001), logged in from
 	// scene 0, then the main menu's PK button; rivals are other characters with a PK team, the server's own players
 	// (Aldric, Mirela and Kestin in the Rookie League) when the player is alone.
 	public class SeasonJobTests

@@ -13,7 +13,7 @@ using Server = server::GameServer.Server;
 
 namespace Game.Tests
 {
-	// The social jobs (scenes.md §2 jobs 37-41): rank, friends, mail, the friend-point shop and the invite view. A
+	// The social jobs: rank, friends, mail, the friend-point shop and the invite view. A
 	// character with the tutorials done logs in from scene 0; the other characters are accounts of the server.
 	public class SocialJobTests
 	{
