@@ -1,18 +1,7 @@
 using CSNetBase;
 
-public class DefaultCardInfoPool : ICardInfoPool
+public interface ICardInfoPool
 {
-	public DefaultCardInfoPool()
-	{
-	}
-
-	public CardInfo GetCardInfo(long cardsrl)
-	{
-		return MSceneData.Instance.GetInvenCardInfo(cardsrl);
-	}
-
-	public uint GetCardLv(long cardsrl)
-	{
-		return MSceneData.Instance.GetCardLv(cardsrl);
-	}
+	CardInfo GetCardInfo(long cardsrl);
+	uint GetCardLv(long cardsrl);
 }
