@@ -70,7 +70,7 @@ namespace CardSceneNodes
 		/// </summary>
 		protected virtual float GetScreenScale( float designSize )
 		{
-			float x = (float)Screen.width / 960f;
+			float x = Screen.width / 960f;
 			return designSize * x;
 		}
 		
@@ -347,7 +347,7 @@ namespace CardSceneNodes
 				CSNetBase.BattleRound battleRound = mBattleLog.BattleRounds[0];
 				mEnemyAttackCard.SetCardID( battleRound.EnemyCard.ID );
 				mEnemyFormation.InitFirstCard( (int)battleRound.EnemyCard.Idx );
-				mBattleStartDisplay = new BattleStartDisplay( new Vector3((float)(Screen.width/2), (float)(Screen.height/2), 0), "GUI_CardBattle", "txt_begin" );
+				mBattleStartDisplay = new BattleStartDisplay( new Vector3(Screen.width / 2, Screen.height / 2, 0), "GUI_CardBattle", "txt_begin" );
 				mMyAttackCard.PlaySpriteAnim( "moveinleft" );
 				mEnemyAttackCard.PlaySpriteAnim( "moveinright" );
 				mCardFormation.PlayMoveInLeft();
@@ -756,7 +756,7 @@ namespace CardSceneNodes
 			
 			if ( mBattleLog.bWon > 0 )
 			{
-				mBattleEndDisplay = new BattleEndDisplay( new Vector3((float)(Screen.width/2), Screen.height*0.4f, 0), "GUI_CardBattle", "txt_win" );
+				mBattleEndDisplay = new BattleEndDisplay( new Vector3(Screen.width / 2, Screen.height*0.4f, 0), "GUI_CardBattle", "txt_win" );
 				mSoundMgr.PlaySound("battlewin", false);
 				
 				if ( mRewardData != null && HasReward( mRewardData ) )
@@ -804,7 +804,7 @@ namespace CardSceneNodes
 		
 		protected virtual void OnBattleFailed()
 		{
-			mBattleEndDisplay = new BattleEndDisplay( new Vector3((float)(Screen.width/2), (float)(Screen.height/2), 0), "GUI_CardBattle", "txt_lose" );
+			mBattleEndDisplay = new BattleEndDisplay( new Vector3(Screen.width / 2, Screen.height / 2, 0), "GUI_CardBattle", "txt_lose" );
 			mSoundMgr.PlaySound("battlelose", false);
 			
 			Shader shader = Shader.Find("Custom/Grayscale");
@@ -998,7 +998,7 @@ namespace CardSceneNodes
 					bool bOneKill = false;
 					if ( IsMyOneKill() )
 					{
-						mOnKillEffectDisplay = new OnKillEffectDisplay( new Vector3(mMyAttackCard.transform.position.x, (float)(Screen.height/2), 0 ));
+						mOnKillEffectDisplay = new OnKillEffectDisplay( new Vector3(mMyAttackCard.transform.position.x, Screen.height / 2, 0 ));
 						mSoundMgr.PlaySound("damage_critical", false);
 						bOneKill = true;
 					}
@@ -1036,7 +1036,7 @@ namespace CardSceneNodes
 					bool bOneKill = false;
 					if ( IsEnemyOneKill() )
 					{
-						mOnKillEffectDisplay = new OnKillEffectDisplay( new Vector3(mEnemyAttackCard.transform.position.x, (float)(Screen.height/2), 0 ));
+						mOnKillEffectDisplay = new OnKillEffectDisplay( new Vector3(mEnemyAttackCard.transform.position.x, Screen.height / 2, 0 ));
 						mSoundMgr.PlaySound("damage_critical", false);
 						bOneKill = true;
 					}

@@ -14,7 +14,7 @@ namespace MGUIElements
 		{
 			Vector3 ScreenPos = Pos;
 			ScreenPos.x = Pos.x + mSprite.Size.width / 2.0f;
-			ScreenPos.y = (float)Screen.height - Pos.y - mSprite.Size.height / 2.0f;
+			ScreenPos.y = Screen.height - Pos.y - mSprite.Size.height / 2.0f;
 			mGObject.transform.position = ScreenPos;
 		}
 

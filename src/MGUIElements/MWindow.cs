@@ -196,7 +196,7 @@ namespace MGUIElements
         protected virtual float GetScreenScale(float designSize)
         {
             //the screen width is 960 now in this project
-            float fScreenScale = (float)Screen.width / (float)960;
+            float fScreenScale = Screen.width / (float)960;
 
             return designSize * fScreenScale;
         }

@@ -16,7 +16,7 @@ namespace MGUIWindows
         {
             if (mCallback != null)
             {
-                mCallback.OnClicked("MainSceneCard", (long)mCardSrl);
+                mCallback.OnClicked("MainSceneCard", mCardSrl);
             }
         }
     }

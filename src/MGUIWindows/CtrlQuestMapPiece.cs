@@ -12,7 +12,7 @@ namespace MGUIWindows
 		
 		protected override float GetScreenScale( float designSize )
 		{
-			float fScale = (float)Screen.height / 512.0f;
+			float fScale = Screen.height / 512.0f;
 			return designSize * fScale;
 		}
 	}

@@ -74,7 +74,7 @@ public class CtrlAccomplishmentItem : MWindowGameCtrl {
 				mtxtComplete.Show(false);
 	            
 	            mProgressBarAccomplishment.Show(true);
-	            float fPercent = (float)info.CurCount / (float)info.MaxCount;
+	            float fPercent = info.CurCount / (float)info.MaxCount;
 				// handle nickname error
 				if(info.ID / 1000 == 4) {
 	            	fPercent = 0;

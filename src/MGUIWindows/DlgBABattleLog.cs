@@ -81,8 +81,8 @@ namespace MGUIWindows {
 			}
 
 			uint nHour = logBrief.nTimePast / 3600;
-			int nMin = Mathf.FloorToInt((float)(logBrief.nTimePast - nHour * 3600)) / 60;
-			int nSec = Mathf.FloorToInt((float)(logBrief.nTimePast - nHour * 3600 - nMin * 60));
+			int nMin = Mathf.FloorToInt(logBrief.nTimePast - nHour * 3600) / 60;
+			int nSec = Mathf.FloorToInt(logBrief.nTimePast - nHour * 3600 - nMin * 60);
 			
 			if (nHour > 0) {
 				string strText = string.Format(MLDB.Instance.GetString("BattleArrayBattleLogBrief_TimePastHour"), nHour, nMin);
@@ -132,8 +132,8 @@ namespace MGUIWindows {
 			mtxtTakenCash.SetText(logBrief.nTakenCash.ToString());
 			
 			uint nHour = logBrief.nTimePast / 3600;
-			int nMin = Mathf.FloorToInt((float)(logBrief.nTimePast - nHour * 3600)) / 60;
-			int nSec = Mathf.FloorToInt((float)(logBrief.nTimePast - nHour * 3600 - nMin * 60));
+			int nMin = Mathf.FloorToInt(logBrief.nTimePast - nHour * 3600) / 60;
+			int nSec = Mathf.FloorToInt(logBrief.nTimePast - nHour * 3600 - nMin * 60);
 			
 			if (nHour > 0) {
 				string strText = string.Format(MLDB.Instance.GetString("BattleArrayBattleLogBrief_TimePastHour"), nHour, nMin);

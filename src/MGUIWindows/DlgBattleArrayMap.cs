@@ -83,7 +83,7 @@ namespace MGUIWindows
 		{
 			foreach (BattleArrayMapIcon icon in mlBattleArrayBaseIcon.Values)
 			{
-				return (MWindow)icon;
+				return icon;
 			}
 			
 			return null;
@@ -132,7 +132,7 @@ namespace MGUIWindows
 		{
 			foreach (BattleArrayMapIcon icon in mlBattleArrayBaseIcon.Values)
 			{
-				return (MWindow)icon;
+				return icon;
 			}
 			
 			return null;

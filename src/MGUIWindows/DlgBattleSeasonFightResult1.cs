@@ -25,7 +25,7 @@ namespace MGUIWindows
             mRect.height = Screen.height;
             mFixedPosX = 0;
             mFixedPosY = 0;
-            mHidePosX = (float)Screen.width;
+            mHidePosX = Screen.width;
             mAnimTime = 0.15f;
 
             SetScreenPos(new Vector3(mHidePosX, mFixedPosY, 0));

@@ -22,7 +22,7 @@ namespace MGUIWindows
             mRect.height = Screen.height;
             mFixedPosX = 0;
             mFixedPosY = 0;
-            mHidePosX =  (float)Screen.width;
+            mHidePosX = Screen.width;
             mAnimTime = 0.15f;
 
             SetScreenPos(new Vector3(mHidePosX, mFixedPosY, 0));
@@ -35,7 +35,7 @@ namespace MGUIWindows
             mSeasonRankRange.SetText(rankchange.ToString());
             String rname=string.Empty;
             String rpic=string.Empty;
-            MGUIManager.Instance.GetSeasonRating((uint)reward.nRating,ref rname,ref rpic);
+            MGUIManager.Instance.GetSeasonRating(reward.nRating, ref rname,ref rpic);
             if (rname!=string.Empty && rpic!=string.Empty)
             {
                 mImgRate.InitImage(rname, rpic);

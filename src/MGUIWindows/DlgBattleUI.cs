@@ -473,7 +473,7 @@ namespace MGUIWindows
             mTimeLeft = mLifetime;
                         
             mFont = new MFontDisplay();
-            float fntScale = (float)Screen.width / 960f;
+            float fntScale = Screen.width / 960f;
             MGUIManager.Instance.GetImageFont(fontName, mText, fntScale, ref mFont);
         }
 

@@ -62,7 +62,7 @@ public class CtrlDailyQuestItem : MWindowGameCtrl {
             mbtnDailyQuestTake.SetImageColor(Color.gray);
             
             mProgressBarDailyQuest.Show(true);
-            float fPercent = (float)info.CurCount / (float)info.MaxCount;
+            float fPercent = info.CurCount / (float)info.MaxCount;
             mProgressBarDailyQuest.Update(1f, fPercent);
 
             mDailyQuestPercent.Show(true);

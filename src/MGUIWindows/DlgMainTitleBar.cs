@@ -19,7 +19,7 @@ namespace MGUIWindows
 		{
 			string valueTxt = cur.ToString() + "/" + max.ToString();
 			mEnergyTxt.SetText( valueTxt );
-			mEnergyProgress.Update( (float)max, (float)cur );
+			mEnergyProgress.Update(max, cur);
 		}
 		
 		

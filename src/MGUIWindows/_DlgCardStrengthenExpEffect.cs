@@ -65,15 +65,15 @@ namespace MGUIWindows
 
             if (mCurAnimTime < mAnimTime)
             {
-                mCurExp = (uint)((float)mExpStart + (float)mExpAdd * mCurAnimTime / mAnimTime);
+                mCurExp = (uint)(mExpStart + mExpAdd * mCurAnimTime / mAnimTime);
                 uint LvMinExp = 0;
                 uint LvMaxExp = 0;
                 MLDB.Instance.GetCardExpGap((uint)(mbasedata.GrownType), mCurExp, ref LvMinExp, ref LvMaxExp);
 
-                mGrowthProgress.Update((float)(LvMaxExp - LvMinExp), (float)(mCurExp - LvMinExp));
+                mGrowthProgress.Update(LvMaxExp - LvMinExp, mCurExp - LvMinExp);
                 uint newLv = MLDB.Instance.GetCardLv((uint)(mbasedata.GrownType), mCurExp);
-                float progress = (float)(mCurExp - LvMinExp) / (float)(LvMaxExp - LvMinExp);
-                uint ToDipNum = (uint)((progress + (float)newLv - (float)mStartLv) * 100.0f);
+                float progress = (mCurExp - LvMinExp) / (float)(LvMaxExp - LvMinExp);
+                uint ToDipNum = (uint)((progress + newLv - mStartLv) * 100.0f);
                 mtxtGrowth.SetText(ToDipNum.ToString() + "p");
             }
             else
@@ -82,7 +82,7 @@ namespace MGUIWindows
                 uint LvMaxExp = 0;
                 mCurExp = mExpStart + mExpAdd;
                 MLDB.Instance.GetCardExpGap((uint)(mbasedata.GrownType), mCurExp, ref LvMinExp, ref LvMaxExp);
-                mGrowthProgress.Update((float)(LvMaxExp - LvMinExp), (float)(mCurExp - LvMinExp));
+                mGrowthProgress.Update(LvMaxExp - LvMinExp, mCurExp - LvMinExp);
             }
 
             base.OnDraw();

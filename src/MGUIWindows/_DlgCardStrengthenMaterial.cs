@@ -124,7 +124,7 @@ namespace MGUIWindows
         {
             if (mMatList.mChildren.Count > 0)
             {
-                return (MWindow)mMatList.mChildren[0];
+                return mMatList.mChildren[0];
             }
             return null;
         }

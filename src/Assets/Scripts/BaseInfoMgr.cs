@@ -119,7 +119,7 @@ public class BaseInfoMgr : MonoBehaviour, IGUICallback, IBaseInfoStub
         MGameDefines.TeamProperty propNextLevel = new MGameDefines.TeamProperty();
         if(MLDB.Instance.GetTeamProperty(nLevel, ref propLevel) && MLDB.Instance.GetTeamProperty(nLevel+1, ref propNextLevel))
         {
-            float fProgress = (float)(MSceneData.Instance.mAccountData.nExpAll - propLevel.ExpAll)/(float)(propNextLevel.ExpAll - propLevel.ExpAll);
+            float fProgress = (MSceneData.Instance.mAccountData.nExpAll - propLevel.ExpAll) / (float)(propNextLevel.ExpAll - propLevel.ExpAll);
             mUIMainTitleBar.SetExpProgress(fProgress);
         }
         else
@@ -810,7 +810,7 @@ public class BaseInfoMgr : MonoBehaviour, IGUICallback, IBaseInfoStub
         mMigrator.SystemDone();
         if (nResult == (Int32)ENetAckResult.ENetAck_Successed)
         {
-            uint nMoneyChange = (nGMoney > (Int64)MSceneData.Instance.mAccountData.nGMoney) ? (uint)(nGMoney - (Int64)MSceneData.Instance.mAccountData.nGMoney) : 0;
+            uint nMoneyChange = (nGMoney > MSceneData.Instance.mAccountData.nGMoney) ? (uint)(nGMoney - MSceneData.Instance.mAccountData.nGMoney) : 0;
             MSceneData.Instance.mAccountData.nGMoney = nGMoney;
             mUIMainTitleBar.SetGold(MSceneData.Instance.mAccountData.nGMoney.ToString());
 
@@ -1152,7 +1152,7 @@ public class BaseInfoMgr : MonoBehaviour, IGUICallback, IBaseInfoStub
         else if (nResult == (Int32)ENetAckResult.ENetAck_GiftPack_InvalidLevel)
         {
             string sErrMsg = MLDB.Instance.GetString("ENetAck_GiftPack_InvalidLevel");
-            sErrMsg = string.Format(sErrMsg, (UInt32)nMinLv);
+            sErrMsg = string.Format(sErrMsg, nMinLv);
             mMigrator.ShowMsg(sErrMsg);
         }
         else

@@ -50,7 +50,7 @@ public class BaseScene : MonoBehaviour, IGUICallback
 
     protected virtual float GetScreenScale(float designSize)
     {
-        return (designSize * (((float)Screen.width) / 960.0f));
+        return (designSize * (Screen.width / 960.0f));
     }
 
     public BackgroundSprite GetBackgroundSprite()
@@ -63,7 +63,7 @@ public class BaseScene : MonoBehaviour, IGUICallback
         MGUIElements.MImageDisplay disp = MGUIManager.Instance.GetWindowRes(sGroup, sElement);
         if (disp != null)
         {
-            Vector3 v = new Vector3((float)(Screen.width / 2), (float)(Screen.height / 2), 1.0f);
+            Vector3 v = new Vector3(Screen.width / 2, Screen.height / 2, 1.0f);
             mBackgroundObj = Instantiate(Resources.Load("Cards/CardBattleBackground"), v, Quaternion.identity) as GameObject;
             if (mBackgroundObj != null)
             {
@@ -308,8 +308,8 @@ public class BaseScene : MonoBehaviour, IGUICallback
         {
             mCamera = Camera.main;
         }
-        mCamera.orthographicSize = (float)(Screen.height / 2);
-        mCamera.transform.position = new Vector3((float)(Screen.width / 2), (float)(Screen.height / 2), -10.0f);
+        mCamera.orthographicSize = Screen.height / 2;
+        mCamera.transform.position = new Vector3(Screen.width / 2, Screen.height / 2, -10.0f);
         OnStart("main");
 
         // Init Background

@@ -32,7 +32,7 @@ public class BaseSceneComponent : MonoBehaviour, IGUICallback
 
     protected virtual float GetScreenScale(float designSize)
     {
-        return (designSize * (((float)Screen.width) / 960.0f));
+        return (designSize * (Screen.width / 960.0f));
     }
 
     #region IGUICallback Members

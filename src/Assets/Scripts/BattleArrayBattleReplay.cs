@@ -61,7 +61,7 @@ public class BattleArrayBattleReplay : BattleArrayBattle {
 						oRet.Def += card.nDef;
 						oRet.Agi += card.nAgi;
 						oRet.Wis += card.nWis;
-						overall = (uint)(MLDB.Instance.GetCardOverallRate(baseInfo.Rank, baseInfo.Border) * (float)(
+						overall = (uint)(MLDB.Instance.GetCardOverallRate(baseInfo.Rank, baseInfo.Border) * (
 								card.nHP + card.nMP + card.nAtk + card.nDef + card.nAgi + card.nWis));
 						oRet.Leadership += baseInfo.Leadership;
 					}
@@ -120,7 +120,7 @@ public class BattleArrayBattleReplay : BattleArrayBattle {
 				Quaternion.identity) as GameObject;
 			if (mBaseIconSpriteObj != null)
 			{
-				mBaseIconSprite = mBaseIconSpriteObj.GetComponent<EffectSprite>() as EffectSprite;
+				mBaseIconSprite = mBaseIconSpriteObj.GetComponent<EffectSprite>();
 				mBaseIconSprite.InitSprite(null, new Vector3(GetScreenScale(oBaseImgInfo.pixelSize.x) * 1.5f,
 					GetScreenScale(oBaseImgInfo.pixelSize.y) * 1.5f, 0.0f));
 				mBaseIconSprite.SetSpriteTexture(oBaseImgInfo);

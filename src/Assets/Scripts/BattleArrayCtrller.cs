@@ -165,7 +165,7 @@ public class BattleArrayCtrller : BaseScene, IBattleSeasonStub
                 CSNetBase.BattleArrayBaseInfo baseInfo = MSceneData.Instance.GetBABaseInfo(param, MSceneData.Instance.mBattleArrayUserInfo);
                 if (baseInfo != null)
                 {
-                    this.mUIBattleArrayBase = new DlgBattleArrayBase((CSNetBase.BattleArrayBaseInfo)baseInfo);
+                    this.mUIBattleArrayBase = new DlgBattleArrayBase(baseInfo);
                     this.mUIBattleArrayBase.SetCallback(this);
                     if (this.mTutorial != null && this.mTutorial.nStartTalkId == 92)
                     {

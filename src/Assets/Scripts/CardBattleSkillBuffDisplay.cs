@@ -41,14 +41,14 @@ public class CardBattleSkillBuffDisplay
 		if(spIndex > 0)
 		{
 			mFont = new MFontDisplay();
-			MGUIManager.Instance.GetSkillFontString(text.Substring(0, spIndex), 1.2f * (float)Screen.width/960.0f, ref mFont);
+			MGUIManager.Instance.GetSkillFontString(text.Substring(0, spIndex), 1.2f * Screen.width / 960.0f, ref mFont);
 			mFontLine2 = new MFontDisplay();
-			MGUIManager.Instance.GetSkillFontString(text.Substring(spIndex + 1), 1.2f * (float)Screen.width/960.0f, ref mFontLine2);
+			MGUIManager.Instance.GetSkillFontString(text.Substring(spIndex + 1), 1.2f * Screen.width / 960.0f, ref mFontLine2);
 		}
 		else
 		{
 			mFont = new MFontDisplay();
-			MGUIManager.Instance.GetSkillFontString(text, 1.2f * (float)Screen.width/960.0f, ref mFont);
+			MGUIManager.Instance.GetSkillFontString(text, 1.2f * Screen.width / 960.0f, ref mFont);
 		}
 
 		mListFrame.Add(new stKeyFrame(0,2.5f,1.0f));

@@ -732,7 +732,7 @@ public class CardMainSceneController : MainFunctionScene, ICardOperationStub, IE
 		}
 		if (mUICreateAccount != null)
 		{
-			MGUIElements.MWindow win = mUICreateAccount as MGUIElements.MWindow;
+			MGUIElements.MWindow win = mUICreateAccount;
 			win.OnDraw();
 			win.OnInput();
 			return true;

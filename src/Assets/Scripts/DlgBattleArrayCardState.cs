@@ -235,7 +235,7 @@ public class BattlePlayerFightStatus : SpriteGroup
 	{
 		if(nMaxHP == 0)
 			return ;
-		mHP.SetBarValue((float)nHP/(float)nMaxHP);
+		mHP.SetBarValue(nHP / (float)nMaxHP);
 		SetHPText(nHP, nMaxHP);
 	}
 	
@@ -243,7 +243,7 @@ public class BattlePlayerFightStatus : SpriteGroup
 	{
 		if(nMaxMP == 0)
 			return ;
-		mMP.SetBarValue((float)nMP/(float)nMaxMP);
+		mMP.SetBarValue(nMP / (float)nMaxMP);
 		SetMPText(nMP, nMaxMP);
 	}
 	

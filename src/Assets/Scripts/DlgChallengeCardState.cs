@@ -38,7 +38,7 @@ public class WinCardPlayerFightStatus : SpriteGroup
 	{
 		if(nMaxHP == 0)
 			return ;
-		mHP.SetBarValue((float)nHP/(float)nMaxHP);
+		mHP.SetBarValue(nHP / (float)nMaxHP);
 	}
 }
 

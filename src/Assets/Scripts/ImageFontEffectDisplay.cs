@@ -30,7 +30,7 @@ public class ImageFontEffectDisplay
 
     protected virtual float GetScreenScale(float designSize)
     {
-        float scale = (float)(Screen.width) / (float)(960);
+        float scale = Screen.width / (float)(960);
         return designSize * scale;
     }
 

@@ -555,7 +555,7 @@ public class LoginController : MonoBehaviour, IGUICallback, IAuthStub, IMigratio
 					return;
 				}
 
-				if (!NetworkManager.Instance.Connect(mnGameIP, (int)mnGamePort))
+				if (!NetworkManager.Instance.Connect(mnGameIP, mnGamePort))
 				{
 					mMigrator.OnConnectError();
 				}

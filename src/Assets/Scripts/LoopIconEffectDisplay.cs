@@ -33,7 +33,7 @@ public class LoopIconEffectDisplay
 
     protected virtual float GetScreenScale(float designSize)
     {
-        float scale = (float)(Screen.width) / (float)(960);
+        float scale = Screen.width / (float)(960);
         return designSize * scale;
     }
 

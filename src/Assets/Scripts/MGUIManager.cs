@@ -755,7 +755,7 @@ public partial class MGUIManager
     {
         get
         {
-			float fTotal = (float)(mLoadResList.Count + mLoadImgResParmList.Count);
+			float fTotal = mLoadResList.Count + mLoadImgResParmList.Count;
 			if ( fTotal <= 0.0f )
 				return 1.0f;
             return ( mIdxLoaded / fTotal );

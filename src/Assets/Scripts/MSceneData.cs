@@ -416,7 +416,7 @@ public class MSceneData
                     overall.Wis += invenInfo.nWis;
 
                     cardOverall = (uint)(MLDB.Instance.GetCardOverallRate(cardBase.Rank, cardBase.Border) *
-                        (float)(invenInfo.nHP + invenInfo.nMP + invenInfo.nAtk + invenInfo.nDef + invenInfo.nAgi + invenInfo.nWis));
+                        (invenInfo.nHP + invenInfo.nMP + invenInfo.nAtk + invenInfo.nDef + invenInfo.nAgi + invenInfo.nWis));
                     overall.Leadership += cardBase.Leadership;
                 }
                 overall.Overall += cardOverall;
@@ -1194,7 +1194,7 @@ public class MSceneData
         int maxHonorId = MLDB.Instance.GetMaxHonorID();
         if (maxHonorId > nCurHonorId)
         {
-            return (int)((float)nCurHonorId / (float)maxHonorId * (float)mMyRecords.nRank);
+            return (int)(nCurHonorId / (float)maxHonorId * mMyRecords.nRank);
         }
         return 0;
     }

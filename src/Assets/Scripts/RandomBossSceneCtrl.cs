@@ -52,7 +52,7 @@ public class RandomBossSceneCtrl : BaseScene, MGUIWindows.IProcessBtnPress, IMig
 		//
 		// ENEMY ATTACK CARD
 		//
-		Vector3 vEnemyAttrCardPos = new Vector3((float)(Screen.width/2), (float)(Screen.height/2), 0.5f);
+		Vector3 vEnemyAttrCardPos = new Vector3(Screen.width / 2, Screen.height / 2, 0.5f);
 		mEnemyAttackCardObj = GameObject.Instantiate(Resources.Load("Cards/BattleCard"), vEnemyAttrCardPos, Quaternion.identity) as GameObject;
 		if (mEnemyAttackCardObj != null)
 		{
@@ -340,7 +340,7 @@ public class RandomBossSceneCtrl : BaseScene, MGUIWindows.IProcessBtnPress, IMig
 		base.OnStart("4radiate");
 		InitSceneRes();
 
-		Vector3 vCenter = new Vector3((float)(Screen.width/2), (float)(Screen.height/2), 1.0f);
+		Vector3 vCenter = new Vector3(Screen.width / 2, Screen.height / 2, 1.0f);
 		mBackgroundObj = GameObject.Instantiate(Resources.Load("Cards/CardBattleBackground"), vCenter, Quaternion.identity) as GameObject;
 		if (mBackgroundObj != null)
 		{

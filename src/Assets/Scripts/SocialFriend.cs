@@ -284,7 +284,7 @@ public class SocialFriend : MonoBehaviour, IGUICallback, IProcessBtnPress
 				if( mLeaderCard != null )
 				{
 					mLeaderCard.InitCard(MEBattleCardSide.MEBattleCardSide_Left, mSoundMgr);
-					mLeaderCard.SetCardID( (uint)MSceneData.Instance.GetLeadCardID() );
+					mLeaderCard.SetCardID(MSceneData.Instance.GetLeadCardID());
 				}
 			}
 						

@@ -51,7 +51,7 @@ namespace MGUIElements
 		
 		protected virtual float GetScreenScale(float designSize)
 		{
-			return designSize * ((float)Screen.width/960.0f);
+			return designSize * (Screen.width / 960.0f);
 		}
 
 		public bool IsAlive()

@@ -35,7 +35,7 @@ namespace MGUIWindows
 
             foreach (CSNetBase.CardInfo card in cardList)
             {
-                MGameDefines.CardBase cardBase = MLDB.Instance.GetCardBase((uint)card.nCardID);
+                MGameDefines.CardBase cardBase = MLDB.Instance.GetCardBase(card.nCardID);
                 if (cardBase != null)
                 {
                     CtrlRewardCard cardWindow = new CtrlRewardCard();

@@ -43,7 +43,7 @@ namespace MGUIWindows
         public void SetData(uint nASN, AccountRecords info)
         {
             this.mnASN = nASN;
-            MGameDefines.CardBase cardBase = MLDB.Instance.GetCardBase((uint)info.nLeaderCardID);
+            MGameDefines.CardBase cardBase = MLDB.Instance.GetCardBase(info.nLeaderCardID);
             if (cardBase != null)
             {
                 this.mIcon.InitImage(cardBase.IconGroup, cardBase.IconElement);
@@ -51,7 +51,7 @@ namespace MGUIWindows
             this.mFriendName.SetText(info.sCharName);
             this.mFriendLv.SetText(info.nLv.ToString());
             MGameDefines.TeamProperty teamProperty = new MGameDefines.TeamProperty();
-            if (MLDB.Instance.GetTeamProperty((uint)info.nLv, ref teamProperty))
+            if (MLDB.Instance.GetTeamProperty(info.nLv, ref teamProperty))
             {
                 this.mFriendNum.SetText(info.nCurFriendCnt + "/" + teamProperty.Friend);
             }

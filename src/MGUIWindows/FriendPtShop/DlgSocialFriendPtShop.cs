@@ -15,11 +15,11 @@ namespace MGUIWindows
         public DlgSocialFriendPtShop(float VerticalMargin, float HorizontalMargin)
         {
             this.Load("WindowLayouts/SocialFriendPtShop");
-            this.mRect.height = (float)Screen.height - VerticalMargin;
+            this.mRect.height = Screen.height - VerticalMargin;
             this.mBtnList.mRect.height = this.mRect.height;
-            this.mFixedPosX = (float)Screen.width - base.GetScreenScale(5f) - this.mRect.width - HorizontalMargin;
+            this.mFixedPosX = Screen.width - base.GetScreenScale(5f) - this.mRect.width - HorizontalMargin;
             this.mFixedPosY = VerticalMargin + base.GetScreenScale(20f);
-            this.mHidePosX = (float)Screen.width;
+            this.mHidePosX = Screen.width;
             base.SetScreenPos(new Vector3(this.mHidePosX, this.mFixedPosY, 0f));
         }
 

@@ -19,7 +19,7 @@ namespace MGUIWindows
 
         public void SetData(MGameDefines.InviteReward reward)
         {
-            MGameDefines.CardBase cardBase = MLDB.Instance.GetCardBase((uint)reward.InviterRewardCard);
+            MGameDefines.CardBase cardBase = MLDB.Instance.GetCardBase(reward.InviterRewardCard);
             if (cardBase != null)
             {
                 this.mCard.ResetBaseData(cardBase);

@@ -60,8 +60,8 @@ namespace MGUIWindows
             mnTimeLeft = nTimeLeft;
             this.UpdateTimeLeft();
             
-            this.mHpBar.Update((float)nHPMax, (float)nHP);
-            this.mMpBar.Update((float)nMPMax, (float)nMP);
+            this.mHpBar.Update(nHPMax, nHP);
+            this.mMpBar.Update(nMPMax, nMP);
 
             this.mtxtHP.SetText(nHP.ToString() + "/" + nHPMax.ToString());
             this.mtxtMP.SetText(nMP.ToString() + "/" + nMPMax.ToString());

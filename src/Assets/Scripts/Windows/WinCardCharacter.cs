@@ -44,7 +44,7 @@ public class WinCardCharacter
 
 	protected virtual float GetScreenScale(float designSize)
 	{
-		float fScale = (float)Screen.width / 960.0f;
+		float fScale = Screen.width / 960.0f;
 		return (designSize * fScale);
 	}
 

@@ -30,7 +30,7 @@ public class WinCardDot
 
 	protected virtual float GetScreenScale(float designSize)
 	{
-		float fScale = (float)Screen.width / 960.0f;
+		float fScale = Screen.width / 960.0f;
 		return (designSize * fScale);
 	}
 

@@ -22,7 +22,7 @@ public class WinCardGesture1Pt : IWinCardGesture
 
 	protected virtual float GetScreenScale(float designSize)
 	{
-		float fScale = (float)Screen.width / 960.0f;
+		float fScale = Screen.width / 960.0f;
 		return (designSize * fScale);
 	}
 

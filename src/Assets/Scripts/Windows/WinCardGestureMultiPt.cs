@@ -42,7 +42,7 @@ public class WinCardGestureMultiPt : IWinCardGesture
 
 	protected virtual float GetScreenScale(float designSize)
 	{
-		float fScale = (float)Screen.width / 960.0f;
+		float fScale = Screen.width / 960.0f;
 		return (designSize * fScale);
 	}
 
