@@ -192,13 +192,13 @@ public class ActionQuestMapController : MainFunctionScene, IActionBattleStub
         // 첫 퀘스트시 Junior 강조
         if (MSceneData.Instance.IsOnTutorial(ENetTutorialStep.ENetTutorial_FirstActionEnded)) {
             mTutorial = gameObject.AddComponent("Tutorial1") as Tutorial1;
-            mTutorial.Init(12, 12, mUIActionMap.GetTutorialMapIcon(), null);
+            mTutorial.Init((uint)METutorialTalkId.METutorialTalk_StartAction, (uint)METutorialTalkId.METutorialTalk_StartAction, mUIActionMap.GetTutorialMapIcon(), null);
             mUIMainFunction.mFuncList.DisableAll();
         }
         // 카드전 이후 quest icon highlight
         else if (MSceneData.Instance.IsOnTutorial(ENetTutorialStep.ENetTutorial_FirstFormation)) {
             mTutorial = gameObject.AddComponent("Tutorial1") as Tutorial1;
-            mTutorial.Init(13, 13, mUIMainFunction.mFuncList.mQuestBtn, null);
+            mTutorial.Init((uint)METutorialTalkId.METutorialTalk_EndAction, (uint)METutorialTalkId.METutorialTalk_EndAction, mUIMainFunction.mFuncList.mQuestBtn, null);
             mUIMainFunction.mFuncList.DisableAll();
             mUIMainFunction.mFuncList.mQuestBtn.Enable(true);
         }
@@ -209,16 +209,16 @@ public class ActionQuestMapController : MainFunctionScene, IActionBattleStub
 			MGameDefines.CardBase cardData = MLDB.Instance.GetCardBase(MSceneData.Instance.mAccountBrief.ActionMapEvent[0].nReplaceCardId);
             if (null != cardData) {
                 sText = string.Format(sText, cardData.Name);
-                MLDB.Instance.SetTalkNodeContent(103, sText);
+                MLDB.Instance.SetTalkNodeContent((uint)METutorialTalkId.METutorialTalk_EventStart, sText);
 
                 mTutorial = gameObject.AddComponent("Tutorial1") as Tutorial1;
-                mTutorial.Init(103, 103, null, null);
+                mTutorial.Init((uint)METutorialTalkId.METutorialTalk_EventStart, (uint)METutorialTalkId.METutorialTalk_EventStart, null, null);
             }
         }
         // 아이템보유가 max일시 세일상점 튜토리얼.
         else if (MSceneData.Instance.IsInvenItemFull(1) || MSceneData.Instance.IsInvenItemFull(2)) {
             mTutorial = gameObject.AddComponent("Tutorial1") as Tutorial1;
-            mTutorial.Init(101, 101, null, null);
+            mTutorial.Init((uint)METutorialTalkId.METutorialTalk_ActionItemFull, (uint)METutorialTalkId.METutorialTalk_ActionItemFull, null, null);
         }
     }
 

@@ -178,9 +178,9 @@ public class BaseInfoMgr : MonoBehaviour, IGUICallback, IBaseInfoStub
             if(mTutorial == null)
             {
                 mTutorial = gameObject.AddComponent("Tutorial1") as Tutorial1;
-                mTutorial.Init(61, 61, mUIItemUseMsgbox.mUseItemDetail.mbtnItemUseBuy, mUIItemUseMsgbox.mbtnItemUseCancel, false);
+                mTutorial.Init((uint)MGameDefines.METutorialTalkId.METutorialTalk_HealthRecover, (uint)MGameDefines.METutorialTalkId.METutorialTalk_HealthRecover, mUIItemUseMsgbox.mUseItemDetail.mbtnItemUseBuy, mUIItemUseMsgbox.mbtnItemUseCancel, false);
             }
-            else if (mTutorial.nStartTalkId == 61)
+            else if (mTutorial.nStartTalkId == (uint)MGameDefines.METutorialTalkId.METutorialTalk_HealthRecover)
             {
                 mTutorial.NextStep(mUIItemUseMsgbox.mUseItemDetail.mbtnItemUseBuy, mUIItemUseMsgbox.mbtnItemUseCancel, false);
             }
@@ -790,7 +790,7 @@ public class BaseInfoMgr : MonoBehaviour, IGUICallback, IBaseInfoStub
             mMigrator.ShowNetErrorMsgBox((ENetAckResult)nResult);
         }
 
-        if (mTutorial != null && mTutorial.nStartTalkId == 61)
+        if (mTutorial != null && mTutorial.nStartTalkId == (uint)MGameDefines.METutorialTalkId.METutorialTalk_HealthRecover)
         {
             // 回复药水教学结束
             UnityEngine.Object.Destroy(mTutorial);

@@ -199,7 +199,7 @@ public class BattleArrayAttackView : BaseSceneComponent
 		// base attack tutorial
 		if (MSceneData.Instance.IsTutorialDone(ENetTutorialStep.ENetTutorial_FirstBAAttack) == false) {
 			mTutorial = gameObject.GetComponent("Tutorial1") as Tutorial1;
-			if (mTutorial != null && mTutorial.nStartTalkId == 95) {
+			if (mTutorial != null && mTutorial.nStartTalkId == (uint)MGameDefines.METutorialTalkId.METutorialTalk_FirstBAFight0) {
 				mTutorial.NextStep(null, null, false);
 			}	
 		}
@@ -210,7 +210,7 @@ public class BattleArrayAttackView : BaseSceneComponent
 		base.OnUpdate();
 		
 		// tutorial end
-		if (mTutorial != null && mTutorial.nStartTalkId == 95 && mTutorial.IsEnd() == true) {
+		if (mTutorial != null && mTutorial.nStartTalkId == (uint)MGameDefines.METutorialTalkId.METutorialTalk_FirstBAFight0 && mTutorial.IsEnd() == true) {
 			// tutorial destory
 			Destroy(mTutorial);
 			mTutorial = null;

@@ -45,7 +45,7 @@ public class BattleArrayCtrller : BaseScene, IBattleSeasonStub
         if (!MSceneData.Instance.IsTutorialDone(ENetTutorialStep.ENetTutorial_FirstBAFormation))
         {
             mTutorial = gameObject.AddComponent("Tutorial1") as Tutorial1;
-            mTutorial.Init(93, 94, this.mUIBattleArrayOpFunc.mbtnBattleArrayFormation, null);
+            mTutorial.Init((uint)MGameDefines.METutorialTalkId.METutorialTalk_FirstBAFormation0, (uint)MGameDefines.METutorialTalkId.METutorialTalk_FirstBAFormation1, this.mUIBattleArrayOpFunc.mbtnBattleArrayFormation, null);
         }
     }
 
@@ -56,7 +56,7 @@ public class BattleArrayCtrller : BaseScene, IBattleSeasonStub
             && MSceneData.Instance.mAccountData.nGMoney > cons_SearchMoney)
         {
             mTutorial = gameObject.AddComponent("Tutorial1") as Tutorial1;
-            mTutorial.Init(95, 96, this.mUIBattleArrayOpFunc.mbtnBattleArraySearch, null);
+            mTutorial.Init((uint)MGameDefines.METutorialTalkId.METutorialTalk_FirstBAFight0, (uint)MGameDefines.METutorialTalkId.METutorialTalk_FirstBAFight1, this.mUIBattleArrayOpFunc.mbtnBattleArraySearch, null);
         }
     }
 
@@ -167,7 +167,7 @@ public class BattleArrayCtrller : BaseScene, IBattleSeasonStub
                 {
                     this.mUIBattleArrayBase = new DlgBattleArrayBase(baseInfo);
                     this.mUIBattleArrayBase.SetCallback(this);
-                    if (this.mTutorial != null && this.mTutorial.nStartTalkId == 92)
+                    if (this.mTutorial != null && this.mTutorial.nStartTalkId == (uint)MGameDefines.METutorialTalkId.METutorialTalk_FirstBAGetProp)
                     {
                         this.mTutorial.NextStep(this.mUIBattleArrayBase.mbtnBaseGetProperty);
                     }
@@ -233,11 +233,11 @@ public class BattleArrayCtrller : BaseScene, IBattleSeasonStub
                 this.mMigrator.SystemWait();
             }
             this.mUIBattleArrayBase = null;
-            if (this.mTutorial != null && this.mTutorial.nStartTalkId == 92)
+            if (this.mTutorial != null && this.mTutorial.nStartTalkId == (uint)MGameDefines.METutorialTalkId.METutorialTalk_FirstBAGetProp)
             {
                 Destroy(this.mTutorial);
                 this.mTutorial = null;
-                NetworkManager.Instance.CheckTutorial(0x00010000u);     // bit 16
+                NetworkManager.Instance.CheckTutorial((uint)ENetTutorialStep.ENetTutorial_FirstBAGetProp);
                 MSceneData.Instance.SetTutorialDone(ENetTutorialStep.ENetTutorial_FirstBAGetProp);
                 TryStartFirstFormationTutorial();
             }
@@ -439,7 +439,7 @@ public class BattleArrayCtrller : BaseScene, IBattleSeasonStub
         else
         {
             this.mMigrator.ShowNetErrorMsgBox((ENetAckResult)nResult);
-            if (this.mTutorial != null && this.mTutorial.nStartTalkId == 95)
+            if (this.mTutorial != null && this.mTutorial.nStartTalkId == (uint)MGameDefines.METutorialTalkId.METutorialTalk_FirstBAFight0)
             {
                 Destroy(this.mTutorial);
                 this.mTutorial = null;
@@ -787,8 +787,8 @@ public class BattleArrayCtrller : BaseScene, IBattleSeasonStub
         if (!MSceneData.Instance.IsTutorialDone(ENetTutorialStep.ENetTutorial_FirstEnterBA))
         {
             this.mTutorial = gameObject.AddComponent("Tutorial1") as Tutorial1;
-            this.mTutorial.Init(92, 92, this.mUIBattleArrayMap.GetTutorialBaseWin());
-            NetworkManager.Instance.CheckTutorial(0x00008000u);     // bit 15
+            this.mTutorial.Init((uint)MGameDefines.METutorialTalkId.METutorialTalk_FirstBAGetProp, (uint)MGameDefines.METutorialTalkId.METutorialTalk_FirstBAGetProp, this.mUIBattleArrayMap.GetTutorialBaseWin());
+            NetworkManager.Instance.CheckTutorial((uint)ENetTutorialStep.ENetTutorial_FirstEnterBA);
             MSceneData.Instance.SetTutorialDone(ENetTutorialStep.ENetTutorial_FirstEnterBA);
         }
 
@@ -849,7 +849,7 @@ public class BattleArrayCtrller : BaseScene, IBattleSeasonStub
             if (this.mBattleArrayAttackView.mbComplete)
             {
                 this.GotoDefault();
-                if (this.mTutorial != null && this.mTutorial.nStartTalkId == 95)
+                if (this.mTutorial != null && this.mTutorial.nStartTalkId == (uint)MGameDefines.METutorialTalkId.METutorialTalk_FirstBAFight0)
                 {
                     Destroy(this.mTutorial);
                     this.mTutorial = null;

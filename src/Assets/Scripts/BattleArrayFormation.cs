@@ -82,12 +82,12 @@ public class BattleArrayFormation : BaseSceneComponent
 	                mCardEditOps.SetCallback(this);
 	            }
 			}
-			if(mTutorial != null && mTutorial.nStartTalkId == 93)
+			if(mTutorial != null && mTutorial.nStartTalkId == (uint)MGameDefines.METutorialTalkId.METutorialTalk_FirstBAFormation0)
 			{
 				// 第一次编辑战斗信息
 				MonoBehaviour.Destroy(mTutorial);
 				mTutorial = null;
-				NetworkManager.Instance.CheckTutorial((uint)1 << 17);
+				NetworkManager.Instance.CheckTutorial((uint)ENetTutorialStep.ENetTutorial_FirstBAFormation);
 			    MSceneData.Instance.SetTutorialDone(ENetTutorialStep.ENetTutorial_FirstBAFormation);
 			}
         }
@@ -187,7 +187,7 @@ public class BattleArrayFormation : BaseSceneComponent
 		if(!MSceneData.Instance.IsTutorialDone(ENetTutorialStep.ENetTutorial_FirstBAFormation))
 		{
 			mTutorial = gameObject.GetComponent("Tutorial1") as Tutorial1;
-			if(mTutorial != null && mTutorial.nStartTalkId == 93)
+			if(mTutorial != null && mTutorial.nStartTalkId == (uint)MGameDefines.METutorialTalkId.METutorialTalk_FirstBAFormation0)
 			{
 				mTutorial.NextStep(mUIBACardFormationAll.GetFirstSlot());
 			}

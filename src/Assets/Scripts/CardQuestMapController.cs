@@ -365,7 +365,7 @@ public class CardQuestMapController : MainFunctionScene, IDlgCardQuestMap, ICard
         else if (!MSceneData.Instance.IsTutorialDone(ENetTutorialStep.ENetTutorial_FirstCardEnhanceEnded) && MSceneData.Instance.mDictCardInventory.Count >= 3)
         {
             mTutorial = gameObject.AddComponent("Tutorial1") as Tutorial1;
-            mTutorial.Init(41, 41, mUIMainFunction.mFuncList.mFormationBtn, null, false);
+            mTutorial.Init((uint)MGameDefines.METutorialTalkId.METutorialTalk_CardEnhance0, (uint)MGameDefines.METutorialTalkId.METutorialTalk_CardEnhance0, mUIMainFunction.mFuncList.mFormationBtn, null, false);
 
             NetworkManager.Instance.CheckTutorial((uint)ENetTutorialStep.ENetTutorial_FirstCardEnhanceStarted);
             MSceneData.Instance.SetTutorialDone(ENetTutorialStep.ENetTutorial_FirstCardEnhanceStarted);

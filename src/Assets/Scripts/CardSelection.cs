@@ -317,14 +317,14 @@ public class CardSelection : BaseSceneComponent
 			mTutorial = gameObject.GetComponent("Tutorial1") as Tutorial1;
 			if(mTutorial != null)
 			{
-				if(mTutorial.nStartTalkId == 42)
+				if(mTutorial.nStartTalkId == (uint)METutorialTalkId.METutorialTalk_CardEnhance1)
 				{
-					mTutorial.Init(43, 43, null, null, false);
+					mTutorial.Init((uint)METutorialTalkId.METutorialTalk_CardEnhance2, (uint)METutorialTalkId.METutorialTalk_CardEnhance2, null, null, false);
 			        mTutorial.ReStart();
 				}
-				else if(mTutorial.nStartTalkId == 44)
+				else if(mTutorial.nStartTalkId == (uint)METutorialTalkId.METutorialTalk_CardEnhance3)
 				{
-					mTutorial.Init(45, 45, null, null, false);
+					mTutorial.Init((uint)METutorialTalkId.METutorialTalk_CardEnhance4, (uint)METutorialTalkId.METutorialTalk_CardEnhance4, null, null, false);
         			mTutorial.ReStart();
 				}
 			}

@@ -524,7 +524,7 @@ public class MSceneData
             case MGameDefines.MEAccountBriefStatus.MEAccountBrief_MakeFriend:
                 break;
             case MGameDefines.MEAccountBriefStatus.MEAccountBrief_GoActionMap:
-                if ((GetInvenItemCount(1) <= 0) && (GetInvenItemCount(2) <= 0))
+                if ((GetInvenItemCount((uint)MGameDefines.MEItemConst.ActionEnterItem) <= 0) && (GetInvenItemCount((uint)MGameDefines.MEItemConst.ActionEnterSeniorItem) <= 0))
                 {
                     return MGameDefines.MEAccountBriefStatus.MEAccountBrief_None;
                 }
@@ -542,7 +542,7 @@ public class MSceneData
                 }
                 break;
             case MGameDefines.MEAccountBriefStatus.MEAccountBrief_SeasonBattle:
-                if (GetInvenItemCount(10001) <= 0)
+                if (GetInvenItemCount((uint)MGameDefines.MEItemConst.MatchSeasonEnterItemId) <= 0)
                 {
                     return MGameDefines.MEAccountBriefStatus.MEAccountBrief_None;
                 }

@@ -23,9 +23,9 @@ public class MainFunctionScene : BaseScene, IMigrationStub
             mUIMainFunction.SetFriendAlarm(MSceneData.Instance.mAccountBrief.nNewFriendCount);
             mUIMainFunction.SetAccomplishAlarm(MSceneData.Instance.mAccountBrief.AccomplishmentCnt);
 
-            uint EventItemCnt = MSceneData.Instance.GetInvenItemCount(1);
-            if (MSceneData.Instance.GetInvenItemCount(2) > EventItemCnt)
-                EventItemCnt = MSceneData.Instance.GetInvenItemCount(2);
+            uint EventItemCnt = MSceneData.Instance.GetInvenItemCount((uint)MGameDefines.MEItemConst.ActionEnterItem);
+            if (MSceneData.Instance.GetInvenItemCount((uint)MGameDefines.MEItemConst.ActionEnterSeniorItem) > EventItemCnt)
+                EventItemCnt = MSceneData.Instance.GetInvenItemCount((uint)MGameDefines.MEItemConst.ActionEnterSeniorItem);
 
             if (EventItemCnt > 0)
             {
@@ -41,7 +41,7 @@ public class MainFunctionScene : BaseScene, IMigrationStub
                 mUIMainFunction.SetActionAlarm(MGUIWindows.CtrlMainFunctionList.EBtnStatus.EEventOn, 0);
             }
 
-            uint nPKItemCount = MSceneData.Instance.GetInvenItemCount(10001);
+            uint nPKItemCount = MSceneData.Instance.GetInvenItemCount((uint)MGameDefines.MEItemConst.MatchSeasonEnterItemId);
             if (MSceneData.Instance.mAccountBrief.PendingBADefCnt > 0)
             {
                 nPKItemCount += MSceneData.Instance.mAccountBrief.PendingBADefCnt;

@@ -290,7 +290,7 @@ public class SeasonBattleSeason : BaseSceneComponent
 			}
 
 			mTutorial = (Tutorial1)this.gameObject.AddComponent("Tutorial1");				
-			mTutorial.Init(83, 84, mUISeasonGroup.GetFristGroupEnterBtn(), null, false);
+			mTutorial.Init((uint)MGameDefines.METutorialTalkId.METutorialTalk_SeasonBattle0, (uint)MGameDefines.METutorialTalkId.METutorialTalk_SeasonBattle1, mUISeasonGroup.GetFristGroupEnterBtn(), null, false);
 		}
 	}	
 	
@@ -316,9 +316,9 @@ public class SeasonBattleSeason : BaseSceneComponent
 		// 看是否有教学要继续及删除
 		if (mTutorial != null)
 		{
-			if (mTutorial.nStartTalkId == 83 && mTutorial.IsEnd())
+			if (mTutorial.nStartTalkId == (uint)MGameDefines.METutorialTalkId.METutorialTalk_SeasonBattle0 && mTutorial.IsEnd())
 			{
-				NetworkManager.Instance.CheckTutorial(0x4000);
+				NetworkManager.Instance.CheckTutorial((uint)ENetTutorialStep.ENetTutorial_FirstEnterPK);
 				MSceneData.Instance.SetTutorialDone(ENetTutorialStep.ENetTutorial_FirstEnterPK);
 				Destroy(mTutorial);
 				mTutorial = null;

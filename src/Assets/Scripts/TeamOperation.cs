@@ -71,7 +71,7 @@ public class TeamOperation : BaseSceneComponent, ICardOperationStub
         else
         {
             mbCompleted = true;
-            if(mTutorial!=null && mTutorial.nStartTalkId==204)
+            if(mTutorial!=null && mTutorial.nStartTalkId==(uint)MGameDefines.METutorialTalkId.METutorialTalk_PKFormation_No5Card)
             {
             	Destroy(mTutorial);
             	mTutorial = null;
@@ -327,7 +327,7 @@ public class TeamOperation : BaseSceneComponent, ICardOperationStub
                     else
                     {
                         MGUIElements.MWindow addsBtn = mUIOperateFunctions.GetConfirmBtn();
-                        mTutorial.Init(204, 204, addsBtn, null, false);
+                        mTutorial.Init((uint)MGameDefines.METutorialTalkId.METutorialTalk_PKFormation_No5Card, (uint)MGameDefines.METutorialTalkId.METutorialTalk_PKFormation_No5Card, addsBtn, null, false);
                         mTutorial.ReStart();
                     }
                 }

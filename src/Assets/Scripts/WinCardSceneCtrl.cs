@@ -492,7 +492,7 @@ public class WinCardSceneCtrl : BaseScene, IMigrationStub, IActionBattleStub {
 
         if(MSceneData.Instance.IsOnTutorial(ENetTutorialStep.ENetTutorial_FirstActionEnded)) {
             mTutorial = gameObject.AddComponent("Tutorial1") as Tutorial1;
-            mTutorial.Init(21, 24);
+            mTutorial.Init((uint)METutorialTalkId.METutorialTalk_Action0, (uint)METutorialTalkId.METutorialTalk_Action1);
         }
     }
 

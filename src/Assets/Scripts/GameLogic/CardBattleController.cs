@@ -150,11 +150,11 @@ public class CardBattleController : BaseScene, MGUIWindows.IProcessBtnPress, ICa
 		if( MSceneData.Instance.IsOnTutorial(ENetTutorialStep.ENetTutorial_FirstFormation) )
 		{
 			mTutorial = gameObject.AddComponent("Tutorial1") as Tutorial1;			
-			mTutorial.Init(31,37,mUIBattleMeetEnemy.mBtnBackFormation, null, false);
+			mTutorial.Init((uint)METutorialTalkId.METutorialTalk_Formation0,(uint)METutorialTalkId.METutorialTalk_Formation1,mUIBattleMeetEnemy.mBtnBackFormation, null, false);
 		}
 		else if( mTutorial != null )
 		{
-			if( mTutorial.nStartTalkId == 31 )
+			if( mTutorial.nStartTalkId == (uint)METutorialTalkId.METutorialTalk_Formation0 )
 			{
 				mTutorial.NextStep(mUIBattleMeetEnemy.mBtnStartFight, null, false);
 			}
@@ -366,10 +366,10 @@ public class CardBattleController : BaseScene, MGUIWindows.IProcessBtnPress, ICa
 			mUIProcessBtn.SetNextQuest();				
 
 			if( !MSceneData.Instance.IsTutorialDone(ENetTutorialStep.ENetTutorial_FirstRecvPKEnterItemStart) &&
-				mTutorial == null && MSceneData.Instance.GetInvenItemCount( 10001) > 0 )
+				mTutorial == null && MSceneData.Instance.GetInvenItemCount((uint)MGameDefines.MEItemConst.MatchSeasonEnterItemId) > 0 )
 			{
 				mTutorial = gameObject.AddComponent("Tutorial1") as Tutorial1;
-				mTutorial.Init(71,71,mUIProcessBtn.mBackBtn, null,false);
+				mTutorial.Init((uint)METutorialTalkId.METutorialTalk_FirstPKEnterItemStart,(uint)METutorialTalkId.METutorialTalk_FirstPKEnterItemStart,mUIProcessBtn.mBackBtn, null,false);
 				NetworkManager.Instance.CheckTutorial((uint)ENetTutorialStep.ENetTutorial_FirstRecvPK);
 				MSceneData.Instance.SetTutorialDone( ENetTutorialStep.ENetTutorial_FirstRecvPKEnterItemStart );	
 			}			
@@ -378,7 +378,7 @@ public class CardBattleController : BaseScene, MGUIWindows.IProcessBtnPress, ICa
 				MSceneData.Instance.HasStrengthenItem() )
 			{
 				mTutorial = gameObject.AddComponent("Tutorial1") as Tutorial1;
-				mTutorial.Init(51,51,mUIProcessBtn.mBackBtn, null,false);
+				mTutorial.Init((uint)METutorialTalkId.METutorialTalk_CardStrengthen0,(uint)METutorialTalkId.METutorialTalk_CardStrengthen0,mUIProcessBtn.mBackBtn, null,false);
 				NetworkManager.Instance.CheckTutorial((uint)ENetTutorialStep.ENetTutorial_FirstCardStrengthen);
 				MSceneData.Instance.SetTutorialDone( ENetTutorialStep.ENetTutorial_FirstCardStrengthenStarted );	
 			}				
@@ -387,12 +387,12 @@ public class CardBattleController : BaseScene, MGUIWindows.IProcessBtnPress, ICa
 					   MSceneData.Instance.IsInvenItemFull((uint)ENetInventoryType.ENetInventory_Card) )  )  			
 			{
 				mTutorial = gameObject.AddComponent("Tutorial1") as Tutorial1;
-				mTutorial.Init(101,101,mUIProcessBtn.mBackBtn, null,false);
+				mTutorial.Init((uint)METutorialTalkId.METutorialTalk_ActionItemFull,(uint)METutorialTalkId.METutorialTalk_ActionItemFull,mUIProcessBtn.mBackBtn, null,false);
 			}	
 			else if( mTutorial == null && MSceneData.Instance.IsInvenItemFull(10001) )  
 			{
 				mTutorial = gameObject.AddComponent("Tutorial1") as Tutorial1;
-				mTutorial.Init(102,102,mUIProcessBtn.mBackBtn, null,false);
+				mTutorial.Init((uint)METutorialTalkId.METutorialTalk_PKItemFull,(uint)METutorialTalkId.METutorialTalk_PKItemFull,mUIProcessBtn.mBackBtn, null,false);
 			}
 		}
 		else
@@ -501,7 +501,7 @@ public class CardBattleController : BaseScene, MGUIWindows.IProcessBtnPress, ICa
 					!MSceneData.Instance.IsTutorialDone(ENetTutorialStep.ENetTutorial_FirstActionStarted) )
 				{	
 					mTutorial = gameObject.AddComponent("Tutorial1") as Tutorial1;
-					mTutorial.Init(11,11,mUIProcessBtn.mBackBtn, null,false);
+					mTutorial.Init((uint)METutorialTalkId.METutorialTalk_GotoAction,(uint)METutorialTalkId.METutorialTalk_GotoAction,mUIProcessBtn.mBackBtn, null,false);
 					NetworkManager.Instance.CheckTutorial((uint)ENetTutorialStep.ENetTutorial_FirstActionStart);
 					MSceneData.Instance.SetTutorialDone( ENetTutorialStep.ENetTutorial_FirstActionStarted );	
 				}
@@ -1225,7 +1225,7 @@ public class CardBattleController : BaseScene, MGUIWindows.IProcessBtnPress, ICa
 			{
 				NetStartSceneNode(0);			
 			}
-			if( mTutorial != null && mTutorial.nStartTalkId == 31 )
+			if( mTutorial != null && mTutorial.nStartTalkId == (uint)METutorialTalkId.METutorialTalk_Formation0 )
 			{
 				Destroy(mTutorial);
 				mTutorial = null;

@@ -193,7 +193,7 @@ public class CardOperationController : MainFunctionScene
         else if(MSceneData.Instance.IsOnTutorial(ENetTutorialStep.ENetTutorial_FirstPKFormationEnd))
         {
             mTutorial = gameObject.AddComponent(typeof(Tutorial1)) as Tutorial1;
-            mTutorial.Init(201, 203, mUIOperateMain.mBtnTeam, null, false);
+            mTutorial.Init((uint)METutorialTalkId.METutorialTalk_PKFormation0, (uint)METutorialTalkId.METutorialTalk_PKFormation1, mUIOperateMain.mBtnTeam, null, false);
         }
     }
 
@@ -231,13 +231,13 @@ public class CardOperationController : MainFunctionScene
                 mUIMainFunction.MoveIn();
 
                 if(mTutorial != null
-                && mTutorial.nStartTalkId == 201
+                && mTutorial.nStartTalkId == (uint)METutorialTalkId.METutorialTalk_PKFormation0
                 )
                 {
                     mTutorial.NextStep(mUIMainFunction.mFuncList.mPKBtn, null, false);
                 }
                 else if(mTutorial != null
-                && mTutorial.nStartTalkId == 82
+                && mTutorial.nStartTalkId == (uint)METutorialTalkId.METutorialTalk_NoPKFormation
                 )
                 {
                     Destroy(mTutorial);
