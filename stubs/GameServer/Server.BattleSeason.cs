@@ -257,7 +257,7 @@ namespace GameServer
 			reward.earnScore = 10 * nWin;
 			reward.consecutiveBonus = (uint)Math.Round(reward.earnScore * (SeasonChain(season.mnConsecutiveWon) - 1f));
 			reward.nRating = SeasonRating(nWin, season.mnConsecutiveWon);
-			reward.nNextRating = SeasonRating((uint)SeasonRivalCount, season.mnConsecutiveWon + 1);
+			reward.nNextRating = SeasonRating(SeasonRivalCount, season.mnConsecutiveWon + 1);
 			reward.rewardGMoney = 50 + 50 * nWin;
 			season.mnScore += reward.earnScore + reward.consecutiveBonus;
 			season.mnMatchCount++;

@@ -115,7 +115,7 @@ namespace GameServer
 			if (eResult == ENetAckResult.ENetAck_Successed)
 			{
 				uint nLv = CardTable.Level(baseCard);
-				long nCost = (long)CardTable.EnhanceCost(nLv) * materials.Count;
+				long nCost = CardTable.EnhanceCost(nLv) * materials.Count;
 				if (nLv >= CardTable.MaxLv(CardTable.Get(baseCard.nCardID).mnRank))
 				{
 					eResult = ENetAckResult.ENetAck_CardOp_LvFull;

@@ -90,7 +90,7 @@ namespace Game.Tests
 				Assert.Equal(IPAddress.Loopback, new IPAddress(recorder.mnGameIP));
 				Assert.Equal((uint)gameServer.Port, recorder.mnGamePort);
 
-				NetworkManager.Instance.Connect((long)recorder.mnGameIP, (int)recorder.mnGamePort);
+				NetworkManager.Instance.Connect(recorder.mnGameIP, (int)recorder.mnGamePort);
 				NetworkManager.Instance.AddStub(new GameMigrationStub(recorder));
 				Pump(() => NetworkManager.Instance.IsValid);
 				Assert.True(NetworkManager.Instance.GameInitReq(recorder.mAuthInfo));
