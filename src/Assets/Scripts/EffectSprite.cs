@@ -308,6 +308,11 @@ public class EffectSprite : MonoBehaviour, IKeyFrameCallback
         }
         foreach (GameObject go in mEffectList)
         {
+            if (go == null)
+            {
+                mEffectList.Remove(go);
+                break;
+            }
             ParticleSystem ps = go.GetComponent<ParticleSystem>();
             if (ps == null)
             {
